@@ -1,0 +1,26 @@
+namespace BTSData.My;
+
+using Microsoft.VisualBasic;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Configuration;
+using System.Diagnostics;
+
+[GeneratedCode("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "10.0.0.0"), EditorBrowsable(EditorBrowsableState.Advanced)]
+internal sealed class MySettings : ApplicationSettingsBase
+{
+    private static MySettings defaultInstance = ((MySettings)(SettingsBase.Synchronized(new MySettings())));
+
+    [DebuggerNonUserCode]
+    public MySettings()
+    {
+    }
+
+    public static MySettings Default
+    {
+        get
+        {
+            return defaultInstance;
+        }
+    }
+}
