@@ -1,0 +1,33 @@
+using System.Windows.Forms;
+using CommonCtrl;
+using Xunit;
+
+namespace BTSDA.Tests
+{
+    public class FormExTests
+    {
+        private class TestWindow : FormEx
+        {
+        }
+
+        [Fact]
+        public void FormExWindowOpensWithItsTitleBarAndCloses()
+        {
+            using (var wnd = new TestWindow())
+            {
+                wnd.Text = "Shown";
+                wnd.Show();
+                Application.DoEvents();
+
+                Assert.True(wnd.Visible);
+                Assert.True(wnd.IsHandleCreated);
+                Assert.Equal("Shown", wnd.PanleTitle.Controls["lblTitle"].Text);
+                Assert.NotNull(((PictureBox)wnd.PanleTitle.Controls["pictureBox_Close"]).BackgroundImage);
+
+                wnd.Close();
+                Application.DoEvents();
+                Assert.True(wnd.IsDisposed);
+            }
+        }
+    }
+}
