@@ -10,7 +10,7 @@ using System.ComponentModel.Design;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
-using BTSData.My.Resources;
+using global::BTSData.My.Resources;
 
 [global::Microsoft.VisualBasic.CompilerServices.StandardModule]
 [HideModuleName]
