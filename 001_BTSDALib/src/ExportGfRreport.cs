@@ -4,6 +4,7 @@ using Common.Ndc;
 using Curve;
 using BTSDALib.Export;
 using NPOI.OpenXmlFormats.Spreadsheet;
+using static NPOIStream.CT_SheetData;
 using NPOI.XSSF.UserModel;
 using System;
 using System.Collections.Generic;
@@ -1035,7 +1036,7 @@ namespace BTSDALib
             }
 
             //绑定事件写入数据
-            ws.GetCTWorksheet().sheetData.OnWriteSheet += new NPOI.OpenXmlFormats.Spreadsheet.CT_SheetData.WriteSheetEventHandle(SheetData_OnWriteSheet);
+            ws.GetCTWorksheet().sheetData.OnWriteSheet += new NPOIStream.CT_SheetData.WriteSheetEventHandle(SheetData_OnWriteSheet);
 
             return ws;
         }
@@ -1230,7 +1231,7 @@ namespace BTSDALib
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void SheetData_OnWriteSheet(object sender, NPOI.OpenXmlFormats.Spreadsheet.CT_SheetData.EventWriteSheet e)
+        private void SheetData_OnWriteSheet(object sender, NPOIStream.CT_SheetData.EventWriteSheet e)
         {
             // Sheet index here is the DataType cast passed to CreateSheet. 0 is the cycle sheet, 1
             // is the step sheet, 3 is the line-chart sheet, and everything else is record data.
@@ -4787,7 +4788,7 @@ namespace BTSDALib
         /// 导出折线图
         /// </summary>
         /// <param name="e"></param>
-        private void ExportLineChart(NPOI.OpenXmlFormats.Spreadsheet.CT_SheetData.EventWriteSheet e)
+        private void ExportLineChart(NPOIStream.CT_SheetData.EventWriteSheet e)
         {
             try
             {
@@ -4839,7 +4840,7 @@ namespace BTSDALib
             }
         }
 
-        private void ExportSingleLineChart(NPOI.OpenXmlFormats.Spreadsheet.CT_SheetData.EventWriteSheet e, ExportItem exportItem, int nChlIndex, int nGraphWidth, int nGraphHeight, ref int nLineChartIndex)
+        private void ExportSingleLineChart(NPOIStream.CT_SheetData.EventWriteSheet e, ExportItem exportItem, int nChlIndex, int nGraphWidth, int nGraphHeight, ref int nLineChartIndex)
         {
             //画曲线数据
             string strChl;
@@ -4911,7 +4912,7 @@ namespace BTSDALib
         /// </summary>
         /// <param name="e"></param>
         /// <param name="t"></param>
-        private void LineChartDataChange(NPOI.OpenXmlFormats.Spreadsheet.CT_SheetData.EventWriteSheet e, int nLineChartIndex, string strChl, BtsExcel.ChartParam chartParam, List<LineRect> rtX, List<LineRect> rtY, Common.Nda.Curve.DataType t)
+        private void LineChartDataChange(NPOIStream.CT_SheetData.EventWriteSheet e, int nLineChartIndex, string strChl, BtsExcel.ChartParam chartParam, List<LineRect> rtX, List<LineRect> rtY, Common.Nda.Curve.DataType t)
         {
             // When a series spans several non-adjacent cell blocks, formulas copy them into two
             // contiguous helper columns, because a chart series needs one range. Rows start at 1
@@ -4949,7 +4950,7 @@ namespace BTSDALib
             chartParam.SheetData = e.Sheet;
         }
 
-        private void SetLineChart(NPOI.OpenXmlFormats.Spreadsheet.CT_SheetData.EventWriteSheet e, BtsExcel.ChartParam chartParam, CurveParam line, ChlLineData lineData, string strChl, int nLineChartIndex)
+        private void SetLineChart(NPOIStream.CT_SheetData.EventWriteSheet e, BtsExcel.ChartParam chartParam, CurveParam line, ChlLineData lineData, string strChl, int nLineChartIndex)
         {
             AxisType t = line.XType;
             // Record-time X is plotted as total time, since record time restarts at each step.
@@ -5003,7 +5004,7 @@ namespace BTSDALib
         /// <param name="e"></param>
         /// <param name="nGraphWidth"></param>
         /// <param name="nGraphHeight"></param>
-        private void ExportCompareLineChart(NPOI.OpenXmlFormats.Spreadsheet.CT_SheetData.EventWriteSheet e, int nGraphWidth, int nGraphHeight)
+        private void ExportCompareLineChart(NPOIStream.CT_SheetData.EventWriteSheet e, int nGraphWidth, int nGraphHeight)
         {
             int index = 0;
 

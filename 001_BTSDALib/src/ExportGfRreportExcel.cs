@@ -5,6 +5,8 @@ using Common.Ndc;
 using Common.Nda.Curve;
 using Curve;
 using NPOI.OpenXmlFormats.Spreadsheet;
+using CT_SheetData = NPOIStream.CT_SheetData;
+using static NPOIStream.CT_SheetData;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
 using System;

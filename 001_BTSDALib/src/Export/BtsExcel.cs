@@ -3,6 +3,7 @@ using Common.Resource;
 using Common.Unit;
 using NPOI.OpenXmlFormats.Dml.Chart;
 using NPOI.OpenXmlFormats.Spreadsheet;
+using static NPOIStream.CT_SheetData;
 using NPOI.OpenXml4Net.Util;
 using NPOI.SS.UserModel;
 using NPOI.SS.UserModel.Charts;
@@ -852,7 +853,7 @@ namespace BTSDALib.Export
                 // FileMode.Create replaces any existing file. The exception is logged and thrown
                 // again after the stream is closed.
                 fs = new FileStream(strFilePath, FileMode.Create);
-                workbook.Write(fs);
+                workbook.WriteStreamed(fs);
                 fs.Close();
                 ClearMemory.Clear();
             }

@@ -26,6 +26,8 @@ namespace BTSDALib.Export
 
     using BTSVirtualExcel;
     using NPOI.OpenXmlFormats.Spreadsheet;
+    using CT_SheetData = NPOIStream.CT_SheetData;
+    using static NPOIStream.CT_SheetData;
     using System.Windows.Forms;
     using ReportBase;
     using NPOI.SS.Util;

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using NPOI.OpenXmlFormats.Spreadsheet;
+using CT_SheetData = NPOIStream.CT_SheetData;
+using static NPOIStream.CT_SheetData;
 using ReportBase;
 
 namespace BTSDALib.Export

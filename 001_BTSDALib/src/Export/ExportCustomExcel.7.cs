@@ -11,7 +11,7 @@ using Common.Nda;
 using Common.Ndc;
 using Common.Resource;
 
-using static NPOI.OpenXmlFormats.Spreadsheet.CT_SheetData;
+using static NPOIStream.CT_SheetData;
 using static NPOI.OpenXmlFormats.Spreadsheet.CT_Cell;
 using NPOI.OpenXmlFormats.Spreadsheet;
 

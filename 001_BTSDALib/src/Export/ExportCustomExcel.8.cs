@@ -6,6 +6,8 @@ using Common;
 using Common.Ndc;
 using Common.Resource;
 using NPOI.OpenXmlFormats.Spreadsheet;
+using CT_SheetData = NPOIStream.CT_SheetData;
+using static NPOIStream.CT_SheetData;
 using NPOI.XSSF.UserModel;
 using NdaCurve = Common.Nda.Curve;
 using AxisType = Common.Nda.Curve.AxisType;

@@ -13,6 +13,7 @@ using Common.Smbus;
 using Common.Zwj.Proto;
 using NPOI.HSSF.Util;
 using NPOI.OpenXmlFormats.Spreadsheet;
+using static NPOIStream.CT_SheetData;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
 
@@ -1168,7 +1169,7 @@ namespace BTSDALib.Export
         /// straight into the part stream. Any exception is logged and ends that sheet's output, but
         /// not the save.
         /// </summary>
-        private void SheetData_OnWriteSheet(object sender, NPOI.OpenXmlFormats.Spreadsheet.CT_SheetData.EventWriteSheet e)
+        private void SheetData_OnWriteSheet(object sender, NPOIStream.CT_SheetData.EventWriteSheet e)
         {
             try
             {
@@ -1219,7 +1220,7 @@ namespace BTSDALib.Export
             }
         }
 
-        private void OnWriteTestInfo(NPOI.OpenXmlFormats.Spreadsheet.CT_SheetData.EventWriteSheet e)
+        private void OnWriteTestInfo(NPOIStream.CT_SheetData.EventWriteSheet e)
         {
             StreamWriter sw = e.stream;
             int xh = 0;
@@ -1425,7 +1426,7 @@ namespace BTSDALib.Export
         /// <summary>
         /// 设置工作簿一张sheet的内容
         /// </summary>
-        private void OnWriteCycleData(NPOI.OpenXmlFormats.Spreadsheet.CT_SheetData.EventWriteSheet e)
+        private void OnWriteCycleData(NPOIStream.CT_SheetData.EventWriteSheet e)
         {
             StreamWriter sw = e.stream;
             int nRowIndex = 0;
@@ -1850,7 +1851,7 @@ namespace BTSDALib.Export
         /// <summary>
         /// 设置工作簿一张sheet的内容
         /// </summary>
-        private void OnWriteStepData(NPOI.OpenXmlFormats.Spreadsheet.CT_SheetData.EventWriteSheet e)
+        private void OnWriteStepData(NPOIStream.CT_SheetData.EventWriteSheet e)
         {
             StreamWriter sw = e.stream;
             int nRowIndex = 0;
@@ -2263,7 +2264,7 @@ namespace BTSDALib.Export
         /// <summary>
         ///  设置工作簿一张sheet的内容
         /// </summary>
-        private void OnWriteRecordData(NPOI.OpenXmlFormats.Spreadsheet.CT_SheetData.EventWriteSheet e)
+        private void OnWriteRecordData(NPOIStream.CT_SheetData.EventWriteSheet e)
         {
             StreamWriter sw = e.stream;
             CT_Cell cellvalue = new CT_Cell();
@@ -2646,7 +2647,7 @@ namespace BTSDALib.Export
             return val;
         }
 
-        private void OnWriteLogData(NPOI.OpenXmlFormats.Spreadsheet.CT_SheetData.EventWriteSheet e)
+        private void OnWriteLogData(NPOIStream.CT_SheetData.EventWriteSheet e)
         {
             StreamWriter sw = e.stream;
             CT_Cell cellvalue = new CT_Cell();
@@ -2777,7 +2778,7 @@ namespace BTSDALib.Export
 
         }
 
-        private void OnWriteStepInfo(NPOI.OpenXmlFormats.Spreadsheet.CT_SheetData.EventWriteSheet e)
+        private void OnWriteStepInfo(NPOIStream.CT_SheetData.EventWriteSheet e)
         {
             StreamWriter sw = e.stream;
             CT_Cell cellvalue = new CT_Cell();

@@ -3,6 +3,7 @@ using Common;
 using Common.Nda;
 using Common.Ndc;
 using static Common.Nda.Curve;
+using static NPOIStream.CT_SheetData;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -283,7 +284,7 @@ namespace BTSDALib.Export
         /// with the title at row 0 and the cycles from row 1 onward, each wrapped by AddRowHead and
         /// AddRowTail.
         /// </summary>
-        void SheetData_OnWriteSheet(object sender, NPOI.OpenXmlFormats.Spreadsheet.CT_SheetData.EventWriteSheet e)
+        void SheetData_OnWriteSheet(object sender, NPOIStream.CT_SheetData.EventWriteSheet e)
         {
             System.IO.StreamWriter sw = e.stream;
             //写标题

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using NPOI.OpenXmlFormats.Spreadsheet;
+using CT_SheetData = NPOIStream.CT_SheetData;
+using static NPOIStream.CT_SheetData;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
 using Common;

@@ -1,6 +1,8 @@
 using Common;
 using Common.Nda.Curve;
 using NPOI.OpenXmlFormats.Spreadsheet;
+using CT_SheetData = NPOIStream.CT_SheetData;
+using static NPOIStream.CT_SheetData;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
 using ReportBase;

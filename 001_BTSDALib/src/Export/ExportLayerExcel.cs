@@ -13,6 +13,8 @@ using BTSGraph.AxisType;
 using System.Collections.Generic;
 using NPOI.XSSF.UserModel;
 using NPOI.OpenXmlFormats.Spreadsheet;
+using CT_SheetData = NPOIStream.CT_SheetData;
+using static NPOIStream.CT_SheetData;
 using NPOI.SS.UserModel;
 
 

@@ -11,6 +11,7 @@ using BTSDALib.Export;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
 using NPOI.OpenXmlFormats.Spreadsheet;
+using static NPOIStream.CT_SheetData;
 using NPOI.OpenXmlFormats.Dml;
 
 namespace BTSDALib.GITT
@@ -82,7 +83,7 @@ namespace BTSDALib.GITT
         /// Runs during serialization inside SaveExcel. Exceptions are logged and swallowed here, so
         /// a failure while writing one sheet does not reach Run's catch and does not set _errCode.
         /// </summary>
-        private void SheetData_OnWriteSheet(object sender, NPOI.OpenXmlFormats.Spreadsheet.CT_SheetData.EventWriteSheet e)
+        private void SheetData_OnWriteSheet(object sender, NPOIStream.CT_SheetData.EventWriteSheet e)
         {
             try
             {
@@ -765,7 +766,7 @@ namespace BTSDALib.GITT
             }
         }
 
-        private void OnWriteD(NPOI.OpenXmlFormats.Spreadsheet.CT_SheetData.EventWriteSheet e)
+        private void OnWriteD(NPOIStream.CT_SheetData.EventWriteSheet e)
         {
             // -1 marks a column that is not exported, and WriteChart skips the chart in that case.
             // The min and max start at opposite extremes so the first value read replaces both.
@@ -955,7 +956,7 @@ namespace BTSDALib.GITT
         /// Draws LgD against total time beside the data. The last three parameters set the Y axis
         /// minimum, the Y axis maximum and the X axis scale.
         /// </summary>
-        private void WriteChart(NPOI.OpenXmlFormats.Spreadsheet.CT_SheetData.EventWriteSheet e, int nTotalTimeCol, int nLgDCol,
+        private void WriteChart(NPOIStream.CT_SheetData.EventWriteSheet e, int nTotalTimeCol, int nLgDCol,
                     double dYAxisValue, double dMinLgD, double dMaxLgD, double dXAxisScale)
         {
             //Add Chart
