@@ -1,0 +1,14 @@
+namespace Common
+{
+    public class EnvironmentParam
+    {
+        public enum Type
+        {
+            AirPress,
+            Bar,
+            Flow,
+            Press,
+            Temp
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Common
+{
+    public class SlopeStep
+    {
+        public enum type
+        {
+            I,
+            V
+        }
+    }
+}

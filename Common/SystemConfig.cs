@@ -1,0 +1,10 @@
+namespace Common
+{
+    public class SystemConfig
+    {
+        public enum StarMode
+        {
+            TESLA
+        }
+    }
+}

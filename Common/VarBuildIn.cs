@@ -1,0 +1,10 @@
+namespace Common
+{
+    public class VarBuildIn
+    {
+        public enum Type
+        {
+            IR
+        }
+    }
+}

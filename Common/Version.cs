@@ -1,0 +1,11 @@
+namespace Common
+{
+    public static class Version
+    {
+        public enum ClientVersion
+        {
+            cv_BTSDA,
+            Device
+        }
+    }
+}
