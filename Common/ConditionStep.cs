@@ -1,5 +1,11 @@
+using System;
+
 namespace Common
 {
+    /// <summary>
+    /// A condition of a step that refers to a file of its own (a curve or an expression), found
+    /// by GUID beside the test. Saved inside the step's Limit in Step.xml.
+    /// </summary>
     public class ConditionStep
     {
         public enum type
@@ -14,5 +20,12 @@ namespace Common
         {
             Global
         }
+
+        public type ConditionType { get; set; }
+
+        /// <summary>Whether the condition holds for the whole test or this step only.</summary>
+        public SetType GlobleType { get; set; }
+
+        public Guid GUID { get; set; }
     }
 }

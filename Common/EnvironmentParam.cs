@@ -10,5 +10,24 @@ namespace Common
             Press,
             Temp
         }
+
+        /// <summary>
+        /// The unit type an environment value of a control step is shown in.
+        /// </summary>
+        public static Unit.type GetUnit(Type t)
+        {
+            switch (t)
+            {
+                case Type.Temp:
+                    return Unit.type.UT_TEMP;
+                case Type.Flow:
+                    return Unit.type.flow;
+                case Type.AirPress:
+                    return Unit.type.UT_AIRPRESSURE;
+                default:
+                    // Bar and Press are both pressures.
+                    return Unit.type.UT_PRESS;
+            }
+        }
     }
 }

@@ -1,6 +1,9 @@
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+
 namespace Common.Nda
 {
-    public class Curve
+    public partial class Curve
     {
         // Built-in values stay below 10000 (0 = none); DBC signals are 100000-199999, SMBus 200000-299999,
         // custom variables 300000-399999, Df parameters 400000-499998 (MenuItem, ChildFrame.4).
@@ -196,6 +199,183 @@ namespace Common.Nda
             GeneralMode,
             ChargeFirst,
             DischargeFirst
+        }
+
+        /// <summary>An axis type as a list or grid cell item; shows its Text.</summary>
+        public class AxisTypeItem
+        {
+            public AxisType T { get; set; } = AxisType.NONE;
+
+            public override string ToString()
+            {
+                return Text(T);
+            }
+        }
+
+        /// <summary>Values offered for cycle rows, in their default column order.</summary>
+        public static readonly List<AxisType> AllCycleAxis = new List<AxisType>
+        {
+            AxisType.CycleID, AxisType.CCap, AxisType.DCap, AxisType.ChgDChgEff, AxisType.CEng,
+            AxisType.DEng, AxisType.EngEff, AxisType.ChgTime, AxisType.DChgTime, AxisType.ChgMidVolt,
+            AxisType.DChgMidVolt, AxisType.ChgEndVolt, AxisType.DChgEndVolt, AxisType.PlatCap,
+            AxisType.PlatTime, AxisType.ChgIR, AxisType.DChgIR, AxisType.MaxTemp, AxisType.MinTemp,
+            AxisType.StartATime, AxisType.EndATime
+        };
+
+        /// <summary>Values offered for step rows, in their default column order.</summary>
+        public static readonly List<AxisType> AllStepAxis = new List<AxisType>
+        {
+            AxisType.StepID, AxisType.StepType, AxisType.StepTime, AxisType.Cap, AxisType.CCap,
+            AxisType.DCap, AxisType.Eng, AxisType.CEng, AxisType.DEng, AxisType.StartVolt,
+            AxisType.EndVolt, AxisType.StartCurr, AxisType.EndCurr, AxisType.MidVolt, AxisType.DCIR,
+            AxisType.StartTemp, AxisType.EndTemp, AxisType.StartATime, AxisType.EndATime
+        };
+
+        /// <summary>Values offered for record rows, in their default column order.</summary>
+        public static readonly List<AxisType> AllDetailAxis = new List<AxisType>
+        {
+            AxisType.SeqID, AxisType.Time, AxisType.TotalTime, AxisType.ATIME, AxisType.Volt,
+            AxisType.Curr, AxisType.Cap, AxisType.CCap, AxisType.DCap, AxisType.Eng, AxisType.CEng,
+            AxisType.DEng, AxisType.Power, AxisType.Temp, AxisType.ContactIR, AxisType.DQDV
+        };
+
+        // Resource names of the values that have a text of their own.
+        private static readonly Dictionary<AxisType, string> _texts = new Dictionary<AxisType, string>
+        {
+            { AxisType.Time, nameof(Resource.Resource.stepTime) }, { AxisType.StepTime, nameof(Resource.Resource.stepTime) },
+            { AxisType.TotalTime, nameof(Resource.Resource.totalTime) }, { AxisType.TestTime, nameof(Resource.Resource.totalTime) },
+            { AxisType.ATIME, nameof(Resource.Resource.absTime) }, { AxisType.ATime, nameof(Resource.Resource.absTime) },
+            { AxisType.AbsTime, nameof(Resource.Resource.absTime) }, { AxisType.T_ATime, nameof(Resource.Resource.absTime) },
+            { AxisType.DateTime, nameof(Resource.Resource.absTime) },
+            { AxisType.StartATime, nameof(Resource.Resource.StartAbsTime) }, { AxisType.EndATime, nameof(Resource.Resource.EndAbsTime) },
+            { AxisType.Volt, nameof(Resource.Resource.volt) }, { AxisType.Voltage, nameof(Resource.Resource.volt) },
+            { AxisType.Curr, nameof(Resource.Resource.curr) }, { AxisType.Current, nameof(Resource.Resource.curr) },
+            { AxisType.Cap, nameof(Resource.Resource.cap) }, { AxisType.Capacity, nameof(Resource.Resource.cap) },
+            { AxisType.CCap, nameof(Resource.Resource.ccap) }, { AxisType.ChgCap, nameof(Resource.Resource.ccap) },
+            { AxisType.DCap, nameof(Resource.Resource.dchgCap) }, { AxisType.DChgCap, nameof(Resource.Resource.dchgCap) },
+            { AxisType.Eng, nameof(Resource.Resource.eng) }, { AxisType.Energy, nameof(Resource.Resource.eng) },
+            { AxisType.CEng, nameof(Resource.Resource.ceng) }, { AxisType.DEng, nameof(Resource.Resource.deng) },
+            { AxisType.Power, nameof(Resource.Resource.pow) }, { AxisType.Pow, nameof(Resource.Resource.pow) },
+            { AxisType.Temp, nameof(Resource.Resource.temp) }, { AxisType.Temperature, nameof(Resource.Resource.temp) },
+            { AxisType.StartTemp, nameof(Resource.Resource.startTemp) }, { AxisType.EndTemp, nameof(Resource.Resource.endTemp) },
+            { AxisType.StartVolt, nameof(Resource.Resource.startVolt) }, { AxisType.EndVolt, nameof(Resource.Resource.endVolt) },
+            { AxisType.StartCurr, nameof(Resource.Resource.startCurr) }, { AxisType.EndCurr, nameof(Resource.Resource.endCurr) },
+            { AxisType.Cycle, nameof(Resource.Resource.Cycle) }, { AxisType.CycleID, nameof(Resource.Resource.cycleID) },
+            { AxisType.StepID, nameof(Resource.Resource.stepID) }, { AxisType.StepIndex, nameof(Resource.Resource.stepIndex) },
+            { AxisType.StepType, nameof(Resource.Resource.stepType) }, { AxisType.SeqID, nameof(Resource.Resource.seqID) },
+            { AxisType.ChgDChgEff, nameof(Resource.Resource.chgDchgEff) }, { AxisType.ChgTime, nameof(Resource.Resource.chgTime) },
+            { AxisType.DChgTime, nameof(Resource.Resource.dchgTime) }, { AxisType.ChgEndVolt, nameof(Resource.Resource.chgEndVoltt) },
+            { AxisType.DChgEndVolt, nameof(Resource.Resource.dchgEndVoltt) }, { AxisType.ChgMidVolt, nameof(Resource.Resource.chgPlatVolt) },
+            { AxisType.DChgMidVolt, nameof(Resource.Resource.dchgPlatVolt) }, { AxisType.ContactIR, nameof(Resource.Resource.ir) },
+                    };
+
+        private static readonly Regex _irName = new Regex("DCIR|ACIR|(?<!D)IR$|^IR|_IR|IR_|RESISTANCE", RegexOptions.Compiled);
+
+        /// <summary>
+        /// The name of a value. Values without a text of their own get their enum name split into
+        /// words ("ChgEndCurr" gives "Chg End Curr").
+        /// </summary>
+        public static string Text(AxisType t)
+        {
+            string name;
+            if (_texts.TryGetValue(t, out name))
+            {
+                return Resource.Resource.ResourceManager.GetString(name, Resource.Resource.Culture);
+            }
+            if (t == AxisType.NONE || t == AxisType.Undefined)
+            {
+                return string.Empty;
+            }
+            return Regex.Replace(t.ToString().Replace('_', ' ').Trim(), "(?<=[a-z0-9])(?=[A-Z])", " ");
+        }
+
+        /// <summary>True for aux columns and the custom (DBC, SMBus, variable, Df) columns.</summary>
+        public static bool IsAuxData(AxisType t)
+        {
+            return (int)t >= (int)AxisType.CustomDefineValueStart || t.ToString().ToUpperInvariant().Contains("AUX");
+        }
+
+        /// <summary>
+        /// The quantity of a value, from its name: absolute time, percent (efficiency, ratio,
+        /// retention), dQ/dV (no unit), resistance, temperature, voltage, specific energy and
+        /// capacity (Rate/Spec), energy, capacitance (super cap), capacity, power, current, time,
+        /// pressure, C rate, in that order. Custom columns have no unit. The rate type does not
+        /// change the quantity (callers ask Step.GetRateUnit for rate units).
+        /// </summary>
+        public static Unit.type UnitType(AxisType t, Step.RateType rateType = Step.RateType.ByWeight)
+        {
+            if ((int)t >= (int)AxisType.CustomDefineValueStart)
+            {
+                return Unit.Null;
+            }
+            string n = t.ToString().ToUpperInvariant();
+            if (n.Contains("ABS") || n.Contains("ATIME") || n.Contains("DATETIME") || n.Contains("DATE_TIME"))
+            {
+                return Unit.type.UT_ABS_TIME;
+            }
+            if (n.Contains("EFF") || n.Contains("PERCENT") || n.Contains("RATIO") || n.Contains("RAIO")
+                || n.Contains("RETENTION") || n == "SOC" || n == "SOH" || n == "DOD" || n.Contains("FAD"))
+            {
+                return Unit.type.UT_PERCENT;
+            }
+            if (n.Contains("DQ") || n.Contains("DVDQ"))
+            {
+                return Unit.Null;
+            }
+            if (_irName.IsMatch(n))
+            {
+                return Unit.type.UT_DC_IR;
+            }
+            if (n.Contains("TEMP") || n.Contains("TEPR") || n.Contains("THERMAL") || n == "TMAX")
+            {
+                return Unit.type.UT_TEMP;
+            }
+            if (n.Contains("VOLT") || n.Contains("VTG") || n == "V" || n == "VMAX" || n == "VMIN"
+                || n == "VAVG" || n.EndsWith("POINTV") || n == "PLATENDV")
+            {
+                return Unit.type.UT_VOL;
+            }
+            if (n.Contains("SPECENERGY") || n.Contains("RATEENG") || n.Contains("RATECENG") || n.Contains("RATEDENG"))
+            {
+                return Unit.type.UT_ENG_RATE;
+            }
+            if (n.Contains("SPECCAP") || n.Contains("RATECAP") || n.Contains("RATECCAP") || n.Contains("RATEDCAP") || n == "CAPDEN")
+            {
+                return Unit.type.UT_CAP_RATE;
+            }
+            if (n.Contains("ENG") || n.Contains("ENERGY") || n.Contains("WH"))
+            {
+                return Unit.type.UT_ENG;
+            }
+            if (n.Contains("SUPPERCAP") || n.Contains("SUPERCAP") || n.Contains("SUPER_CAP") || n.Contains("CAPACITANCE"))
+            {
+                return Unit.type.UT_FC;
+            }
+            if (n.Contains("CAP") || n.Contains("AH"))
+            {
+                return Unit.type.UT_CAP;
+            }
+            if (n.Contains("POW"))
+            {
+                return Unit.type.UT_POW;
+            }
+            if (n.Contains("CURR") || n == "A" || n == "AMAX" || n == "AMIN" || n == "AAVG")
+            {
+                return Unit.type.UT_CURR;
+            }
+            if (n.Contains("TIME") || n == "SEC" || n == "T_SECOND")
+            {
+                return Unit.type.UT_TIME;
+            }
+            if (n.Contains("PRESS"))
+            {
+                return Unit.type.UT_PRESS;
+            }
+            if (n == "CRATE" || n == "DRATE" || n == "CHGRATE" || n == "DCHGRATE" || n == "RATE")
+            {
+                return Unit.type.UT_RATE;
+            }
+            return Unit.Null;
         }
     }
 }

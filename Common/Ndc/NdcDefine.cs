@@ -30,5 +30,18 @@ namespace Common.Ndc
             VerM2,
             Version_320
         }
+
+        /// <summary>9-series files (NDC_V9, and Version_320 written by the 9-series download).</summary>
+        public static bool Is9s(NdcVer ver)
+        {
+            return ver == NdcVer.NDC_V9 || ver == NdcVer.Version_320;
+        }
+
+        /// <summary>Plus files (VerHP2, VerM2): aux channels in &lt;base&gt;_AUX_*.ndc files, logs
+        /// with the Plus values.</summary>
+        public static bool IsPlus(NdcVer ver)
+        {
+            return ver == NdcVer.VerHP2 || ver == NdcVer.VerM2;
+        }
     }
 }

@@ -2,6 +2,33 @@ namespace Network
 {
     public class NetEvent
     {
+        /// <summary>
+        /// The client that received the message.
+        /// </summary>
+        public object Client { get; set; }
+
+        public string SvrIP { get; set; }
+
+        public byte DevType { get; set; }
+
+        public int DevID { get; set; }
+
+        public type MsgType { get; set; }
+
+        /// <summary>
+        /// The index of the command this message answers; 0 for messages that answer none.
+        /// </summary>
+        public uint GlobalCmdIndex { get; set; }
+
+        /// <summary>
+        /// The message's contents, which its type decides.
+        /// </summary>
+        public object Msg1 { get; set; }
+
+        public object Msg2 { get; set; }
+
+        public object Msg3 { get; set; }
+
         public enum type
         {
             ATask_HisContinueFailed,

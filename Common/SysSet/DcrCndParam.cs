@@ -1,5 +1,9 @@
 namespace Common.SysSet
 {
+    /// <summary>
+    /// Which record of a step a DCIR voltage is read from: T says how N is meant (a record
+    /// number, a time, a current...).
+    /// </summary>
     public class DcrCndParam
     {
         public enum type
@@ -9,5 +13,15 @@ namespace Common.SysSet
             SEQ_RECORD, SET_CURR_X_PRECENT, t_No, t_PulseWidth, t_Time, t_Vaule, Time, time,
             TIMER_RECORD, V1, 数据序号, 最后, 步次时间, 结束, 通道电流
         }
+
+        /// <summary>
+        /// Defaults to the second DCIR point, 5 s into the pulse (GFReportConfig uses the same
+        /// when its second point is missing).
+        /// </summary>
+        [IniConventionalAttributes]
+        public type T { get; set; } = type.point5_5s;
+
+        [IniConventionalAttributes]
+        public uint N { get; set; }
     }
 }
