@@ -2,6 +2,10 @@ using System.Windows.Forms;
 using CommonCtrl;
 using Xunit;
 
+// The settings classes keep the last loaded file in static state and the windows share one
+// display, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace BTSDA.Tests
 {
     public class FormExTests
