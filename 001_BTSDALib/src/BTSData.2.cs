@@ -8,17 +8,13 @@ using Common;
 using Common.Nda;
 using Common.Ndc;
 using Common.Ndf;
-using Ndf = Common.Ndf.Enums;
 using System.Data;
-using Common.Nda.Curve;
+using static Common.Nda.Curve;
 using System.Data.OleDb;
 using System.Threading;
-using Common.Ndc.Enums;
-using Common.Ndf.Enums;
 using Network;
 using BTS9;
 using ICSharpCode.SharpZipLib.Checksum;
-using Common.IO;
 using Proto;
 using DBC.Net;
 
@@ -215,7 +211,7 @@ namespace BTSDALib
         //获取批号,NDC费时，也要做成属性,NDA 2008开始才有
         public string GetSn()
         {
-            if (_openFileType == OpenFileType.mySql)
+            if (_openFileType == OpenFileType.mysql)
             {
                 if (_chl != null)
                 {
@@ -275,7 +271,7 @@ namespace BTSDALib
         //获取条码
         public string GetBarcode()
         {
-            if (_openFileType == OpenFileType.mySql)
+            if (_openFileType == OpenFileType.mysql)
             {
                 if (_chl != null)
                 {
@@ -355,7 +351,7 @@ namespace BTSDALib
         /// <returns></returns>
         public string GetFormantionName()
         {
-            if (_openFileType == OpenFileType.mySql)
+            if (_openFileType == OpenFileType.mysql)
             {
                 if (_chl != null)
                 {
@@ -401,7 +397,7 @@ namespace BTSDALib
         /// <returns></returns>
         public string GetStartTime()
         {
-            if (_openFileType == OpenFileType.mySql)
+            if (_openFileType == OpenFileType.mysql)
             {
                 if (_chl != null)
                 {
@@ -466,7 +462,7 @@ namespace BTSDALib
         public string GetEndTime()
         {
             string sEndTime = string.Empty;
-            if (_openFileType == OpenFileType.mySql)
+            if (_openFileType == OpenFileType.mysql)
             {
                 if (_chl != null)
                 {
@@ -544,7 +540,7 @@ namespace BTSDALib
         {
             // Database records have no file path. The file types return the path they were opened
             // from.
-            if (_openFileType == OpenFileType.mySql)
+            if (_openFileType == OpenFileType.mysql)
             {
                 return string.Empty;
             }
@@ -566,7 +562,7 @@ namespace BTSDALib
         //附加信息名称
         public string FileName()
         {
-            if (_openFileType == OpenFileType.mySql && _chl != null)
+            if (_openFileType == OpenFileType.mysql && _chl != null)
             {
                 uint nTestID = _chl.TestID;
                 // A TestID of 0 is replaced by the channel's current test ID from the database.
@@ -601,7 +597,7 @@ namespace BTSDALib
 
         public string GetStepFileName()
         {
-            if (_openFileType == OpenFileType.mySql)
+            if (_openFileType == OpenFileType.mysql)
             {
                 if (_chl != null)
                 {

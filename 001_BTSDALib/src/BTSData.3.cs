@@ -1,15 +1,13 @@
 using Common;
 using Common.Nda;
-using Common.Nda.Curve;
-using Common.Nda.NdaDefine;
+using static Common.Nda.Curve;
+using static Common.Nda.NdaDefine;
 using Common.Ndc;
 using Common.Ndf;
-using Common.RESOURCE_COMMON.Resource;
 using Common.Resource;
 using CommonCtrl;
 using ICSharpCode.SharpZipLib.Zip;
 using DBC.Net;
-using Steps;
 using Network;
 using System;
 using System.Collections.Generic;
@@ -112,7 +110,7 @@ namespace BTSDALib
                     return _ndaxConfig;
                 }
 
-                if (_openFileType == OpenFileType.unknown)
+                if (_openFileType == OpenFileType.none)
                 {
                     return _ndaxConfig;
                 }
@@ -168,7 +166,7 @@ namespace BTSDALib
             // The in-memory config is replaced even when the file type means nothing is written to
             // disk.
             _ndaxConfig = config;
-            if (_openFileType == OpenFileType.unknown)
+            if (_openFileType == OpenFileType.none)
             {
                 return;
             }

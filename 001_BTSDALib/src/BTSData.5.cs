@@ -8,19 +8,16 @@ using Common;
 using Common.Nda;
 using Common.Ndc;
 using Common.Ndf;
-using Common.DBLog;
-using Common.Network;
 using CommonCtrl;
-using Common.Nda.Curve;
-using Common.SystemDA;
+using static Common.Nda.Curve;
+using static Common.SystemDA;
 using System.Drawing;
 using BTSDALib.Export;
 using ICSharpCode.SharpZipLib.Zip;
 using ZipEntry = ICSharpCode.SharpZipLib.Zip.ZipEntry;
 using ZipInputStream = ICSharpCode.SharpZipLib.Zip.ZipInputStream;
 using System.Linq;
-using Common.Step;
-using BTSZipSharp;
+using static Common.Step;
 using System.Linq.Expressions;
 
 namespace BTSDALib

@@ -9,7 +9,7 @@ using List_CycleParam = System.Collections.Generic.List<Common.Nda.Curve.CyclePa
 using List_StepParam = System.Collections.Generic.List<Common.Nda.Curve.StepParam>;
 using Common;
 using Common.Nda;
-using Common.Nda.Curve;
+using static Common.Nda.Curve;
 using Common.Ndc;
 using System.Windows.Forms;
 using BTSDALib.GITT;

@@ -6,7 +6,7 @@ using Common;
 using System.Linq;
 using Common.Nda;
 using Common.Ndc;
-using Common.Nda.Curve;
+using static Common.Nda.Curve;
 using Common.Resource;
 using CommonCtrl;
 using static Common.BTS;
@@ -1107,17 +1107,6 @@ namespace BTSDALib
         #endregion
 
         #region 枚举类
-        /// <summary>
-        /// 打开文件类型
-        /// </summary>
-        public enum OpenFileType
-        {
-            chl,
-            ndax,
-            nda,
-            ndc,
-            ndf
-        }
 
 
 

@@ -2,24 +2,18 @@ namespace BTSDALib
 {
     using BTS9;
     using Common;
-    using Common.Ndc.NdcCompress;
     using Common.Nda;
-    using Common.Nda.Curve;
-    using Common.Nda.NdaDefine;
-    using Common.Nda.NdaFile;
+    using static Common.Nda.Curve;
+    using static Common.Nda.NdaDefine;
+    using static Common.Nda.NdaFile;
     using Common.Nda.NdaStep;
     using Common.Ndc;
-    using Common.Ndc.NdcDefine;
+    using static Common.Ndc.NdcDefine;
     using Common.Ndf;
-    using Common.NdfDefine;
     using Common.Resource;
-    using Common.SystemDA;
-    using Common.TDMS;
-    using Common.TDMS.Block;
-    using Common.Unit;
-    using Common.XML;
+    using static Common.SystemDA;
+    using static Common.Unit;
     using DBC;
-    using Log;
     using NPOI.SS.UserModel;
     using Proto;
     using System;
@@ -1066,19 +1060,5 @@ namespace BTSDALib
             ndax
         }
 
-        /// <summary>
-        /// Stages of a save-as run, in roughly the order they are reached. Finished and Canceled
-        /// are the two end states.
-        /// </summary>
-        public enum SaveAsStatus
-        {
-            normal,
-            waiting,
-            GeneratorDataFile,
-            Compressing,
-            GeneratExcel,
-            Finished,
-            Canceled
-        }
     }
 }

@@ -3,21 +3,13 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 
-using CommonGlobal;
-using Log;
-using CommonDB;
 using CommonCtrl;
-using DataBase;
-using CommonCtrlEx;
 using ICSharpCode.SharpZipLib.Zip;
 using event_handle = System.EventHandler;
 using System.Text;
-using DataBase.ChannelInfo;
 using DevComponents.DotNetBar;
-using NetworkBase;
 using System.Security.Cryptography;
 using Common;
-using BTSZipSharp;
 
 namespace BTSDALib
 {

@@ -8,17 +8,10 @@ using System.IO;
 using Common;
 using Common.Nda;
 using CommonCtrl;
-using CommonCtrlEx;
 using BTSGraph;
 using Curve;
-using Step;
-using Proto.Mobile.DataAnalysis;
-using Step.Aux;
-using Proto.Mobile;
 using ICSharpCode.SharpZipLib.Zip;
-using BTSGraph.LineEx;
 using System.Dynamic;
-using NetworkBase;
 using Newtonsoft.Json;
 using DevComponents.DotNetBar;
 

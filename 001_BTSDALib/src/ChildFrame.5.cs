@@ -7,12 +7,11 @@ using System.Windows.Forms;
 using Common;
 using BTSDALib.config;
 using Common.Ndc;
-using Common.Unit;
-using Common.Nda.Curve;
+using static Common.Unit;
+using static Common.Nda.Curve;
 using Common.Resource;
 
 using System.IO;
-using CommonCtrlEx;
 using Proto;
 
 namespace BTSDALib

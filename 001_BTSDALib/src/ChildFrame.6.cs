@@ -7,17 +7,15 @@ using System.Windows.Forms;
 using Common;
 using Common.Resource;
 using CommonCtrl;
-using CommonMySql;
 using Network;
 using Common.Nda;
-using Common.Nda.Curve;
-using Common.Nda.NdaFile;
+using static Common.Nda.Curve;
+using static Common.Nda.NdaFile;
 using Common.Nda.NdaStep;
 using Common.Ndf;
-using DBC.NetCode;
 using BTSDALib.DCIR;
 using BTSDALib.GITT;
-using Common.Nda.NdaDefine;
+using static Common.Nda.NdaDefine;
 using BTS9;
 
 namespace BTSDALib

@@ -346,7 +346,7 @@ namespace BTSDALib
                 {
                     CurveDisplay displayItem = new CurveDisplay(item, _sysConfig.SysUnit, Common.Step.RateType.I_Both);
                     _listCurveDisplay.Add(displayItem);
-                    displayItem.Curve.CurverPointToRelevancyEvent += new Curve.MultiYDemo.CurverPointToRelevancyHnadle(CurverPointToListView);
+                    displayItem.Curve.CurverPointToRelevancyEvent += new global::Curve.MultiYDemo.CurverPointToRelevancyHnadle(CurverPointToListView);
                     displayItem.Curve.ZoomEvent += Curve_ZoomEvent;
                     displayItem.Curve.OnCopyData += Curve_OnCopyData;
                 }
@@ -677,7 +677,7 @@ namespace BTSDALib
                         {
                             CurveDisplay displayItem = new CurveDisplay(item, _sysConfig.SysUnit, Common.Step.RateType.I_Both);
                             listTmp.Add(displayItem);
-                            displayItem.Curve.CurverPointToRelevancyEvent += new Curve.MultiYDemo.CurverPointToRelevancyHnadle(CurverPointToListView);
+                            displayItem.Curve.CurverPointToRelevancyEvent += new global::Curve.MultiYDemo.CurverPointToRelevancyHnadle(CurverPointToListView);
                             displayItem.Curve.ZoomEvent += Curve_ZoomEvent;
                             displayItem.Curve.OnCopyData += Curve_OnCopyData;
                         }

@@ -4,22 +4,16 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using System.Drawing.Imaging;
-using Common.MySql;
-using Common.Task;
+using static Common.MySql;
 using DevComponents.DotNetBar.SuperGrid;
 using DevComponents.DotNetBar;
 using CommonCtrl;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using Common.Nda;
-using Common.CurveMath;
 using Common.Resource;
 using Common;
-using Common.DBC;
 using System.Drawing;
 
-using NdaProto = Common.Proto.Nda;
-using Common.Proto;
-using Common.Proto.Nda;
 
 namespace BTSDALib
 {

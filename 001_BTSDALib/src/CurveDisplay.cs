@@ -7,20 +7,15 @@ using System.Drawing;
 
 using DevComponents.DotNetBar;
 
-using Step;
 using Curve;
 using BTSGraph;
 
 using Common;
-using Common.Step;
-using Common.STEPFX;
+using static Common.Step;
 using static Common.Nda.Curve;
-using Common.SqlControl;
 using Common.Resource;
 
 using BTSDALib;
-using Common.Custom;
-using Curve.Property;
 
 namespace BTSDALib
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Common;
-using Common.Nda.Curve;
+using static Common.Nda.Curve;
 
 namespace BTSDALib {
     /// <summary>

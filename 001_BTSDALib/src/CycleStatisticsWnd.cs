@@ -1,12 +1,10 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using CommonCtrlEx;
-using CommonMySql;
 using Common;
 using Common.Resource;
 using CommonCtrl;
-using Common.Nda.Curve;
+using static Common.Nda.Curve;
 
 
 namespace BTSDALib

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Linq;
 using Common;
 using Common.SysSet;
-using Common.Nda.Curve;
+using static Common.Nda.Curve;
 using Common.Nda;
 using UnitIndex = Common.Unit.UnitIndex;
 

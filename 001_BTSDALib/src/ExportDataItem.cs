@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using Common;
-using Common.Nda.Curve;
+using static Common.Nda.Curve;
 using Common.Ndc;
-using Common.DataFlag;
+using static Common.DataFlag;
 
 namespace BTSDALib
 {

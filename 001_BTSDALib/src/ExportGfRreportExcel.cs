@@ -2,7 +2,7 @@ using BTSDALib.Export;
 using Common;
 using Common.Nda;
 using Common.Ndc;
-using Common.Nda.Curve;
+using static Common.Nda.Curve;
 using Curve;
 using NPOI.OpenXmlFormats.Spreadsheet;
 using CT_SheetData = NPOIStream.CT_SheetData;
@@ -3487,8 +3487,8 @@ namespace BTSDALib
                 // UpdateSingleLine.
                 _listCycle = ndc.CycleStatisticsEx(cnd);
 
-                Curve.CurverItem curverItem;
-                Curve.MultiYDemo curve;
+                global::Curve.CurverItem curverItem;
+                global::Curve.MultiYDemo curve;
                 InitCurve(item, nWidth, nHeight, rateType, out curverItem, out curve);
                 CurveDisplay curveDisplay = new CurveDisplay(item, curve, curverItem);
                 double dAuxDataScale = 1;
@@ -3545,8 +3545,8 @@ namespace BTSDALib
                     cnd.IsCumnlate = 1;
                 }
 
-                Curve.CurverItem curverItem;
-                Curve.MultiYDemo curve;
+                global::Curve.CurverItem curverItem;
+                global::Curve.MultiYDemo curve;
                 InitCurve(item, nWidth, nHeight, RateType.ByWeight, out curverItem, out curve);
                 CurveDisplay curveDisplay = new CurveDisplay(item, curve, curverItem);
 
@@ -3582,10 +3582,10 @@ namespace BTSDALib
             _btsExcel.InsertBmp(workbook, sheet, bitmaps, nGraphHeight, nGraphWidth, 1, 0);
         }
 
-        protected void InitCurve(Common.CurveParam item, int nWidth, int nHeight, Common.Step.RateType rateType,out Curve.CurverItem curverItem,out Curve.MultiYDemo curve)
+        protected void InitCurve(Common.CurveParam item, int nWidth, int nHeight, Common.Step.RateType rateType,out global::Curve.CurverItem curverItem,out global::Curve.MultiYDemo curve)
         {
-            curverItem = new Curve.CurverItem(item, _sysUnit, rateType);
-            curve = new Curve.MultiYDemo(curverItem, "", false);
+            curverItem = new global::Curve.CurverItem(item, _sysUnit, rateType);
+            curve = new global::Curve.MultiYDemo(curverItem, "", false);
 
             curve.BTSGraphControl.Dock = DockStyle.Fill;
             curve.BTSGraphControl.Width = nWidth;
@@ -3595,8 +3595,8 @@ namespace BTSDALib
             curve.IsShowLabelTitle = false;
             curve.IsCheckModule = false;
             curve.IsShowLabelTitle = false;
-            curve.ClickMode = Curve.MultiYDemo.enumClickMode.Off;
-            curve.TipMode = Curve.MultiYDemo.enumTipMode.Off;
+            curve.ClickMode = global::Curve.MultiYDemo.enumClickMode.Off;
+            curve.TipMode = global::Curve.MultiYDemo.enumTipMode.Off;
             curve.BTSGraphControl.BackColor = System.Drawing.Color.White;
         }
 

@@ -1,4 +1,4 @@
-using BTSDALib.Export.ReportBase;
+using static BTSDALib.Export.ReportBase;
 
 namespace BTSDALib
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Common;
 using Common.Ndc;
-using Common.Nda.Curve;
+using static Common.Nda.Curve;
 using Network;
 using Common.Resource;
 

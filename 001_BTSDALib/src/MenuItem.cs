@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Common;
-using Common.Nda.Curve;
+using static Common.Nda.Curve;
 
 namespace BTSDALib
 {

@@ -8,10 +8,9 @@ using Common;
 using Common.Resource;
 using Common.Ndc;
 using Common.Ndf;
-using Common.Ndb;
-using Common.Nda.Curve;
-using Common.DevLogItem;
-using Common.SystemSet;
+using static Common.Nda.Curve;
+using static Common.DevLogItem;
+using static Common.SystemSet;
 
 using System;
 using System.Linq;

@@ -7,9 +7,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Common;
 using Common.SysSet;
-using Common.SystemDA;
-using Common.SystemGlobal;
-using Common.DialogUi;
+using static Common.SystemDA;
 using System.Drawing;
 using Newtonsoft.Json;
 

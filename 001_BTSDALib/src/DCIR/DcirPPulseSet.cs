@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using CommonCtrl;
-using CommonCtrlEx;
 using Common.SysSet;
 using Common.Resource;
 using Common;

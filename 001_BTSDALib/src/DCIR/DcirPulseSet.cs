@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Common;
 using Common.SysSet;
-using Common.SystemDA;
+using static Common.SystemDA;
 using Resource = Common.Resource;
 
 namespace BTSDALib.DCIR

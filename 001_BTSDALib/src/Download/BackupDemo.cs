@@ -5,7 +5,6 @@ using System.Threading;
 using Common;
 using System.IO;
 using System.Windows.Forms;
-using BTSDALib.BTSDataLib;
 
 namespace BTSDALib.Download
 {

@@ -1,5 +1,4 @@
 using BTSGraph;
-using BTSZipSharp;
 using System;
 using System.IO;
 using System.Linq;

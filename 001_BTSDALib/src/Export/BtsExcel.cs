@@ -1,6 +1,6 @@
 using Common;
 using Common.Resource;
-using Common.Unit;
+using static Common.Unit;
 using NPOI.OpenXmlFormats.Dml.Chart;
 using NPOI.OpenXmlFormats.Spreadsheet;
 using static NPOIStream.CT_SheetData;
@@ -219,7 +219,7 @@ namespace BTSDALib.Export
         /// </summary>
         private CT_Cell _ctCell = new CT_Cell();
 
-        public XSSFWorkbook CreateWorkBook(string strCreatorProperty, string strDescriptionProperty, HorizontalAlignment style = HorizontalAlignment.RIGHT)
+        public XSSFWorkbook CreateWorkBook(string strCreatorProperty, string strDescriptionProperty, HorizontalAlignment style = HorizontalAlignment.Right)
         {
             XSSFWorkbook workbook = new XSSFWorkbook();
             var et = workbook.GetProperties().ExtendedProperties.GetUnderlyingProperties();
@@ -233,78 +233,78 @@ namespace BTSDALib.Export
             // Styles 0 to 9 show 0 to 9 decimals and use the caller's alignment. The three string
             // styles below always use their own fixed alignment.
             XSSFCellStyle xssfTextCellStyle = stylesTable.CreateCellStyle();
-            xssfTextCellStyle.VerticalAlignment = VerticalAlignment.CENTER;
+            xssfTextCellStyle.VerticalAlignment = VerticalAlignment.Center;
             xssfTextCellStyle.Alignment = style;
             xssfTextCellStyle.DataFormat = (short)stylesTable.PutNumberFormat("0");
             _style0 = (UInt32)stylesTable.PutStyle(xssfTextCellStyle);
 
             xssfTextCellStyle = stylesTable.CreateCellStyle();
-            xssfTextCellStyle.VerticalAlignment = VerticalAlignment.CENTER;
+            xssfTextCellStyle.VerticalAlignment = VerticalAlignment.Center;
             xssfTextCellStyle.Alignment = style;
             xssfTextCellStyle.DataFormat = (short)stylesTable.PutNumberFormat("0.0");
             _style1 = (UInt32)stylesTable.PutStyle(xssfTextCellStyle);
 
             xssfTextCellStyle = stylesTable.CreateCellStyle();
-            xssfTextCellStyle.VerticalAlignment = VerticalAlignment.CENTER;
+            xssfTextCellStyle.VerticalAlignment = VerticalAlignment.Center;
             xssfTextCellStyle.Alignment = style;
             xssfTextCellStyle.DataFormat = (short)stylesTable.PutNumberFormat("0.00");
             _style2 = (UInt32)stylesTable.PutStyle(xssfTextCellStyle);
 
             xssfTextCellStyle = stylesTable.CreateCellStyle();
-            xssfTextCellStyle.VerticalAlignment = VerticalAlignment.CENTER;
+            xssfTextCellStyle.VerticalAlignment = VerticalAlignment.Center;
             xssfTextCellStyle.Alignment = style;
             xssfTextCellStyle.DataFormat = (short)stylesTable.PutNumberFormat("0.000");
             _style3 = (UInt32)stylesTable.PutStyle(xssfTextCellStyle);
 
             xssfTextCellStyle = stylesTable.CreateCellStyle();
-            xssfTextCellStyle.VerticalAlignment = VerticalAlignment.CENTER;
+            xssfTextCellStyle.VerticalAlignment = VerticalAlignment.Center;
             xssfTextCellStyle.Alignment = style;
             xssfTextCellStyle.DataFormat = (short)stylesTable.PutNumberFormat("0.0000");
             _style4 = (UInt32)stylesTable.PutStyle(xssfTextCellStyle);
 
             xssfTextCellStyle = stylesTable.CreateCellStyle();
-            xssfTextCellStyle.VerticalAlignment = VerticalAlignment.CENTER;
+            xssfTextCellStyle.VerticalAlignment = VerticalAlignment.Center;
             xssfTextCellStyle.Alignment = style;
             xssfTextCellStyle.DataFormat = (short)stylesTable.PutNumberFormat("0.00000");
             _style5 = (UInt32)stylesTable.PutStyle(xssfTextCellStyle);
 
             xssfTextCellStyle = stylesTable.CreateCellStyle();
-            xssfTextCellStyle.VerticalAlignment = VerticalAlignment.CENTER;
+            xssfTextCellStyle.VerticalAlignment = VerticalAlignment.Center;
             xssfTextCellStyle.Alignment = style;
             xssfTextCellStyle.DataFormat = (short)stylesTable.PutNumberFormat("0.000000");
             _style6 = (UInt32)stylesTable.PutStyle(xssfTextCellStyle);
 
             xssfTextCellStyle = stylesTable.CreateCellStyle();
-            xssfTextCellStyle.VerticalAlignment = VerticalAlignment.CENTER;
+            xssfTextCellStyle.VerticalAlignment = VerticalAlignment.Center;
             xssfTextCellStyle.Alignment = style;
             xssfTextCellStyle.DataFormat = (short)stylesTable.PutNumberFormat("0.0000000");
             _style7 = (UInt32)stylesTable.PutStyle(xssfTextCellStyle);
 
             xssfTextCellStyle = stylesTable.CreateCellStyle();
-            xssfTextCellStyle.VerticalAlignment = VerticalAlignment.CENTER;
+            xssfTextCellStyle.VerticalAlignment = VerticalAlignment.Center;
             xssfTextCellStyle.Alignment = style;
             xssfTextCellStyle.DataFormat = (short)stylesTable.PutNumberFormat("0.00000000");
             _style8 = (UInt32)stylesTable.PutStyle(xssfTextCellStyle);
 
             xssfTextCellStyle = stylesTable.CreateCellStyle();
-            xssfTextCellStyle.VerticalAlignment = VerticalAlignment.CENTER;
+            xssfTextCellStyle.VerticalAlignment = VerticalAlignment.Center;
             xssfTextCellStyle.Alignment = style;
             xssfTextCellStyle.DataFormat = (short)stylesTable.PutNumberFormat("0.000000000");
             _style9 = (UInt32)stylesTable.PutStyle(xssfTextCellStyle);
 
             xssfTextCellStyle = stylesTable.CreateCellStyle();
-            xssfTextCellStyle.Alignment = HorizontalAlignment.RIGHT;
-            xssfTextCellStyle.VerticalAlignment = VerticalAlignment.CENTER;
+            xssfTextCellStyle.Alignment = HorizontalAlignment.Right;
+            xssfTextCellStyle.VerticalAlignment = VerticalAlignment.Center;
             _styleStrRight = (UInt32)stylesTable.PutStyle(xssfTextCellStyle);
 
             xssfTextCellStyle = stylesTable.CreateCellStyle();
-            xssfTextCellStyle.Alignment = HorizontalAlignment.LEFT;
-            xssfTextCellStyle.VerticalAlignment = VerticalAlignment.CENTER;
+            xssfTextCellStyle.Alignment = HorizontalAlignment.Left;
+            xssfTextCellStyle.VerticalAlignment = VerticalAlignment.Center;
             _styleStrLeft = (UInt32)stylesTable.PutStyle(xssfTextCellStyle);
 
             xssfTextCellStyle = stylesTable.CreateCellStyle();
-            xssfTextCellStyle.Alignment = HorizontalAlignment.CENTER;
-            xssfTextCellStyle.VerticalAlignment = VerticalAlignment.CENTER;
+            xssfTextCellStyle.Alignment = HorizontalAlignment.Center;
+            xssfTextCellStyle.VerticalAlignment = VerticalAlignment.Center;
             _styleStrMiddle = (UInt32)stylesTable.PutStyle(xssfTextCellStyle);
 
             // Clears the scratch cell so that the next CreateSheet makes a fresh one inside this
@@ -319,27 +319,27 @@ namespace BTSDALib.Export
         /// <param name="color"></param>
         /// <param name="workbook"></param>
         /// <returns></returns>
-        public UInt32 AddScientificCountingFormatStyle(Color color, XSSFWorkbook workbook, HorizontalAlignment alignment = HorizontalAlignment.LEFT, IFont font = null, bool bBorder = false)
+        public UInt32 AddScientificCountingFormatStyle(Color color, XSSFWorkbook workbook, HorizontalAlignment alignment = HorizontalAlignment.Left, IFont font = null, bool bBorder = false)
         {
             var stylesTable = workbook.GetStylesSource();
             XSSFCellStyle xssfCellStyle = stylesTable.CreateCellStyle();
             xssfCellStyle.DataFormat = (short)stylesTable.PutNumberFormat("0.00E+0");
             xssfCellStyle.Alignment = alignment;
-            xssfCellStyle.VerticalAlignment = VerticalAlignment.CENTER;
+            xssfCellStyle.VerticalAlignment = VerticalAlignment.Center;
             if (color != Color.Empty)
             {
                 xssfCellStyle.FillPattern = FillPattern.SolidForeground;
                 xssfCellStyle.SetFillForegroundColor(new XSSFColor(color));
-                xssfCellStyle.BorderBottom = BorderStyle.THIN;
-                xssfCellStyle.BorderLeft = BorderStyle.THIN;
-                xssfCellStyle.BorderRight = BorderStyle.THIN;
-                xssfCellStyle.BorderTop = BorderStyle.THIN;
+                xssfCellStyle.BorderBottom = BorderStyle.Thin;
+                xssfCellStyle.BorderLeft = BorderStyle.Thin;
+                xssfCellStyle.BorderRight = BorderStyle.Thin;
+                xssfCellStyle.BorderTop = BorderStyle.Thin;
                 if (!bBorder)
                 {
-                    xssfCellStyle.BottomBorderColor = (short)IndexedColors.GREY_25_PERCENT.Index;
-                    xssfCellStyle.LeftBorderColor = (short)IndexedColors.GREY_25_PERCENT.Index;
-                    xssfCellStyle.RightBorderColor = (short)IndexedColors.GREY_25_PERCENT.Index;
-                    xssfCellStyle.TopBorderColor = (short)IndexedColors.GREY_25_PERCENT.Index;
+                    xssfCellStyle.BottomBorderColor = (short)IndexedColors.Grey25Percent.Index;
+                    xssfCellStyle.LeftBorderColor = (short)IndexedColors.Grey25Percent.Index;
+                    xssfCellStyle.RightBorderColor = (short)IndexedColors.Grey25Percent.Index;
+                    xssfCellStyle.TopBorderColor = (short)IndexedColors.Grey25Percent.Index;
                 }
             }
             if (font != null)
@@ -348,7 +348,7 @@ namespace BTSDALib.Export
             }
             return (UInt32)stylesTable.PutStyle(xssfCellStyle);
         }
-        public UInt32 AddNumberFormatPercentageStyle(uint nFormat, Color color, XSSFWorkbook workbook, HorizontalAlignment alignment = HorizontalAlignment.LEFT, IFont font = null, bool bBorder = false)
+        public UInt32 AddNumberFormatPercentageStyle(uint nFormat, Color color, XSSFWorkbook workbook, HorizontalAlignment alignment = HorizontalAlignment.Left, IFont font = null, bool bBorder = false)
         {
             var stylesTable = workbook.GetStylesSource();
             XSSFCellStyle xssfCellStyle = stylesTable.CreateCellStyle();
@@ -367,21 +367,21 @@ namespace BTSDALib.Export
                 default: xssfCellStyle.DataFormat = (short)stylesTable.PutNumberFormat("0.0000000000%"); break;
             }
             xssfCellStyle.Alignment = alignment;
-            xssfCellStyle.VerticalAlignment = VerticalAlignment.CENTER;
+            xssfCellStyle.VerticalAlignment = VerticalAlignment.Center;
             if (color != Color.Empty)
             {
                 xssfCellStyle.FillPattern = FillPattern.SolidForeground;
                 xssfCellStyle.SetFillForegroundColor(new XSSFColor(color));
-                xssfCellStyle.BorderBottom = BorderStyle.THIN;
-                xssfCellStyle.BorderLeft = BorderStyle.THIN;
-                xssfCellStyle.BorderRight = BorderStyle.THIN;
-                xssfCellStyle.BorderTop = BorderStyle.THIN;
+                xssfCellStyle.BorderBottom = BorderStyle.Thin;
+                xssfCellStyle.BorderLeft = BorderStyle.Thin;
+                xssfCellStyle.BorderRight = BorderStyle.Thin;
+                xssfCellStyle.BorderTop = BorderStyle.Thin;
                 if (!bBorder)
                 {
-                    xssfCellStyle.BottomBorderColor = (short)IndexedColors.GREY_25_PERCENT.Index;
-                    xssfCellStyle.LeftBorderColor = (short)IndexedColors.GREY_25_PERCENT.Index;
-                    xssfCellStyle.RightBorderColor = (short)IndexedColors.GREY_25_PERCENT.Index;
-                    xssfCellStyle.TopBorderColor = (short)IndexedColors.GREY_25_PERCENT.Index;
+                    xssfCellStyle.BottomBorderColor = (short)IndexedColors.Grey25Percent.Index;
+                    xssfCellStyle.LeftBorderColor = (short)IndexedColors.Grey25Percent.Index;
+                    xssfCellStyle.RightBorderColor = (short)IndexedColors.Grey25Percent.Index;
+                    xssfCellStyle.TopBorderColor = (short)IndexedColors.Grey25Percent.Index;
                 }
             }
             if (font != null)
@@ -397,7 +397,7 @@ namespace BTSDALib.Export
         /// <param name="color"></param>
         /// <param name="workbook"></param>
         /// <returns></returns>
-        public UInt32 AddNumberFormatStyle(uint nFormat, Color color, XSSFWorkbook workbook, HorizontalAlignment alignment = HorizontalAlignment.LEFT, IFont font = null, bool bBorder = false)
+        public UInt32 AddNumberFormatStyle(uint nFormat, Color color, XSSFWorkbook workbook, HorizontalAlignment alignment = HorizontalAlignment.Left, IFont font = null, bool bBorder = false)
         {
             // The format goes in the high 32 bits and the signed ARGB value is added to it. Each
             // format therefore owns its own range of ±2^31 keys and cannot collide with another
@@ -423,21 +423,21 @@ namespace BTSDALib.Export
                 default: xssfCellStyle.DataFormat = (short)stylesTable.PutNumberFormat("0.0000000000"); break;
             }
             xssfCellStyle.Alignment = alignment;
-            xssfCellStyle.VerticalAlignment = VerticalAlignment.CENTER;
+            xssfCellStyle.VerticalAlignment = VerticalAlignment.Center;
             if (color != Color.Empty)
             {
                 xssfCellStyle.FillPattern = FillPattern.SolidForeground;
                 xssfCellStyle.SetFillForegroundColor(new XSSFColor(color));
-                xssfCellStyle.BorderBottom = BorderStyle.THIN;
-                xssfCellStyle.BorderLeft = BorderStyle.THIN;
-                xssfCellStyle.BorderRight = BorderStyle.THIN;
-                xssfCellStyle.BorderTop = BorderStyle.THIN;
+                xssfCellStyle.BorderBottom = BorderStyle.Thin;
+                xssfCellStyle.BorderLeft = BorderStyle.Thin;
+                xssfCellStyle.BorderRight = BorderStyle.Thin;
+                xssfCellStyle.BorderTop = BorderStyle.Thin;
                 if (!bBorder)
                 {
-                    xssfCellStyle.BottomBorderColor = (short)IndexedColors.GREY_25_PERCENT.Index;
-                    xssfCellStyle.LeftBorderColor = (short)IndexedColors.GREY_25_PERCENT.Index;
-                    xssfCellStyle.RightBorderColor = (short)IndexedColors.GREY_25_PERCENT.Index;
-                    xssfCellStyle.TopBorderColor = (short)IndexedColors.GREY_25_PERCENT.Index;
+                    xssfCellStyle.BottomBorderColor = (short)IndexedColors.Grey25Percent.Index;
+                    xssfCellStyle.LeftBorderColor = (short)IndexedColors.Grey25Percent.Index;
+                    xssfCellStyle.RightBorderColor = (short)IndexedColors.Grey25Percent.Index;
+                    xssfCellStyle.TopBorderColor = (short)IndexedColors.Grey25Percent.Index;
                 }
             }
             if (font != null)
@@ -457,27 +457,27 @@ namespace BTSDALib.Export
         /// <param name="font"></param>
         /// <param name="bBorder"></param>
         /// <returns></returns>
-        public UInt32 AddTimeStyle(string strFormat, Color color, XSSFWorkbook workbook, HorizontalAlignment alignment = HorizontalAlignment.LEFT, IFont font = null, bool bBorder = false)
+        public UInt32 AddTimeStyle(string strFormat, Color color, XSSFWorkbook workbook, HorizontalAlignment alignment = HorizontalAlignment.Left, IFont font = null, bool bBorder = false)
         {
             var stylesTable = workbook.GetStylesSource();
             XSSFCellStyle xssfCellStyle = stylesTable.CreateCellStyle();
             xssfCellStyle.DataFormat = (short)stylesTable.PutNumberFormat(strFormat);
             xssfCellStyle.Alignment = alignment;
-            xssfCellStyle.VerticalAlignment = VerticalAlignment.CENTER;
+            xssfCellStyle.VerticalAlignment = VerticalAlignment.Center;
             if (!color.IsEmpty)
             {
                 xssfCellStyle.FillPattern = FillPattern.SolidForeground;
                 xssfCellStyle.SetFillForegroundColor(new XSSFColor(color));
-                xssfCellStyle.BorderBottom = BorderStyle.THIN;
-                xssfCellStyle.BorderLeft = BorderStyle.THIN;
-                xssfCellStyle.BorderRight = BorderStyle.THIN;
-                xssfCellStyle.BorderTop = BorderStyle.THIN;
+                xssfCellStyle.BorderBottom = BorderStyle.Thin;
+                xssfCellStyle.BorderLeft = BorderStyle.Thin;
+                xssfCellStyle.BorderRight = BorderStyle.Thin;
+                xssfCellStyle.BorderTop = BorderStyle.Thin;
                 if (!bBorder)
                 {
-                    xssfCellStyle.BottomBorderColor = (short)IndexedColors.GREY_25_PERCENT.Index;
-                    xssfCellStyle.LeftBorderColor = (short)IndexedColors.GREY_25_PERCENT.Index;
-                    xssfCellStyle.RightBorderColor = (short)IndexedColors.GREY_25_PERCENT.Index;
-                    xssfCellStyle.TopBorderColor = (short)IndexedColors.GREY_25_PERCENT.Index;
+                    xssfCellStyle.BottomBorderColor = (short)IndexedColors.Grey25Percent.Index;
+                    xssfCellStyle.LeftBorderColor = (short)IndexedColors.Grey25Percent.Index;
+                    xssfCellStyle.RightBorderColor = (short)IndexedColors.Grey25Percent.Index;
+                    xssfCellStyle.TopBorderColor = (short)IndexedColors.Grey25Percent.Index;
                 }
             }
             if (font != null)
@@ -492,7 +492,7 @@ namespace BTSDALib.Export
         /// <param name="color"></param>
         /// <param name="workbook"></param>
         /// <returns></returns>
-        public UInt32 AddColorStyle(Color color, bool bWrapText, XSSFWorkbook workbook, HorizontalAlignment alignment = HorizontalAlignment.LEFT, IFont font = null, bool bBorder = false)
+        public UInt32 AddColorStyle(Color color, bool bWrapText, XSSFWorkbook workbook, HorizontalAlignment alignment = HorizontalAlignment.Left, IFont font = null, bool bBorder = false)
         {
             string strKey;
             // Without a font, the key is built as alignment then colour. With a font, it is built
@@ -513,7 +513,7 @@ namespace BTSDALib.Export
             var stylesTable = workbook.GetStylesSource();
             XSSFCellStyle xssfCellStyle = stylesTable.CreateCellStyle();
             xssfCellStyle.Alignment = alignment;
-            xssfCellStyle.VerticalAlignment = VerticalAlignment.CENTER;
+            xssfCellStyle.VerticalAlignment = VerticalAlignment.Center;
             // Wrapping text without a colour still gets a white fill and borders, so wrapped cells
             // look like the other coloured cells.
             if (!color.IsEmpty || bWrapText)
@@ -524,16 +524,16 @@ namespace BTSDALib.Export
                 else xssfCellStyle.SetFillForegroundColor(new XSSFColor(color));
                 xssfCellStyle.WrapText = bWrapText;
                 xssfCellStyle.FillPattern = FillPattern.SolidForeground;
-                xssfCellStyle.BorderBottom = BorderStyle.THIN;
-                xssfCellStyle.BorderLeft = BorderStyle.THIN;
-                xssfCellStyle.BorderRight = BorderStyle.THIN;
-                xssfCellStyle.BorderTop = BorderStyle.THIN;
+                xssfCellStyle.BorderBottom = BorderStyle.Thin;
+                xssfCellStyle.BorderLeft = BorderStyle.Thin;
+                xssfCellStyle.BorderRight = BorderStyle.Thin;
+                xssfCellStyle.BorderTop = BorderStyle.Thin;
                 if (!bBorder)
                 {
-                    xssfCellStyle.BottomBorderColor = (short)IndexedColors.GREY_25_PERCENT.Index;
-                    xssfCellStyle.LeftBorderColor = (short)IndexedColors.GREY_25_PERCENT.Index;
-                    xssfCellStyle.RightBorderColor = (short)IndexedColors.GREY_25_PERCENT.Index;
-                    xssfCellStyle.TopBorderColor = (short)IndexedColors.GREY_25_PERCENT.Index;
+                    xssfCellStyle.BottomBorderColor = (short)IndexedColors.Grey25Percent.Index;
+                    xssfCellStyle.LeftBorderColor = (short)IndexedColors.Grey25Percent.Index;
+                    xssfCellStyle.RightBorderColor = (short)IndexedColors.Grey25Percent.Index;
+                    xssfCellStyle.TopBorderColor = (short)IndexedColors.Grey25Percent.Index;
                 }
             }
             if (font != null)
@@ -553,19 +553,19 @@ namespace BTSDALib.Export
             var stylesTable = workbook.GetStylesSource();
             XSSFCellStyle xssfCellStyle = stylesTable.CreateCellStyle();
             xssfCellStyle.Alignment = alignment;
-            xssfCellStyle.VerticalAlignment = VerticalAlignment.CENTER;
+            xssfCellStyle.VerticalAlignment = VerticalAlignment.Center;
             xssfCellStyle.FillPattern = FillPattern.SolidForeground;
             xssfCellStyle.SetFillForegroundColor(new XSSFColor(Color.White));
             xssfCellStyle.WrapText = bWrapText;
             xssfCellStyle.FillPattern = FillPattern.SolidForeground;
-            if (bBottom) { xssfCellStyle.BorderBottom = BorderStyle.MEDIUM; }
-            else { xssfCellStyle.BorderBottom = BorderStyle.THIN; }
-            if (bLeft) { xssfCellStyle.BorderLeft = BorderStyle.MEDIUM; }
-            else { xssfCellStyle.BorderLeft = BorderStyle.THIN; }
-            if (bRight) { xssfCellStyle.BorderRight = BorderStyle.MEDIUM; }
-            else { xssfCellStyle.BorderRight = BorderStyle.THIN; }
-            if (bTop) { xssfCellStyle.BorderTop = BorderStyle.MEDIUM; }
-            else { xssfCellStyle.BorderTop = BorderStyle.THIN; }
+            if (bBottom) { xssfCellStyle.BorderBottom = BorderStyle.Medium; }
+            else { xssfCellStyle.BorderBottom = BorderStyle.Thin; }
+            if (bLeft) { xssfCellStyle.BorderLeft = BorderStyle.Medium; }
+            else { xssfCellStyle.BorderLeft = BorderStyle.Thin; }
+            if (bRight) { xssfCellStyle.BorderRight = BorderStyle.Medium; }
+            else { xssfCellStyle.BorderRight = BorderStyle.Thin; }
+            if (bTop) { xssfCellStyle.BorderTop = BorderStyle.Medium; }
+            else { xssfCellStyle.BorderTop = BorderStyle.Thin; }
 
             xssfCellStyle.SetFont(font);
             return (UInt32)stylesTable.PutStyle(xssfCellStyle);
@@ -580,10 +580,10 @@ namespace BTSDALib.Export
             var stylesTable = workbook.GetStylesSource();
             XSSFCellStyle xssfCellStyle = stylesTable.CreateCellStyle();
             xssfCellStyle.Alignment = alignment;
-            xssfCellStyle.VerticalAlignment = VerticalAlignment.CENTER;
+            xssfCellStyle.VerticalAlignment = VerticalAlignment.Center;
 
-            xssfCellStyle.BorderBottom = BorderStyle.THIN;
-            xssfCellStyle.BottomBorderColor = (short)IndexedColors.BLACK.Index;
+            xssfCellStyle.BorderBottom = BorderStyle.Thin;
+            xssfCellStyle.BottomBorderColor = (short)IndexedColors.Black.Index;
             xssfCellStyle.SetFont(font);
             return (UInt32)stylesTable.PutStyle(xssfCellStyle);
         }
@@ -592,7 +592,7 @@ namespace BTSDALib.Export
         {
             // Matches only keys that AddColorStyle built with LEFT alignment and no font. Any
             // other colour style is not found here, and the cell keeps its existing style index.
-            string strKey = string.Format("{0}-{1}-NULL", HorizontalAlignment.LEFT, color);
+            string strKey = string.Format("{0}-{1}-NULL", HorizontalAlignment.Left, color);
             if (_dicColorStyle.ContainsKey(strKey))
             {
                 return _dicColorStyle[strKey];
@@ -733,9 +733,9 @@ namespace BTSDALib.Export
             if (_titleStyle != 0) return _titleStyle;
             IFont font = workbook.CreateFont();
             font.FontHeightInPoints = 10;
-            font.Boldweight = (short)FontBoldWeight.BOLD;
+            font.Boldweight = (short)FontBoldWeight.Bold;
             font.FontName = "宋体";
-            _titleStyle = AddColorStyle(Color.FromArgb(153, 204, 0), true, workbook, HorizontalAlignment.CENTER, font, true);
+            _titleStyle = AddColorStyle(Color.FromArgb(153, 204, 0), true, workbook, HorizontalAlignment.Center, font, true);
             return _titleStyle;
         }
         public UInt32 DefaultStyle(XSSFWorkbook workbook)
@@ -744,7 +744,7 @@ namespace BTSDALib.Export
             IFont font = workbook.CreateFont();
             font.FontHeightInPoints = 9;
             font.FontName = "宋体";
-            _defaultStyle = AddColorStyle(Color.White, true, workbook, HorizontalAlignment.CENTER, font, true);
+            _defaultStyle = AddColorStyle(Color.White, true, workbook, HorizontalAlignment.Center, font, true);
             return _defaultStyle;
         }
 

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using Curve;
 using Common.Nda;
-using Common.Nda.Curve;
+using static Common.Nda.Curve;
 using Common.Resource;
 using System.Drawing.Imaging;
 using NPOI.XSSF.UserModel;

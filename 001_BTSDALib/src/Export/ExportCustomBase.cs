@@ -7,9 +7,9 @@ using Curve;
 using BTSDALib;
 using Common;
 using Common.Nda;
-using Common.Ndc.NdcFile;
-using Common.SystemSet;
-using Common.Nda.Curve;
+using static Common.Ndc.NdcFile;
+using static Common.SystemSet;
+using static Common.Nda.Curve;
 
 namespace BTSDALib.Export
 {

@@ -3,7 +3,7 @@ using System.IO;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using ReportBase;
+using static BTSDALib.Export.ReportBase;
 
 using Common;
 using Common.Nda;

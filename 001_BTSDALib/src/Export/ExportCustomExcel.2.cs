@@ -11,31 +11,22 @@ namespace BTSDALib.Export
     using CommonCtrl;
 
     using Common;
-    using Common.SystemDA;
-    using DataGridViewExt;
+    using static Common.SystemDA;
     using Common.Nda;
-    using Common.Unit;
-    using Common.AuxDataType;
-    using Common.Nda.Auxs;
-    using Common.Nda.Step;
-    using Common.Nda.Record;
-    using Common.Nda.Curve;
-    using Common.Nda.Cycle;
-    using Common.Nda.Log;
-    using Common.Nda.UnitAuxDesc;
+    using static Common.Unit;
+    using static Common.AuxDataType;
+    using static Common.Nda.Curve;
 
-    using BTSVirtualExcel;
     using NPOI.OpenXmlFormats.Spreadsheet;
     using CT_SheetData = NPOIStream.CT_SheetData;
     using static NPOIStream.CT_SheetData;
     using System.Windows.Forms;
-    using ReportBase;
+    using static BTSDALib.Export.ReportBase;
     using NPOI.SS.Util;
     using NPOI.HSSF.Util;
     using Common.Ndc;
-    using Common.Grouping;
-    using Common.CustomVar;
-    using Common.Dbc;
+    using static Common.Grouping;
+    using static Common.CustomVar;
 
     /// <summary>
     /// 自定义报表表格

@@ -1,4 +1,3 @@
-using BTSDALib.Export.Base;
 using ChlInfo = Common.CustomReportParam.ChlInfo;
 using System;
 using Common;

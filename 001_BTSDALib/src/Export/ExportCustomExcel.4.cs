@@ -4,7 +4,7 @@ using System.IO;
 using NPOI.OpenXmlFormats.Spreadsheet;
 using CT_SheetData = NPOIStream.CT_SheetData;
 using static NPOIStream.CT_SheetData;
-using ReportBase;
+using static BTSDALib.Export.ReportBase;
 
 namespace BTSDALib.Export
 {

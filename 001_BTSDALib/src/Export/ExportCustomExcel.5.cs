@@ -3,10 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Common;
 using Common.Nda;
-using Common.Nda.Curve;
+using static Common.Nda.Curve;
 using Common.Ndc;
 using Common.Ndf;
-using Common.State;
 
 namespace BTSDALib.Export
 {

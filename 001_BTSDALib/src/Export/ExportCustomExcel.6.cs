@@ -6,7 +6,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using Common;
 using Common.Nda;
-using Common.Nda.Curve;
+using static Common.Nda.Curve;
 using NPOI.OpenXmlFormats.Spreadsheet;
 using CT_SheetData = NPOIStream.CT_SheetData;
 using static NPOIStream.CT_SheetData;

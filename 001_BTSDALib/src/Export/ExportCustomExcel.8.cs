@@ -345,8 +345,8 @@ namespace BTSDALib.Export
             {
                 if (!param.IsShow)
                     continue;
-                Curve.CurverItem cf;
-                Curve.MultiYDemo d;
+                global::Curve.CurverItem cf;
+                global::Curve.MultiYDemo d;
                 InitCurve(param, width, height, out cf, out d);
                 // The Y scale ends up as the scale of the last visible line. If no line is
                 // visible, it stays 1.

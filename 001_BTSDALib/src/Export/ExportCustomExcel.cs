@@ -5,9 +5,9 @@ using System.Collections.Generic;
 using Common;
 using Common.Ndc;
 using Common.Nda;
-using Common.Nda.Curve;
-using ReportBase;
-using Common.SystemDA;
+using static Common.Nda.Curve;
+using static BTSDALib.Export.ReportBase;
+using static Common.SystemDA;
 using NPOI.XSSF.UserModel;
 using ExcelHorizontalAlignment = NPOI.SS.UserModel.HorizontalAlignment;
 

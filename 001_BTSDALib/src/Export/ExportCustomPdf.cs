@@ -1,8 +1,7 @@
-using BTSMainInterface;
 using Common;
 using Common.Nda;
-using Common.Nda.Curve;
-using ReportBase;
+using static Common.Nda.Curve;
+using static BTSDALib.Export.ReportBase;
 using System;
 using System.Drawing;
 using System.IO;
@@ -2266,8 +2265,8 @@ namespace BTSDALib.Export
                 _btsDbf.AddRow(pt1);
 
                
-                Curve.CurverItem ci;
-                Curve.MultiYDemo multiYDemo;
+                global::Curve.CurverItem ci;
+                global::Curve.MultiYDemo multiYDemo;
                 InitCurve(curve, width, height,out ci,out multiYDemo);
 
                 var dUnitScale = 1.0;

@@ -4,8 +4,7 @@ using System.Collections.Generic;
 using Common.Resource;
 using System.Text;
 using Common.Ndc;
-using Common.Ndx;
-using ReportBase;
+using static BTSDALib.Export.ReportBase;
 
 using Common;
 using Common.Nda;

@@ -150,10 +150,10 @@ namespace BTSDALib.Export
             }
             curve.DrawSingleLine(_listCurveData,_listStepDataSplit, yIndex, radix, unitMag, _sysDA.EnableCapAccumulation);
         }
-        protected void InitCurve(CurveParam item, int nWidth, int nHeight, out Curve.CurverItem curverItem, out Curve.MultiYDemo curve)
+        protected void InitCurve(CurveParam item, int nWidth, int nHeight, out global::Curve.CurverItem curverItem, out global::Curve.MultiYDemo curve)
         {
-            curverItem = new Curve.CurverItem(item, _sysUnit, _rateType);
-            curve = new Curve.MultiYDemo(curverItem, "", false);
+            curverItem = new global::Curve.CurverItem(item, _sysUnit, _rateType);
+            curve = new global::Curve.MultiYDemo(curverItem, "", false);
             curve.BTSGraphControl.Dock = System.Windows.Forms.DockStyle.Fill;
             curve.BTSGraphControl.Width = nWidth;
             curve.BTSGraphControl.Height = nHeight;
@@ -162,8 +162,8 @@ namespace BTSDALib.Export
             curve.IsShowLabelTitle = false;
             curve.IsCheckModule = false;
             curve.IsShowLabelTitle = false;
-            curve.ClickMode = Curve.MultiYDemo.enumClickMode.BUBBLING;
-            curve.TipMode = Curve.MultiYDemo.enumTipMode.NONE;
+            curve.ClickMode = global::Curve.MultiYDemo.enumClickMode.BUBBLING;
+            curve.TipMode = global::Curve.MultiYDemo.enumTipMode.NONE;
             curve.BTSGraphControl.BackColor = System.Drawing.Color.White;
         }
         /// <summary>

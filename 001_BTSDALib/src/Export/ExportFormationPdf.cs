@@ -4,7 +4,7 @@ using System.IO;
 using System.Windows.Forms;
 using Common;
 using Common.Nda;
-using Common.Nda.Curve;
+using static Common.Nda.Curve;
 using Common.Resource;
 using Curve;
 using iTextSharp.text;

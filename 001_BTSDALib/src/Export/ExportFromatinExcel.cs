@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using Common;
 using Common.Nda;
-using Common.Nda.Curve;
+using static Common.Nda.Curve;
 using Common.Resource;
 using Curve;
 using NPOI.SS.UserModel;

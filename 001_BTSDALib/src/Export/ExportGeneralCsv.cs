@@ -1,26 +1,16 @@
 using Common;
-using Common.Nda.Curve;
+using static Common.Nda.Curve;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
-using Common.Dbc;
-using Common.BitParam;
-using Common.CellOperParam;
-using Common.Config;
 using Microsoft.WindowsAPICodePack.Shell;
-using ReportBase;
+using static BTSDALib.Export.ReportBase;
 using Common.Nda;
 using Common.Ndc;
-using Common.CmdReceipe;
 using System.Linq;
-using Common.CanRecord;
-using Common.DBC;
-using RangeWarnning;
-using static Common.Nda.Curve.Curve;
+using static Common.Nda.Curve;
 using static Common.Nda.Curve.StepParam;
-using Common.IntlTxt;
-using MultiLanguage;
 using Common.Resource;
 
 namespace BTSDALib.Export

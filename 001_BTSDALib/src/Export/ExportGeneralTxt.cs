@@ -7,10 +7,9 @@ using System.IO;
 
 using Common;
 using Common.Nda;
-using Common.Nda.Curve;
+using static Common.Nda.Curve;
 using Common.Resource;
 using BTSGraph;
-using Step;
 
 namespace BTSDALib.Export
 {

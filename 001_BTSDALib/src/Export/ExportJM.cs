@@ -1,11 +1,11 @@
 using Common;
-using Common.Nda.Curve;
+using static Common.Nda.Curve;
 using NPOI.OpenXmlFormats.Spreadsheet;
 using CT_SheetData = NPOIStream.CT_SheetData;
 using static NPOIStream.CT_SheetData;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
-using ReportBase;
+using static BTSDALib.Export.ReportBase;
 using System;
 using System.IO;
 

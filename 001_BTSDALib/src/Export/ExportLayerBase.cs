@@ -1,15 +1,8 @@
-using BTSConst;
-using BTSDALib.DA;
 using Common;
-using Common.BLL;
 using Common.Nda;
 using Common.Ndc;
-using Common.Ndc.NdcCownWnd;
-using Common.Ndc.NdcFile;
+using static Common.Ndc.NdcFile;
 using Common.Resource;
-using Common.SmartBattery;
-using Common.Utility;
-using Common.Utility.MyStr;
 using DBC.Net;
 using NPOI;
 using NPOI.HSSF.Util;

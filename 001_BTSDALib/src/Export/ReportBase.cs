@@ -4,7 +4,7 @@ using Common;
 using Common.Nda;
 using Common.Ndc;
 using static Common.Nda.Curve;
-using Common.Step;
+using static Common.Step;
 using System;
 using System.Collections.Generic;
 using System.Linq;

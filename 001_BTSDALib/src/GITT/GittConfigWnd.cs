@@ -3,19 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Common.Resource;
-using Common.Log;
-using Proto.GIIT;
+using static Common.Log;
 
 using Curve;
-using Curve.record;
-using Curve.data_control;
 using Common;
-using Common.ConfigIni;
-using Common.Units;
-using Common.CMessageBox;
 using ICSharpCode.SharpZipLib.Zip;
-using Google.ProtocolBuffers;
-using CommonMySql;
 
 namespace BTSDALib.GITT
 {
