@@ -10,6 +10,7 @@ using System.Linq;
 using System.Windows.Forms;
 using AxisType = Common.Nda.Curve.AxisType;
 using DataType = Common.Nda.Curve.DataType;
+using Nda = Common.Nda;
 
 namespace BTSDALib
 {

@@ -220,7 +220,7 @@ namespace BTSDALib
                     _btsData.TreeGridRows.Clear();
                     if (expendRangeDialog.IsExpand)
                     {
-                        if (_expandParam.ActionTypee == ACTION_TYPE.ACTION_CYCLE)
+                        if (_expandParam.ActionTypee == ExpandParam.ActionType.Cycle)
                         {
                             _btsData.OnExpandCycleRange(oldRowList, _expandParam);
                         }
@@ -231,7 +231,7 @@ namespace BTSDALib
                     }
                     else
                     {
-                        if (_expandParam.ActionTypee == ACTION_TYPE.ACTION_CYCLE)
+                        if (_expandParam.ActionTypee == ExpandParam.ActionType.Cycle)
                         {
                             _btsData.OnFoldCycleRange(oldRowList, _expandParam);
                         }

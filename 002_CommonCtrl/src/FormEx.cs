@@ -1253,9 +1253,9 @@ ref MARGINS pMarInset);
         /// </summary>
         private System.ComponentModel.IContainer components = null;
 
-        private Panel panelTitle;
-        private Label lblTitle;
-        private PictureBox pictureBoxTitle;
+        protected Panel panelTitle;
+        protected Label lblTitle;
+        protected PictureBox pictureBoxTitle;
         private PictureBox pictureBox_Close;
         private PictureBox pictureBox_Min;
         private PictureBox pictureBox_Max;

@@ -182,7 +182,7 @@ namespace BTSDALib.Export
                 _fontTitle = new iTextSharp.text.Font(_baseFont, _fontTitleSize);
                 _fontTitleBold = new iTextSharp.text.Font(_baseFont, _fontTitleBoldSize, iTextSharp.text.Font.BOLD);
                 _fontData = new iTextSharp.text.Font(_baseFont, _fontDataSize);
-                _fontDataRed = new iTextSharp.text.Font(_baseFont, _fontDataSize, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.RED);
+                _fontDataRed = new iTextSharp.text.Font(_baseFont, _fontDataSize, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.Red);
             }
             catch (Exception ex)
             {
@@ -192,7 +192,7 @@ namespace BTSDALib.Export
                 _fontTitle = iTextSharp.text.FontFactory.GetFont("宋体", 8f);
                 _fontTitleBold = iTextSharp.text.FontFactory.GetFont("宋体", 10f, iTextSharp.text.Font.BOLD);
                 _fontData = iTextSharp.text.FontFactory.GetFont("宋体", 5.5f);
-                _fontDataRed = iTextSharp.text.FontFactory.GetFont("宋体", 5.5f, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.RED);
+                _fontDataRed = iTextSharp.text.FontFactory.GetFont("宋体", 5.5f, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.Red);
             }
         }
 

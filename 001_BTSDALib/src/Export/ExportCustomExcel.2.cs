@@ -12,6 +12,9 @@ namespace BTSDALib.Export
 
     using Common;
     using static Common.SystemDA;
+    using StartMode = Common.SystemSet.StartMode;
+    using DataType = Common.AuxDataType.DataType;
+    using type = Common.AuxDataType.type;
     using Common.Nda;
     using static Common.Unit;
     using static Common.AuxDataType;

@@ -1,5 +1,6 @@
 using Common;
 using Common.Nda;
+using Resource = Common.Resource;
 using static Common.Nda.Curve;
 using static BTSDALib.Export.ReportBase;
 using System;
@@ -2294,7 +2295,7 @@ namespace BTSDALib.Export
                 multiYDemo.BTSGraphControl.Invalidate();
 
                 Bitmap bitMap = new Bitmap(width, height);
-                multiYDemo.BTSGraphControl.DrawToBitmap(bitMap, new Rectangle(0, 0, width, height));
+                multiYDemo.BTSGraphControl.DrawToBitmap(bitMap, new System.Drawing.Rectangle(0, 0, width, height));
 
                 iTextSharp.text.Image image = iTextSharp.text.Image.GetInstance(Common.BitmapToXXX.BitmapToBytes(bitMap));
                 _btsDbf.Doc.Add(image);

@@ -7,6 +7,7 @@ using System.IO;
 
 using Common;
 using Common.Nda;
+using Ndc = Common.Ndc;
 using static Common.Nda.Curve;
 using Common.Resource;
 using BTSGraph;

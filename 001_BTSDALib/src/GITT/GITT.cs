@@ -379,7 +379,7 @@ namespace BTSDALib.GITT
         {
             // With no scale type the method returns early, so D keeps its previous value (zero if
             // never computed) instead of being reset.
-            if (cnd.T == GittCondition.ScaleType.None)
+            if (cnd.T == GittCondition.type.Undefine)
             {
                 return;
             }

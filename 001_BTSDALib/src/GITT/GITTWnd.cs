@@ -485,7 +485,7 @@ namespace BTSDALib.GITT
             {
                 // With an Invalid condition nothing is recomputed, and the current list, grid and
                 // curve stay as they are.
-                if (_config.Condition.T == GITTT.Invalid)
+                if (_config.Condition.T == GittCondition.type.Undefine)
                 {
                     return;
                 }
