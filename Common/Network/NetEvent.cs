@@ -5,13 +5,13 @@ namespace Network
         /// <summary>
         /// The client that received the message.
         /// </summary>
-        public object Client { get; set; }
+        public ClientBase Client { get; set; }
 
         public string SvrIP { get; set; }
 
         public byte DevType { get; set; }
 
-        public int DevID { get; set; }
+        public ushort DevID { get; set; }
 
         public type MsgType { get; set; }
 

@@ -14,6 +14,15 @@ namespace Common
     /// </summary>
     public interface IStepDownloadGuidFile
     {
+        /// <summary>
+        /// Called while the download goes on, so the task knows it is alive.
+        /// </summary>
+        void DownloadHeartBeat();
+
+        /// <summary>
+        /// Called once when every file is fetched (or could not be).
+        /// </summary>
+        void DownloadGuidFinish();
     }
 
     /// <summary>
