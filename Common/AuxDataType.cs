@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 
 namespace Common
@@ -331,6 +332,74 @@ namespace Common
                 default:
                     return t.ToString();
             }
+        }
+
+        /// <summary>
+        /// The column of a 9-series aux value in IBTSFile.GetAuxData9s: the aux voltage and
+        /// temperature maxima and minima have their own columns, the other values are data
+        /// parameters numbered by auxKey.
+        /// </summary>
+        public static Common.Nda.Curve.AxisType TypeToAxisType9(type t, int auxKey)
+        {
+            if (t == type._9s_AUX_MAX_VOLT)
+            {
+                return Common.Nda.Curve.AxisType.Volt_Max;
+            }
+            if (t == type._9s_AUX_MIN_VOLT)
+            {
+                return Common.Nda.Curve.AxisType.Volt_Min;
+            }
+            if (t == type._9s_AUX_MAX_TEMP)
+            {
+                return Common.Nda.Curve.AxisType.Temperature_Max;
+            }
+            if (t == type._9s_AUX_MIN_TEMP)
+            {
+                return Common.Nda.Curve.AxisType.Temperature_Min;
+            }
+            return Common.Nda.Curve.AxisType.DfParamBegin + auxKey;
+        }
+
+        /// <summary>The aux columns of a file's records: for each aux channel the values its
+        /// data flag carries (DicAuxDatas), or its plain value.</summary>
+        public static List<AuxDataTypeItem> GetAllAuxDataType(Common.Nda.IBTSFile file)
+        {
+            List<AuxDataTypeItem> list = new List<AuxDataTypeItem>();
+            Common.Nda.RecordFile rf = file as Common.Nda.RecordFile;
+            if (rf == null)
+            {
+                return list;
+            }
+            foreach (long key in rf.AuxDataKeys())
+            {
+                List<type> types;
+                if (!DicAuxDatas.TryGetValue(file.AuxDataFlag(key), out types))
+                {
+                    types = new List<type> { type.Normal };
+                }
+                foreach (type t in types)
+                {
+                    list.Add(new AuxDataTypeItem(t, key, Common.Ndc.AuxKey.GetAuxID(key)));
+                }
+            }
+            return list;
+        }
+
+        /// <summary>The aux columns of the step rows: those of the records.</summary>
+        public static List<AuxDataTypeItem> GetAllStepAuxDataType(Common.Nda.IBTSFile file)
+        {
+            return GetAllAuxDataType(file);
+        }
+
+        /// <summary>The aux data kinds a custom report shows for a file: those it asks for, when
+        /// the file has aux channels.</summary>
+        public static List<DataType> GetAllDisplayAuxDataType(Common.Nda.IBTSFile file, CustomReportParam report)
+        {
+            if (report == null || GetAllAuxDataType(file).Count == 0)
+            {
+                return new List<DataType>();
+            }
+            return report.ListAuxDataType.Distinct().ToList();
         }
     }
 }

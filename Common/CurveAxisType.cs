@@ -26,5 +26,11 @@ namespace Common
         {
             return Common.Nda.Curve.GetRateScale(batteryMass, u, t);
         }
+
+        /// <summary>The value t of the record under the file's cursor in unit u.</summary>
+        public static double ToDisplayValue(Common.Nda.IBTSFile file, Common.Nda.Curve.AxisType t, Unit.UnitIndex u)
+        {
+            return Common.Nda.Curve.ToDisplayValue(file, t, u);
+        }
     }
 }

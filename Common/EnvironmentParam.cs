@@ -2,6 +2,17 @@ namespace Common
 {
     public class EnvironmentParam
     {
+        /// <summary>Set values of a control step's environment, base-unit texts (empty: not set).</summary>
+        public string Temp { get; set; } = string.Empty;
+
+        public string Flow { get; set; } = string.Empty;
+
+        public string Press { get; set; } = string.Empty;
+
+        public string Bar { get; set; } = string.Empty;
+
+        public string AirPress { get; set; } = string.Empty;
+
         public enum Type
         {
             AirPress,

@@ -11,5 +11,12 @@ namespace Common
         {
             return Common.Nda.Curve.GetAuxValue(file, t, dataType);
         }
+
+        /// <summary>The value t of the record under the file's cursor as text (Curve.ToDisplayValueStr).</summary>
+        public static string ToDisplayValueStr(Common.Nda.IBTSFile file, Common.Nda.Curve.AxisType t, SystemUnit sysUnit, bool addUnit,
+            AuxDataType.type auxType, Ndc.NdcDefine.NDC_DATA_TYPE ndcType)
+        {
+            return Common.Nda.Curve.ToDisplayValueStr(file, t, sysUnit, addUnit, auxType, ndcType);
+        }
     }
 }

@@ -7,5 +7,11 @@ namespace Common
         {
             DEV_UNKNOWN
         }
+
+        /// <summary>The device type byte of an .nda device block.</summary>
+        public static type DevTypeFromByte(byte b)
+        {
+            return (type)b;
+        }
     }
 }

@@ -9,5 +9,21 @@ namespace Common
             protection,
             waitProtect
         }
+
+        public static type ToType(type t)
+        {
+            return t;
+        }
+
+        public static string Text(type t)
+        {
+            return t.ToString();
+        }
+
+        /// <summary>A test stopped by a protection (or waiting on one) can be continued from its history.</summary>
+        public static bool AllowHisContinue(type t)
+        {
+            return t == type.protection || t == type.waitProtect;
+        }
     }
 }

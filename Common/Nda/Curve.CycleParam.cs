@@ -47,6 +47,12 @@ namespace Common.Nda
 
             public double ChgStartVolt { get; set; }
 
+            /// <summary>Start voltage of the cycle's first charge step (as ChgStartVolt).</summary>
+            public double ChgStepStartVolt
+            {
+                get { return ChgStartVolt; }
+            }
+
             public double ChgEndVolt { get; set; }
 
             public double ChgStartCurr { get; set; }
@@ -62,6 +68,18 @@ namespace Common.Nda
             public DateTime ChgEndATime { get; set; }
 
             public double DChgStartVolt { get; set; }
+
+            /// <summary>Start voltage of the cycle's first discharge step (as DChgStartVolt).</summary>
+            public double DchgStepStartVolt
+            {
+                get { return DChgStartVolt; }
+            }
+
+            /// <summary>First (open-circuit) voltage of the discharge: the start voltage of its first step.</summary>
+            public double DchgFirstVolt
+            {
+                get { return DChgStartVolt; }
+            }
 
             public double DChgEndVolt { get; set; }
 

@@ -71,7 +71,7 @@ namespace Common.Nda
         }
 
         /// <summary>GetRate as text with 3 decimals.</summary>
-        public static string GetRateStr(double value, XmlNdaxConfig ndaxConfig, Step step, SystemUnit sysUnit, bool addUnit, bool bUnitUseMa)
+        public static string GetRateStr(double value, XmlNdaxConfig ndaxConfig, Step step, SystemUnit sysUnit, bool addUnit = false, bool bUnitUseMa = false)
         {
             return GetRate(value, ndaxConfig, step, sysUnit, addUnit).ToString("f3", CultureInfo.InvariantCulture);
         }

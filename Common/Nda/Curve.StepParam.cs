@@ -73,6 +73,18 @@ namespace Common.Nda
 
             public double DEng { get; set; }
 
+            /// <summary>Discharge capacity less charge capacity of the step (Ah).</summary>
+            public double NetDCap
+            {
+                get { return DCap - CCap; }
+            }
+
+            /// <summary>Discharge energy less charge energy of the step (Wh).</summary>
+            public double NetDEng
+            {
+                get { return DEng - CEng; }
+            }
+
             /// <summary>Capacity of the step (charge plus discharge capacity).</summary>
             public double Cap { get; set; }
 

@@ -130,6 +130,7 @@ namespace Common.Nda
             public byte btDevType;
         }
 
+        /// <summary>Voltage (mV) and current (mA) ranges of the channel.</summary>
         [StructLayout(LayoutKind.Sequential, Pack = 1)]
         public struct NdaRange
         {
@@ -289,13 +290,13 @@ namespace Common.Nda
             {
             }
 
-            public GuidFile(string guid, Type t)
+            public GuidFile(System.Guid guid, Type t)
             {
                 Guid = guid;
                 T = t;
             }
 
-            public string Guid { get; set; }
+            public System.Guid Guid { get; set; }
 
             public Type T { get; set; }
 
@@ -844,8 +845,14 @@ namespace Common.Nda
                 BinaryWriter bw = new BinaryWriter(ms);
                 foreach (GuidFile g in list)
                 {
-                    byte[] name = System.Text.Encoding.UTF8.GetBytes(g.Guid ?? string.Empty);
-                    byte[] data = g.Data ?? new byte[0];
+                    byte[] name = System.Text.Encoding.UTF8.GetBytes(g.Guid.ToString());
+                    byte[] data = g.Data;
+                    if (data == null && g.SimParam != null)
+                    {
+                        // A sim file is saved as the rows SimFile.LoadSimFile put in its parameters.
+                        data = System.Text.Encoding.UTF8.GetBytes(string.Join("\r\n", g.SimParam.ListSimData));
+                    }
+                    data = data ?? new byte[0];
                     bw.Write((int)g.T);
                     bw.Write(g.StepID);
                     bw.Write(name.Length);
@@ -869,7 +876,9 @@ namespace Common.Nda
                     GuidFile g = new GuidFile();
                     g.T = (GuidFile.Type)br.ReadInt32();
                     g.StepID = br.ReadInt32();
-                    g.Guid = System.Text.Encoding.UTF8.GetString(br.ReadBytes(br.ReadInt32()));
+                    System.Guid guid;
+                    System.Guid.TryParse(System.Text.Encoding.UTF8.GetString(br.ReadBytes(br.ReadInt32())), out guid);
+                    g.Guid = guid;
                     g.Data = br.ReadBytes(br.ReadInt32());
                     list.Add(g);
                 }

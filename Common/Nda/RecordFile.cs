@@ -133,6 +133,8 @@ namespace Common.Nda
             return _ok;
         }
 
+        /// <summary>Sequence id of the record in the test (the id Seek takes): for a test moved
+        /// between channels it continues across the files (NdcFile.ListMoveNdcFile).</summary>
         public uint SeqID()
         {
             return _cur.nSeq;
@@ -455,13 +457,13 @@ namespace Common.Nda
         }
 
         /// <summary>Avg (0), max (1), min (2) or max - min (3) of the aux channels of a type at
-        /// seqID, as text; empty when the test has no such channel.</summary>
-        private string AuxStat(int auxType, int kind, SystemUnit unit, Unit.type unitType, uint seqID)
+        /// seqID in the base unit; 0 when the test has no such channel.</summary>
+        private double AuxStatValue(int auxType, int kind, uint seqID)
         {
             List<double> values = AuxValuesAt(auxType, seqID);
             if (values.Count == 0)
             {
-                return string.Empty;
+                return 0;
             }
             double max = double.MinValue;
             double min = double.MaxValue;
@@ -472,61 +474,68 @@ namespace Common.Nda
                 min = Math.Min(min, v);
                 sum += v;
             }
-            double r = kind == 0 ? sum / values.Count : kind == 1 ? max : kind == 2 ? min : max - min;
-            if (unit != null)
-            {
-                r = unit.ToDisplayValue(r, unitType);
-            }
-            return r.ToString("0.####");
+            return kind == 0 ? sum / values.Count : kind == 1 ? max : kind == 2 ? min : max - min;
         }
 
-        public string AvgAuxVolt(uint seqID) { return AuxStat(AuxKey.AuxVolt, 0, null, Unit.type.Volt, seqID); }
+        /// <summary>AuxStatValue in the unit chosen for unitType, as text; empty when the test
+        /// has no such channel.</summary>
+        private string AuxStat(int auxType, int kind, SystemUnit unit, Unit.type unitType, uint seqID)
+        {
+            if (AuxValuesAt(auxType, seqID).Count == 0)
+            {
+                return string.Empty;
+            }
+            double r = AuxStatValue(auxType, kind, seqID);
+            return (unit == null ? r : unit.ToDisplayValue(r, unitType)).ToString("0.####");
+        }
+
+        public double AvgAuxVolt(uint seqID) { return AuxStatValue(AuxKey.AuxVolt, 0, seqID); }
         public string AvgAuxVolt(SystemUnit unit, uint seqID) { return AuxStat(AuxKey.AuxVolt, 0, unit, Unit.type.Volt, seqID); }
-        public string MaxAuxVolt(uint seqID) { return AuxStat(AuxKey.AuxVolt, 1, null, Unit.type.Volt, seqID); }
+        public double MaxAuxVolt(uint seqID) { return AuxStatValue(AuxKey.AuxVolt, 1, seqID); }
         public string MaxAuxVolt(SystemUnit unit, uint seqID) { return AuxStat(AuxKey.AuxVolt, 1, unit, Unit.type.Volt, seqID); }
-        public string MinAuxVolt(uint seqID) { return AuxStat(AuxKey.AuxVolt, 2, null, Unit.type.Volt, seqID); }
+        public double MinAuxVolt(uint seqID) { return AuxStatValue(AuxKey.AuxVolt, 2, seqID); }
         public string MinAuxVolt(SystemUnit unit, uint seqID) { return AuxStat(AuxKey.AuxVolt, 2, unit, Unit.type.Volt, seqID); }
-        public string DiffAuxVolt(uint seqID) { return AuxStat(AuxKey.AuxVolt, 3, null, Unit.type.Volt, seqID); }
+        public double DiffAuxVolt(uint seqID) { return AuxStatValue(AuxKey.AuxVolt, 3, seqID); }
         public string DiffAuxVolt(SystemUnit unit, uint seqID) { return AuxStat(AuxKey.AuxVolt, 3, unit, Unit.type.Volt, seqID); }
-        public string AvgAuxTemp(uint seqID) { return AuxStat(AuxKey.AuxTemp, 0, null, Unit.type.Temp, seqID); }
+        public double AvgAuxTemp(uint seqID) { return AuxStatValue(AuxKey.AuxTemp, 0, seqID); }
         public string AvgAuxTemp(SystemUnit unit, uint seqID) { return AuxStat(AuxKey.AuxTemp, 0, unit, Unit.type.Temp, seqID); }
-        public string MaxAuxTemp(uint seqID) { return AuxStat(AuxKey.AuxTemp, 1, null, Unit.type.Temp, seqID); }
+        public double MaxAuxTemp(uint seqID) { return AuxStatValue(AuxKey.AuxTemp, 1, seqID); }
         public string MaxAuxTemp(SystemUnit unit, uint seqID) { return AuxStat(AuxKey.AuxTemp, 1, unit, Unit.type.Temp, seqID); }
-        public string MinAuxTemp(uint seqID) { return AuxStat(AuxKey.AuxTemp, 2, null, Unit.type.Temp, seqID); }
+        public double MinAuxTemp(uint seqID) { return AuxStatValue(AuxKey.AuxTemp, 2, seqID); }
         public string MinAuxTemp(SystemUnit unit, uint seqID) { return AuxStat(AuxKey.AuxTemp, 2, unit, Unit.type.Temp, seqID); }
-        public string DiffAuxTemp(uint seqID) { return AuxStat(AuxKey.AuxTemp, 3, null, Unit.type.Temp, seqID); }
+        public double DiffAuxTemp(uint seqID) { return AuxStatValue(AuxKey.AuxTemp, 3, seqID); }
         public string DiffAuxTemp(SystemUnit unit, uint seqID) { return AuxStat(AuxKey.AuxTemp, 3, unit, Unit.type.Temp, seqID); }
-        public string AvgAuxCurr(uint seqID) { return AuxStat(AuxKey.AuxCurr, 0, null, Unit.type.Curr, seqID); }
+        public double AvgAuxCurr(uint seqID) { return AuxStatValue(AuxKey.AuxCurr, 0, seqID); }
         public string AvgAuxCurr(SystemUnit unit, uint seqID) { return AuxStat(AuxKey.AuxCurr, 0, unit, Unit.type.Curr, seqID); }
-        public string MaxAuxCurr(uint seqID) { return AuxStat(AuxKey.AuxCurr, 1, null, Unit.type.Curr, seqID); }
+        public double MaxAuxCurr(uint seqID) { return AuxStatValue(AuxKey.AuxCurr, 1, seqID); }
         public string MaxAuxCurr(SystemUnit unit, uint seqID) { return AuxStat(AuxKey.AuxCurr, 1, unit, Unit.type.Curr, seqID); }
-        public string MinAuxCurr(uint seqID) { return AuxStat(AuxKey.AuxCurr, 2, null, Unit.type.Curr, seqID); }
+        public double MinAuxCurr(uint seqID) { return AuxStatValue(AuxKey.AuxCurr, 2, seqID); }
         public string MinAuxCurr(SystemUnit unit, uint seqID) { return AuxStat(AuxKey.AuxCurr, 2, unit, Unit.type.Curr, seqID); }
-        public string DiffAuxCurr(uint seqID) { return AuxStat(AuxKey.AuxCurr, 3, null, Unit.type.Curr, seqID); }
+        public double DiffAuxCurr(uint seqID) { return AuxStatValue(AuxKey.AuxCurr, 3, seqID); }
         public string DiffAuxCurr(SystemUnit unit, uint seqID) { return AuxStat(AuxKey.AuxCurr, 3, unit, Unit.type.Curr, seqID); }
-        public string AvgAuxPress(uint seqID) { return AuxStat(AuxKey.AuxPress, 0, null, Unit.type.Press, seqID); }
+        public double AvgAuxPress(uint seqID) { return AuxStatValue(AuxKey.AuxPress, 0, seqID); }
         public string AvgAuxPress(SystemUnit unit, uint seqID) { return AuxStat(AuxKey.AuxPress, 0, unit, Unit.type.Press, seqID); }
-        public string MaxAuxPress(uint seqID) { return AuxStat(AuxKey.AuxPress, 1, null, Unit.type.Press, seqID); }
+        public double MaxAuxPress(uint seqID) { return AuxStatValue(AuxKey.AuxPress, 1, seqID); }
         public string MaxAuxPress(SystemUnit unit, uint seqID) { return AuxStat(AuxKey.AuxPress, 1, unit, Unit.type.Press, seqID); }
-        public string MinAuxPress(uint seqID) { return AuxStat(AuxKey.AuxPress, 2, null, Unit.type.Press, seqID); }
+        public double MinAuxPress(uint seqID) { return AuxStatValue(AuxKey.AuxPress, 2, seqID); }
         public string MinAuxPress(SystemUnit unit, uint seqID) { return AuxStat(AuxKey.AuxPress, 2, unit, Unit.type.Press, seqID); }
-        public string DiffAuxPress(uint seqID) { return AuxStat(AuxKey.AuxPress, 3, null, Unit.type.Press, seqID); }
+        public double DiffAuxPress(uint seqID) { return AuxStatValue(AuxKey.AuxPress, 3, seqID); }
         public string DiffAuxPress(SystemUnit unit, uint seqID) { return AuxStat(AuxKey.AuxPress, 3, unit, Unit.type.Press, seqID); }
-        public string AvgAuxAirPress(uint seqID) { return AuxStat(AuxKey.AuxAirPress, 0, null, Unit.type.airPressure, seqID); }
+        public double AvgAuxAirPress(uint seqID) { return AuxStatValue(AuxKey.AuxAirPress, 0, seqID); }
         public string AvgAuxAirPress(SystemUnit unit, uint seqID) { return AuxStat(AuxKey.AuxAirPress, 0, unit, Unit.type.airPressure, seqID); }
-        public string MaxAuxAirPress(uint seqID) { return AuxStat(AuxKey.AuxAirPress, 1, null, Unit.type.airPressure, seqID); }
+        public double MaxAuxAirPress(uint seqID) { return AuxStatValue(AuxKey.AuxAirPress, 1, seqID); }
         public string MaxAuxAirPress(SystemUnit unit, uint seqID) { return AuxStat(AuxKey.AuxAirPress, 1, unit, Unit.type.airPressure, seqID); }
-        public string MinAuxAirPress(uint seqID) { return AuxStat(AuxKey.AuxAirPress, 2, null, Unit.type.airPressure, seqID); }
+        public double MinAuxAirPress(uint seqID) { return AuxStatValue(AuxKey.AuxAirPress, 2, seqID); }
         public string MinAuxAirPress(SystemUnit unit, uint seqID) { return AuxStat(AuxKey.AuxAirPress, 2, unit, Unit.type.airPressure, seqID); }
-        public string DiffAuxAirPress(uint seqID) { return AuxStat(AuxKey.AuxAirPress, 3, null, Unit.type.airPressure, seqID); }
+        public double DiffAuxAirPress(uint seqID) { return AuxStatValue(AuxKey.AuxAirPress, 3, seqID); }
         public string DiffAuxAirPress(SystemUnit unit, uint seqID) { return AuxStat(AuxKey.AuxAirPress, 3, unit, Unit.type.airPressure, seqID); }
-        public string AvgAuxHumidity(uint seqID) { return AuxStat(AuxKey.AuxHumidity, 0, null, Unit.type.humidity, seqID); }
+        public double AvgAuxHumidity(uint seqID) { return AuxStatValue(AuxKey.AuxHumidity, 0, seqID); }
         public string AvgAuxHumidity(SystemUnit unit, uint seqID) { return AuxStat(AuxKey.AuxHumidity, 0, unit, Unit.type.humidity, seqID); }
-        public string MaxAuxHumidity(uint seqID) { return AuxStat(AuxKey.AuxHumidity, 1, null, Unit.type.humidity, seqID); }
+        public double MaxAuxHumidity(uint seqID) { return AuxStatValue(AuxKey.AuxHumidity, 1, seqID); }
         public string MaxAuxHumidity(SystemUnit unit, uint seqID) { return AuxStat(AuxKey.AuxHumidity, 1, unit, Unit.type.humidity, seqID); }
-        public string MinAuxHumidity(uint seqID) { return AuxStat(AuxKey.AuxHumidity, 2, null, Unit.type.humidity, seqID); }
+        public double MinAuxHumidity(uint seqID) { return AuxStatValue(AuxKey.AuxHumidity, 2, seqID); }
         public string MinAuxHumidity(SystemUnit unit, uint seqID) { return AuxStat(AuxKey.AuxHumidity, 2, unit, Unit.type.humidity, seqID); }
-        public string DiffAuxHumidity(uint seqID) { return AuxStat(AuxKey.AuxHumidity, 3, null, Unit.type.humidity, seqID); }
+        public double DiffAuxHumidity(uint seqID) { return AuxStatValue(AuxKey.AuxHumidity, 3, seqID); }
         public string DiffAuxHumidity(SystemUnit unit, uint seqID) { return AuxStat(AuxKey.AuxHumidity, 3, unit, Unit.type.humidity, seqID); }
 
         #endregion
@@ -745,17 +754,14 @@ namespace Common.Nda
         /// Temperature_Max, Temperature_Min ...): computed over the aux channels.</summary>
         public double GetAuxData9s(Curve.AxisType type)
         {
-            string s;
             switch (type)
             {
-                case Curve.AxisType.Volt_Max: s = MaxAuxVolt(_cur.nSeq); break;
-                case Curve.AxisType.Volt_Min: s = MinAuxVolt(_cur.nSeq); break;
-                case Curve.AxisType.Temperature_Max: s = MaxAuxTemp(_cur.nSeq); break;
-                case Curve.AxisType.Temperature_Min: s = MinAuxTemp(_cur.nSeq); break;
+                case Curve.AxisType.Volt_Max: return MaxAuxVolt(_cur.nSeq);
+                case Curve.AxisType.Volt_Min: return MinAuxVolt(_cur.nSeq);
+                case Curve.AxisType.Temperature_Max: return MaxAuxTemp(_cur.nSeq);
+                case Curve.AxisType.Temperature_Min: return MinAuxTemp(_cur.nSeq);
                 default: return GetDfParamValue(type);
             }
-            double v;
-            return double.TryParse(s, out v) ? v : double.NaN;
         }
 
         public bool DetailExistsType(Curve.AxisType type)
@@ -771,6 +777,21 @@ namespace Common.Nda
                 default:
                     return !double.IsNaN(AxisValue(type)) || GetDfParam(type) != null;
             }
+        }
+
+        /// <summary>Keys of the aux channels (not DBC, free data or data parameters), sorted.</summary>
+        internal List<long> AuxDataKeys()
+        {
+            List<long> keys = new List<long>();
+            foreach (long key in _aux.Keys)
+            {
+                if (AuxKey.IsAuxData(key))
+                {
+                    keys.Add(key);
+                }
+            }
+            keys.Sort();
+            return keys;
         }
 
         private int AuxKeysOfType(int auxType)

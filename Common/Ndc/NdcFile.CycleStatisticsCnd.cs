@@ -9,7 +9,7 @@ namespace Common.Ndc
         public class CycleStatisticsCnd
         {
             /// <summary>Cycle grouping mode (general, charge first, discharge first, user defined).</summary>
-            public SysCycleMode CycleMode { get; set; }
+            public SysCycleMode CycleMode { get; set; } = new SysCycleMode();
 
             public SystemDA SysDa { get; set; }
 

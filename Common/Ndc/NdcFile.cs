@@ -144,8 +144,9 @@ namespace Common.Ndc
 
         public Dictionary<long, string> DicPathFree { get; } = new Dictionary<long, string>();
 
-        /// <summary>Earlier parts of a test that was moved between channels: the file, the number
-        /// of records before this file's first record, and the channel it ran on.</summary>
+        /// <summary>Earlier parts of a test that was moved between channels, oldest first: the
+        /// file, how many of its records belong to the test (its sequence ids 1..n), and the
+        /// channel it ran on. OpenFile opens them and walks their records before this file's.</summary>
         public List<Tuple<NdcFile, uint, Channel>> ListMoveNdcFile { get; } = new List<Tuple<NdcFile, uint, Channel>>();
 
         /// <summary>Version used for writing (and read from the main file on open).</summary>
@@ -234,6 +235,7 @@ namespace Common.Ndc
                         move.Item1.OpenFile(readAux, lockFiles);
                     }
                 }
+                MergeMoved();
                 return true;
             }
             catch (Exception ex)

@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+using Common;
+
+namespace DBC.Net
+{
+    /// <summary>
+    /// The BMS values (DBC signals, SMBus registers, custom variables) a test records, as the
+    /// server keeps them for the test's step plan.
+    /// </summary>
+    public static class DBCDecode
+    {
+        /// <summary>
+        /// Fills listDbc, smbus and cusVarGroup with the BMS values of the test on the channel
+        /// (modifyIndex -1: the plan as started). The server's description of them is read by
+        /// the server-side query layer, which is not part of this library yet, so the lists keep
+        /// what the caller gave (the plan's own lists); true when they name any value.
+        /// </summary>
+        public static bool GetChlDBCdata(string svrIP, byte devType, ushort devID, byte unitID, int chlID,
+            List<Grouping> listDbc, SmbusInfo smbus, CusVarGroup cusVarGroup, uint testID, int modifyIndex = -1)
+        {
+            return Grouping.GetAllDbcReadCount(listDbc) > 0 || (smbus != null && smbus.GetReadCount() > 0)
+                || (cusVarGroup != null && cusVarGroup.ListCusGroup.Count > 0);
+        }
+    }
+}
