@@ -783,7 +783,7 @@ namespace BTSDALib
                 Step stepXml = null;
                 if (nModifyIndex >= 0)
                 {
-                    step = StepHelper.GetStep(_chl, _chl.SvrIP, _sysConfig.sysSet.HideCtrlStepID, null, nTestID, nModifyIndex, nXmlModifyID, bJustGetModifyStep: false);
+                    step = StepHelper.GetStep(_chl, _chl.SvrIP, _sysConfig.sysSet.HideCtrlStepID, null, nTestID, nModifyIndex, nXmlModifyID, bMerge: false);
                     // A step without XML info is used as is. Otherwise it is fetched again with
                     // bJustGetModifyStep left at its default.
                     if (!step.HasXmlInfo())
@@ -809,7 +809,7 @@ namespace BTSDALib
                         DBCDecode.GetChlDBCdata(_chl.SvrIP, (byte)_chl.DevType, _chl.DevID, _chl.UnitID, _chl.ChlID, stepXml.ListDbc, stepXml.Smbus, stepXml.CusVarGroup, nTestID, nModifyIndex);
                         ProtoStep.StepFromProto(listStepInfo, _chl.ChgParalRange, _chl.DevType, stepXml, _sysConfig.sysSet.HideCtrlStepID);
                     }
-                    step = StepHelper.GetStep(_chl, _chl.SvrIP, _sysConfig.sysSet.HideCtrlStepID, null, nTestID, -1, 0, bJustGetModifyStep: false); //还没获取向导文件
+                    step = StepHelper.GetStep(_chl, _chl.SvrIP, _sysConfig.sysSet.HideCtrlStepID, null, nTestID, -1, 0, bMerge: false); //还没获取向导文件
                 }
                 TestNoteChlInfo chlInfo = MySql.GetTestNoteChlInfo(_chl.SvrIP, (byte)_chl.DevType, _chl.DevID, _chl.UnitID, _chl.ChlID, _chl.TestID, nModifyIndex);
 

@@ -620,9 +620,9 @@ namespace BTSDALib
                             _sysConfig.SysUnit.ToDisplayCurrStr(tStepItem.Limit.limitCurr, fRange, true),
                             _sysConfig.SysUnit.GetUnitStr(Unit.type.Cur));
                         //倍率=电流上限/正极活性物质/1000
-                        if (!string.IsNullOrWhiteSpace(BTSData.GetMultCap(tStep)))
+                        if (!string.IsNullOrWhiteSpace(GetMultCap(tStep)))
                         {
-                            double dCap = SystemUnit.ToDisplayValue(BTSData.GetMultCap(tStep), (Unit.UnitIndex)50);
+                            double dCap = SystemUnit.ToDisplayValue(GetMultCap(tStep), (Unit.UnitIndex)50);
                             // Rate is the current limit over the capacity in display units.
                             // Example: 500 over 1000 gives 0.5, shown as "0.5C" after trailing
                             // zeros and the dot are trimmed.
@@ -630,16 +630,16 @@ namespace BTSDALib
                             string szRate = dRate.ToString("f4").TrimEnd('0').TrimEnd('.');
                             szRet += string.Format("\n{0}:{1}C", Resource.ratio, szRate);
                         }
-                        else if (!string.IsNullOrWhiteSpace(BTSData.GetSpecificCap(tStep)) && !string.IsNullOrWhiteSpace(BTSData.GetBatteryMass(tStep)))
+                        else if (!string.IsNullOrWhiteSpace(GetSpecificCap(tStep)) && !string.IsNullOrWhiteSpace(GetBatteryMass(tStep)))
                         {
                             double dMass = 0;
                             // A value that cannot be parsed leaves 0, which makes the energy 0 and
                             // the rate divide by zero.
-                            double.TryParse(BTSData.GetBatteryMass(tStep), out dMass);
+                            double.TryParse(GetBatteryMass(tStep), out dMass);
                             double dSpecificCap = 0;
-                            double.TryParse(BTSData.GetSpecificCap(tStep), out dSpecificCap);
+                            double.TryParse(GetSpecificCap(tStep), out dSpecificCap);
 
-                            Common.Step.RateType tRateType = BTSData.GetRateType(tStep);
+                            Common.Step.RateType tRateType = GetRateType(tStep);
                             // These chained <= checks depend on the declared order of RateType;
                             // the first branch that holds picks the mass unit.
                             if (tRateType <= Common.Step.RateType.High)

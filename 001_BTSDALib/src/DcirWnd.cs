@@ -1696,7 +1696,7 @@ namespace BTSDALib
             _styleDcir = stylesTable.CreateCellStyle();
             _styleDcir.Alignment = HorizontalAlignment.Right;
             _styleDcir.FillPattern = FillPattern.SolidForeground;
-            _styleDcir.SetFillForegroundColor(new XSSFColor(Color.FromArgb(220, 232, 255)));
+            _styleDcir.SetFillForegroundColor(new XSSFColor(new byte[] { 220, 232, 255 }));
             _styleDcir.BorderBottom = BorderStyle.Thin;
             _styleDcir.BorderLeft = BorderStyle.Thin;
             _styleDcir.BorderRight = BorderStyle.Thin;

@@ -574,7 +574,7 @@ namespace BTSDALib
                                     testInfo.ListCustomItem = file.GetAllCustom();
                                     testInfo.ListCustomDItem = file.GetAllCustomD();
                                     testInfo.AuxParam9 = file.GetAuxDataParam9();
-                                    testInfo.ListAuxData = ReportBase.GetAllAuxDataTypeByBtsDA(file);
+                                    testInfo.ListAuxData = ReportBase.GetAllAuxDataTypeBynda(file);
                                     testInfo.CurrRange = (float)xmlTestInfo.Chl.ChgParalRange;
                                     testInfo.VoltRange = (float)xmlTestInfo.Chl.VoltRange;
                                     testInfo.Step = step;
@@ -623,7 +623,7 @@ namespace BTSDALib
                                     testInfo.ListCustomItem = file.GetAllCustom();
                                     testInfo.ListCustomDItem = file.GetAllCustomD();
                                     testInfo.AuxParam9 = file.GetAuxDataParam9();
-                                    testInfo.ListAuxData = ReportBase.GetAllAuxDataTypeByNda(file);
+                                    testInfo.ListAuxData = ReportBase.GetAllAuxDataTypeBynda(file);
                                     _dicNdc[strPath] = new FileInfo(file, testInfo);
                                     //导出的步骤要用到rate和time，需要根据步骤和NDA数据文件重新生成步骤
                                     if ((_config.ExportStep && _config.ListStepDataType.Contains(Curve.AxisType.STEP)
@@ -728,7 +728,7 @@ namespace BTSDALib
                                 testInfo.ListCustomItem = file.GetAllCustom();
                                 testInfo.ListCustomDItem = file.GetAllCustomD();
                                 testInfo.AuxParam9 = file.GetAuxDataParam9();
-                                testInfo.ListAuxData = ReportBase.GetAllAuxDataTypeByBtsDA(file);
+                                testInfo.ListAuxData = ReportBase.GetAllAuxDataTypeBynda(file);
                                 testInfo.CurrRange = (float)chl.ChgParalRange;
                                 testInfo.VoltRange = (float)chl.VoltRange;
                                 Step step = StepHelper.GetStep(chl, chl.SvrIP, false, null);

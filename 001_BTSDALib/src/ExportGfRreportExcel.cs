@@ -75,7 +75,7 @@ namespace BTSDALib
             UpdataProgress();
             if (sheetCurve != null)
             {
-                if (_config.GraphTypee == GFReportConfig.GraphType.Picture)
+                if (_config.GraphTypee == GFReportConfig.GraphType.BTSDA)
                 {
                     using (FuncTime ft = new FuncTime("导出曲线", 10, false))
                     {
@@ -138,7 +138,7 @@ namespace BTSDALib
             bool useSys = true;
             // Picture curves are drawn straight into the sheet, so that sheet does not use the
             // system sheet creation.
-            if (dt == DataType.Curve && _config.GraphTypee == GFReportConfig.GraphType.Picture)
+            if (dt == DataType.Curve && _config.GraphTypee == GFReportConfig.GraphType.BTSDA)
             {
                 useSys = false;
             }
@@ -3400,7 +3400,7 @@ namespace BTSDALib
         private void ExportCurve(XSSFWorkbook workbook, XSSFSheet sheet, ExportTask task)
         {
             Common.LogFile.LogDebug("导出图表数据");
-            if (_config.GraphModee == GFReportConfig.GraphMode.SingleCurve)
+            if (_config.GraphModee == GFReportConfig.GraphMode.SingleLine)
             {
                 int nSheetIndex = 0;
                 for (int n = 0; n < task.ListTaskInfo.Count; n++)

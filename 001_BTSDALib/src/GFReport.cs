@@ -1564,7 +1564,7 @@ namespace BTSDALib
                 if (_sysConfig.sysSet.StartModee == SystemConfig.StarMode.TESLA)
                 {
                     listAllDataType = GetAllDataType(_config.ListAllDetailDataType,
-                    GFReportConfig.AllDetailDataTypeTesla);
+                    GFReportConfig.AllDetailDataTypePrivibex);
                 }
                 else
                 {
@@ -1735,7 +1735,7 @@ namespace BTSDALib
         void SetCurveToDisplay()
         {
             // GraphTypee picks which saved list the grid shows.
-            if (_config.GraphTypee == GFReportConfig.GraphType.BTSDAGraph)
+            if (_config.GraphTypee == GFReportConfig.GraphType.BTSDA)
             {
                 dataGridViewGraph.RowCount = _config.ListCurve.Count;
                 for (int nIndex = 0; nIndex < dataGridViewGraph.RowCount; nIndex++)

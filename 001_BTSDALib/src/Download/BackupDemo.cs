@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Common;
+using Ndc = Common.Ndc;
 using System.IO;
 using System.Windows.Forms;
 
@@ -1048,7 +1049,7 @@ namespace BTSDALib.Download
                 _downloadItem.ExportExcel = task.FileTypee != BackupParam.FileType.nda;
                 _downloadItem.IsExportAux = this._sysConfig.sysSet.IsExportAux;
                 _downloadItem.ProductVersion = _ProductVersion;
-                _downloadItem.Language = _sysConfig.Language == LangType.ch ? 0 : 1;
+                _downloadItem.Language = _sysConfig.Language == LangType.ch ? LangType.ch : SysConfigParam.Language_Tpye.language_English;
 
                 //下载路径，下载到测试程序的NdaData目录下，下载结束后在sqlTask中添加通道
                 string orgNdaPath = Application.StartupPath + "\\NdaData";

@@ -6,6 +6,7 @@ using System.Runtime.InteropServices;
 using Common;
 using System.IO;
 using Common.Nda;
+using NdaStep = Common.Nda.NdaStep;
 using Network;
 using ICSharpCode.SharpZipLib.Zip;
 

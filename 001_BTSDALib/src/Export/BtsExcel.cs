@@ -329,7 +329,7 @@ namespace BTSDALib.Export
             if (color != Color.Empty)
             {
                 xssfCellStyle.FillPattern = FillPattern.SolidForeground;
-                xssfCellStyle.SetFillForegroundColor(new XSSFColor(color));
+                xssfCellStyle.SetFillForegroundColor(new XSSFColor(new byte[] { color.R, color.G, color.B }));
                 xssfCellStyle.BorderBottom = BorderStyle.Thin;
                 xssfCellStyle.BorderLeft = BorderStyle.Thin;
                 xssfCellStyle.BorderRight = BorderStyle.Thin;
@@ -371,7 +371,7 @@ namespace BTSDALib.Export
             if (color != Color.Empty)
             {
                 xssfCellStyle.FillPattern = FillPattern.SolidForeground;
-                xssfCellStyle.SetFillForegroundColor(new XSSFColor(color));
+                xssfCellStyle.SetFillForegroundColor(new XSSFColor(new byte[] { color.R, color.G, color.B }));
                 xssfCellStyle.BorderBottom = BorderStyle.Thin;
                 xssfCellStyle.BorderLeft = BorderStyle.Thin;
                 xssfCellStyle.BorderRight = BorderStyle.Thin;
@@ -427,7 +427,7 @@ namespace BTSDALib.Export
             if (color != Color.Empty)
             {
                 xssfCellStyle.FillPattern = FillPattern.SolidForeground;
-                xssfCellStyle.SetFillForegroundColor(new XSSFColor(color));
+                xssfCellStyle.SetFillForegroundColor(new XSSFColor(new byte[] { color.R, color.G, color.B }));
                 xssfCellStyle.BorderBottom = BorderStyle.Thin;
                 xssfCellStyle.BorderLeft = BorderStyle.Thin;
                 xssfCellStyle.BorderRight = BorderStyle.Thin;
@@ -467,7 +467,7 @@ namespace BTSDALib.Export
             if (!color.IsEmpty)
             {
                 xssfCellStyle.FillPattern = FillPattern.SolidForeground;
-                xssfCellStyle.SetFillForegroundColor(new XSSFColor(color));
+                xssfCellStyle.SetFillForegroundColor(new XSSFColor(new byte[] { color.R, color.G, color.B }));
                 xssfCellStyle.BorderBottom = BorderStyle.Thin;
                 xssfCellStyle.BorderLeft = BorderStyle.Thin;
                 xssfCellStyle.BorderRight = BorderStyle.Thin;
@@ -520,8 +520,8 @@ namespace BTSDALib.Export
             {
                 xssfCellStyle.FillPattern = FillPattern.SolidForeground;
                 if (color.IsEmpty)
-                    xssfCellStyle.SetFillForegroundColor(new XSSFColor(Color.White));
-                else xssfCellStyle.SetFillForegroundColor(new XSSFColor(color));
+                    xssfCellStyle.SetFillForegroundColor(new XSSFColor(new byte[] { 255, 255, 255 }));
+                else xssfCellStyle.SetFillForegroundColor(new XSSFColor(new byte[] { color.R, color.G, color.B }));
                 xssfCellStyle.WrapText = bWrapText;
                 xssfCellStyle.FillPattern = FillPattern.SolidForeground;
                 xssfCellStyle.BorderBottom = BorderStyle.Thin;
@@ -555,7 +555,7 @@ namespace BTSDALib.Export
             xssfCellStyle.Alignment = alignment;
             xssfCellStyle.VerticalAlignment = VerticalAlignment.Center;
             xssfCellStyle.FillPattern = FillPattern.SolidForeground;
-            xssfCellStyle.SetFillForegroundColor(new XSSFColor(Color.White));
+            xssfCellStyle.SetFillForegroundColor(new XSSFColor(new byte[] { 255, 255, 255 }));
             xssfCellStyle.WrapText = bWrapText;
             xssfCellStyle.FillPattern = FillPattern.SolidForeground;
             if (bBottom) { xssfCellStyle.BorderBottom = BorderStyle.Medium; }
@@ -717,6 +717,14 @@ namespace BTSDALib.Export
             Int64 lKey = ((Int64)nRadio << 32) + color.ToArgb();
             if (_dicNumberColorStyle.ContainsKey(lKey)) { return _dicNumberColorStyle[lKey]; }
             return GetStyle(nRadio);
+        }
+        /// <summary>
+        /// The coloured number style of a value shown without a unit: IndexNone gives the
+        /// 0-decimal style.
+        /// </summary>
+        public UInt32 GetStyle(UnitIndex u, Color color)
+        {
+            return GetStyle((int)u, color);
         }
         public UInt32 GetStyle(SystemUnit sysUnit, UnitIndex u, float fCurrRange, Color color)
         {

@@ -217,6 +217,14 @@ namespace BTSDALib.Export
         }
 
         /// <summary>
+        /// Adds one left-aligned borderless cell.
+        /// </summary>
+        public void AddPdfSingleCell(string strValue, PdfPTable table, iTextSharp.text.Font font)
+        {
+            AddPdfSingleCell(strValue, table, font, iTextSharp.text.Element.ALIGN_LEFT);
+        }
+
+        /// <summary>
         /// Skips the cell once nCol reaches nMaxCol, so a row never gets more cells than its column
         /// count. The font argument is not used; _fontData is always applied.
         /// </summary>
@@ -327,7 +335,7 @@ namespace BTSDALib.Export
         {
             double y = this.curY + offset;
             PdfContentByte cb = _writer.DirectContent;
-            cb.SetLineWidth(lineWidth);
+            cb.SetLineWidth((float)lineWidth);
             cb.MoveTo(xStart, y);
             cb.LineTo(xEnd, y);
             cb.SetColorStroke(Bvalue);

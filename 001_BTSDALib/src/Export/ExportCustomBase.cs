@@ -252,6 +252,14 @@ namespace BTSDALib.Export
             _currCycle = LookForCycle(0, _listCycle.Count - 1, nSeqID);
             return _currCycle;
         }
+
+        /// <summary>
+        /// LookForCycle for a SeqID held in a long.
+        /// </summary>
+        protected CycleParam LookForCycle(long nSeqID)
+        {
+            return LookForCycle((uint)nSeqID);
+        }
         /// <summary>
         /// Binary search over _listCycle. It relies on the cycles being sorted by SeqID and not
         /// overlapping. Both ends and the midpoint are tested directly. The midpoint is kept in the
@@ -350,6 +358,14 @@ namespace BTSDALib.Export
         protected double GetUnitMag(Unit.UnitIndex u, AuxDataType.type t)
         {
             return Common.Nda.Curve.GetRateScale(_testInfo.GetBatteryMass(_testInfo.GetStep()), u, t);
+        }
+
+        /// <summary>
+        /// The unit scale of an X axis, which has no aux type.
+        /// </summary>
+        protected double GetUnitMag(Unit.UnitIndex u)
+        {
+            return GetUnitMag(u, AuxDataType.type.NULL);
         }
 
         /// <summary>
@@ -472,6 +488,14 @@ namespace BTSDALib.Export
 
             _currStep = LookForStep(0, _listStep.Count - 1, nSeqID);
             return _currStep;
+        }
+
+        /// <summary>
+        /// LookForStep for a SeqID held in a long.
+        /// </summary>
+        protected StepParam LookForStep(long nSeqID)
+        {
+            return LookForStep((uint)nSeqID);
         }
         private StepParam LookForStep(int nStart, int nEnd, uint nSeqID)
         {

@@ -812,7 +812,7 @@ namespace BTSDALib.Export
                     // The first written step has no predecessor, so its DCIR is written as 0.
                     if (lastStep != null)
                     {
-                        DcirCalculationResult dr = DcirCalculation.MackSingleDcir(_file, lastStep, stepData, GetDcirConfig().Dcr1, GetDcirConfig().Dcr2, _testInfo.GetStep());
+                        DcirParam dr = DcirCalculation.MackSingleDcir(_file, lastStep, stepData, GetDcirConfig().Dcr1, GetDcirConfig().Dcr2, _testInfo.GetStep());
                         dDcir_1 = dr.DCIR;
                     }
                     _csv[nRow, nCol++] = _sysUnit.ToDisplayValueStr(dDcir_1, Unit.type.Res, fRange, true);

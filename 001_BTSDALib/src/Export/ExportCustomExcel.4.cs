@@ -420,7 +420,7 @@ namespace BTSDALib.Export
                     var value = 0.0;
                     // The first step has no previous step, so its DCIR is written as 0.
                     if (lastStep != null)
-                        value = Common.DcirCalculation.MackSingleDcir(_file, lastStep, stepData,
+                        value = DcirCalculation.MackSingleDcir(_file, lastStep, stepData,
                             GetDcirConfig().Dcr1, GetDcirConfig().Dcr2, _testInfo.GetStep()).DCIR;
                     value = _sysUnit.ToDisplayValue(value, Common.Unit.type.OHM);
                     value = _btsExcel.SetPointCount(value, radio);

@@ -925,7 +925,7 @@ namespace BTSDALib.Export
             NPOI.XSSF.Model.StylesTable styleSource = workbook.GetStylesSource();
             XSSFCellStyle cellStyle = styleSource.CreateCellStyle() as XSSFCellStyle;
             cellStyle.Alignment = HorizontalAlignment.Center;
-            cellStyle.FillForegroundColorColor = new XSSFColor(System.Drawing.Color.FromArgb(216, 216, 216));
+            cellStyle.FillForegroundColorColor = new XSSFColor(new byte[] { 216, 216, 216 });
             cellStyle.FillPattern = FillPattern.SolidForeground;
             cellStyle.BorderBottom = BorderStyle.Thin;
             cellStyle.BorderTop = BorderStyle.Thin;
@@ -977,7 +977,7 @@ namespace BTSDALib.Export
 
             XSSFCellStyle cellstyle4 = styleSource.CreateCellStyle() as XSSFCellStyle;
             cellstyle4.Alignment = HorizontalAlignment.Center;
-            cellstyle4.FillForegroundColorColor = new XSSFColor(System.Drawing.Color.Yellow);
+            cellstyle4.FillForegroundColorColor = new XSSFColor(new byte[] { 255, 255, 0 });
             cellstyle4.FillPattern = FillPattern.SolidForeground;
             cellstyle4.BorderBottom = BorderStyle.Thin;
             cellstyle4.BorderTop = BorderStyle.Thin;

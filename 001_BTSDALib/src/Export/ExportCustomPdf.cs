@@ -10,6 +10,7 @@ using System.Windows.Forms;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 using System.Collections.Generic;
+using System.Linq;
 
 
 using Common.Ndc;
@@ -1499,7 +1500,7 @@ namespace BTSDALib.Export
             }
 
             int nRecordCount = 0;
-            uint nLastSeqID = 0;
+            int nLastSeqID = 0;
             Channel chl = _testInfo.GetChl();
 
             // Holds a copy of the previous record for DQ and DQ/dV. It is refreshed after each

@@ -117,7 +117,7 @@ namespace BTSDALib.Export
             cellStyle.FillPattern = FillPattern.SolidForeground;
             if (!color.IsEmpty)
             {
-                cellStyle.SetFillForegroundColor(new XSSFColor(color));
+                cellStyle.SetFillForegroundColor(new XSSFColor(new byte[] { color.R, color.G, color.B }));
             }
             cellStyle.BorderBottom = BorderStyle.Thin;
             cellStyle.BorderLeft = BorderStyle.Thin;

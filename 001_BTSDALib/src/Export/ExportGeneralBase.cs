@@ -200,6 +200,11 @@ namespace BTSDALib.Export
         /// DBC-range value whose object is neither a DBCSignal nor a CustomVar yields an empty
         /// title.
         /// </summary>
+        protected string GetTitle(AxisType t, AuxDataType.type auxType, long nAuxKey)
+        {
+            return GetTitle(t, auxType, nAuxKey, null);
+        }
+
         protected string GetTitle(AxisType t, AuxDataType.type auxType, long nAuxKey, object obj)
         {
             if (t == AxisType.AuxData)

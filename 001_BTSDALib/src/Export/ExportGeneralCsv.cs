@@ -881,11 +881,11 @@ namespace BTSDALib.Export
                 case AxisType.DQDV:
                     // Both dQ/dV and dV/dQ use the previous sample in ndcLast. The first row of a
                     // step or section has no previous sample.
-                    double dqdv = Common.Nda.Curve.Curve.GetDQDV(ndcCurr, ndcLast, _testInfo.GetNdaxConfig());
+                    double dqdv = Common.Nda.Curve.GetDQDV(ndcCurr, ndcLast, _testInfo.GetNdaxConfig());
                     _csv[nRow, nCol] = String.Format("{0:F4}", dqdv);
                     return;
                 case AxisType.DVDQ:
-                    double dvdq = Common.Nda.Curve.Curve.GetDQDV(ndcCurr, ndcLast, _testInfo.GetNdaxConfig(), _testInfo.GetStep());
+                    double dvdq = Common.Nda.Curve.GetDQDV(ndcCurr, ndcLast, _testInfo.GetNdaxConfig(), _testInfo.GetStep());
                     _csv[nRow, nCol] = String.Format("{0:F4}", dvdq);
                     return;
                 case AxisType.ContactIR:

@@ -700,7 +700,7 @@ namespace BTSDALib.Export
                     double dTmp = 0.0;
                     // DCIR needs the previous step's data; with no previous step it is shown as 0.
                     if (lastStep!=null)
-                        dTmp = Common.DcirCalculation.MackSingleDcir
+                        dTmp = DcirCalculation.MackSingleDcir
                             (this._file, lastStep, step, 
                             this.GetDcirConfig().Dcr1, 
                             this.GetDcirConfig().Dcr2, 

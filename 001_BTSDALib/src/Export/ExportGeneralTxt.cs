@@ -217,7 +217,7 @@ namespace BTSDALib.Export
             for(int i = 0; i < nCount; ++i)
             {
                 TreeGridRow row = rows[i];
-                if (row.Type == DataType.Type.Cycle)
+                if (row.Type == DataType.Cycle)
                 {
                     if (row.Index >= _listCycle.Count)
                     {
@@ -229,7 +229,7 @@ namespace BTSDALib.Export
                     WriteCycle(ref strValue, _listCycle[row.Index]);
                     ndcLast = null;
                 }
-                else if (row.Type == DataType.Type.Step)
+                else if (row.Type == DataType.Step)
                 {
                     if (row.Index >= _listStep.Count)
                     {
@@ -241,7 +241,7 @@ namespace BTSDALib.Export
                     ndcLast = null;
                     lastStep = step;
                 }
-                else if (row.Type == DataType.Type.Detail)
+                else if (row.Type == DataType.Detail)
                 {
                     // The row index is checked against the record count of key 0, the main data,
                     // before seeking to it.
@@ -586,7 +586,7 @@ namespace BTSDALib.Export
                         // written always shows 0.
                         if (lastStep != null)
                         {
-                            DCIRInfo info = DcirCalculation.MackSingleDcir(_file, lastStep, step, GetDcirConfig().Dcr1, GetDcirConfig().Dcr2, _testInfo.GetStep());
+                            DcirParam info = DcirCalculation.MackSingleDcir(_file, lastStep, step, GetDcirConfig().Dcr1, GetDcirConfig().Dcr2, _testInfo.GetStep());
                             dValue = info.DCIR;
                         }
                         strTmp = _sysUnit.ToDisplayValueStr(dValue, Unit.type.mOhm, 1000);

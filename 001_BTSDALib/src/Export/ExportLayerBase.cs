@@ -31,6 +31,14 @@ namespace BTSDALib.Export
             Detail = 3,
             DBC = 4,
             Aux = 5,
+            /// <summary>
+            /// First aux detail sheet: DetailTemp + an AuxDataType.DataType value is that type's sheet.
+            /// </summary>
+            DetailTemp = Aux,
+            /// <summary>
+            /// End (exclusive) of the aux detail sheet range.
+            /// </summary>
+            PluggableInfo = 1000,
 
             SMBUS = 100000,
             CustomVar = 100001,

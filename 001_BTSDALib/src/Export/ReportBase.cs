@@ -32,6 +32,14 @@ namespace BTSDALib.Export
                 this._progressStart = nProgressStart;
                 this._progressRange = nProgressRange;
             }
+
+            /// <summary>
+            /// A loader that reports over the whole 0-100 scale.
+            /// </summary>
+            public ExportProgress(ReportBase parent)
+                : this(parent, 0, 100)
+            {
+            }
             
             /// <summary>
             /// Maps progress inside this loader's slice onto the whole 0–100 scale. For example,
