@@ -295,6 +295,26 @@ namespace Common
             return TextAux(item.AuxDataTypee, item.AuxKey, item.MapAuxID, bWithID);
         }
 
+        /// <summary>
+        /// The name of a kind of aux data ("Dbc", "Smbus" ...), as the aux sheets are titled.
+        /// </summary>
+        public static string Text(DataType dt)
+        {
+            return System.Text.RegularExpressions.Regex.Replace(dt.ToString().Replace('_', ' ').Trim(), "(?<=[a-z0-9])(?=[A-Z])", " ");
+        }
+
+        /// <summary>
+        /// An aux value's name, or the name of the record value when the item is no aux value.
+        /// </summary>
+        public static string Text(DataTypeItem item, bool bWithID = false)
+        {
+            if (item.AuxDataTypee == type.None)
+            {
+                return Nda.Curve.Text(item.AxisType);
+            }
+            return TextAux(item.AuxDataTypee, item.AuxKey, item.MapAuxID, bWithID);
+        }
+
         public static string Text(AuxDataTypeWithFlag item, bool bWithID = false)
         {
             return TextAux(item.AuxDataTypee, item.AuxKey, item.MapAuxID, bWithID);

@@ -122,6 +122,20 @@ namespace Common
             get { return UnitID; }
         }
 
+        /// <summary>
+        /// The channel as device-unit-channel ("1-2-3"), after its server's address when withSvrIP.
+        /// </summary>
+        public string ToString(bool withSvrIP)
+        {
+            string str = string.Format("{0}-{1}-{2}", DevID, UnitID, ChlID);
+            return withSvrIP && !string.IsNullOrEmpty(SvrIP) ? SvrIP + " " + str : str;
+        }
+
+        public override string ToString()
+        {
+            return ToString(true);
+        }
+
         /// <summary>Channel number as shown to the user (the same number as ChlID).</summary>
         public int ChlIDDisplay
         {
@@ -199,8 +213,9 @@ namespace Common
     /// </summary>
     public class ZwjItem
     {
+        /// <summary>The middle unit's type (BackupDemo sets it from the task's MidType9).</summary>
         [XmlIgnore]
-        public DevType.type DevType { get; set; }
+        public BTS9.BTS.eMIDDLETYPE DevType { get; set; }
 
         /// <summary>DevType as its number in the XML (it may hold a value the enum does not name).</summary>
         [XmlElement("DevType")]
@@ -208,7 +223,7 @@ namespace Common
         public int DevTypeValue
         {
             get { return (int)DevType; }
-            set { DevType = (DevType.type)value; }
+            set { DevType = (BTS9.BTS.eMIDDLETYPE)value; }
         }
 
         public uint Nuid { get; set; }

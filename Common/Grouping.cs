@@ -7,6 +7,17 @@ namespace Common
     /// One CAN message (DBC) group of a step plan: the signals decoded from it and recorded.
     /// Saved in Step.xml under &lt;ListDbc&gt;.
     /// </summary>
+    public static class GroupingExtension
+    {
+        /// <summary>
+        /// How many DBC signals the groups record (callers write it both ways).
+        /// </summary>
+        public static int GetAllDbcReadCount(this List<Grouping> listDbc)
+        {
+            return Grouping.GetAllDbcReadCount(listDbc);
+        }
+    }
+
     public class Grouping
     {
         public string Name { get; set; } = string.Empty;

@@ -43,7 +43,8 @@ namespace Common
             MIX,
             SCRCRT,
             UniversalTester,
-            V0131
+            V0131,
+            TESLA
         }
 
         /// <summary>

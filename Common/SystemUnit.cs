@@ -255,17 +255,24 @@ namespace Common
             return ToBaseValue(value, GetUnitIndex(t));
         }
 
+        public string ToBaseValueStr(string value, Unit.type t)
+        {
+            return ToBaseValue(value, t).ToString();
+        }
+
         /// <summary>
         /// A base value as display text in the unit chosen for <paramref name="t"/>. The places
         /// are <paramref name="decimals"/> when above 0, else GetRadio(t, range); with
         /// <paramref name="bTrim"/> trailing zeros (and a trailing point) are dropped. Clock and
         /// date units give clock or date text.
         /// </summary>
-        public string ToDisplayValueStr(double value, Unit.type t, double range = -1, bool bTrim = false, int decimals = 0)
+        public string ToDisplayValueStr(double value, Unit.type t, double range = -1, bool bTrim = false, int decimals = 0,
+            double NeedRange = -1, bool bIsShowUnitPrefix = false)
         {
             Unit.UnitIndex u = GetUnitIndex(t);
-            int n = decimals > 0 ? decimals : GetRadio(t, range);
-            return Format(value, u, n, bTrim);
+            int n = decimals > 0 ? decimals : GetRadio(t, NeedRange >= 0 ? NeedRange : range);
+            string str = Format(value, u, n, bTrim);
+            return bIsShowUnitPrefix ? str + Unit.GetUnit(u) : str;
         }
 
         public string ToDisplayValueStr(string value, Unit.type t, double range = -1, bool bTrim = false, int decimals = 0)
@@ -275,14 +282,26 @@ namespace Common
 
         /// <summary>
         /// A base value as display text in unit <paramref name="u"/>, with
-        /// <paramref name="decimals"/> places when above 0, else Unit.GetRadio(u, XUnitMag); with
-        /// <paramref name="addUnit"/> the unit text follows the number.
+        /// <paramref name="decimals"/> places when above 0, else Unit.GetRadio(u, XUnitMag). The
+        /// callers append the unit text themselves where they want it (e.g. "+ Unit.GetUnit(u)"
+        /// after passing true), so <paramref name="addUnit"/> only drops trailing zeros, as bTrim
+        /// does for the instance methods.
         /// </summary>
-        public static string ToDisplayValueStr(double value, Unit.UnitIndex u, double XUnitMag = 1000, bool addUnit = false, int decimals = 0)
+        /// <remarks>
+        /// Some callers name the range NeedRange instead (used for the places when 0 or more), and
+        /// ask for the unit text after the number with bIsShowUnitPrefix.
+        /// </remarks>
+        public static string ToDisplayValueStr(double value, Unit.UnitIndex u, double XUnitMag = 1000, bool addUnit = false, int decimals = 0,
+            double NeedRange = -1, bool bIsShowUnitPrefix = false)
         {
-            int n = decimals > 0 ? decimals : Unit.GetRadio(u, (float)XUnitMag);
-            string str = Format(value, u, n, false);
-            return addUnit ? str + Unit.GetUnit(u) : str;
+            int n = decimals > 0 ? decimals : Unit.GetRadio(u, (float)(NeedRange >= 0 ? NeedRange : XUnitMag));
+            string str = Format(value, u, n, addUnit);
+            return bIsShowUnitPrefix ? str + Unit.GetUnit(u) : str;
+        }
+
+        public static string ToDisplayValueStr(string value, Unit.UnitIndex u, double XUnitMag = 1000, bool addUnit = false, int decimals = 0)
+        {
+            return ToDisplayValueStr(ParseValue(value), u, XUnitMag, addUnit, decimals);
         }
 
         public double ToDisplayCap(double value)

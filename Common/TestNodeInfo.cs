@@ -17,7 +17,7 @@ namespace Common
         public string Info { get; set; } = string.Empty;
 
         /// <summary>Battery mass as entered (Unit.UnitIndex.Mass).</summary>
-        public float BatteryMass { get; set; }
+        public double BatteryMass { get; set; }
     }
 
     /// <summary>

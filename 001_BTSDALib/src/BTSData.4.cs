@@ -524,7 +524,7 @@ namespace BTSDALib
                 if (System.IO.File.Exists(_downloadNdcDir + "\\" + _downloadNdcMainFileName))
                     return;
                 string errCode = string.Empty;
-                file9990 = Ndax.OpenFile(SaveAsPath, null, out errCode);
+                file9990 = Ndax.OpenFile(SaveAsPath, null, ref errCode);
                 if (file9990 == null)
                     return;
                 string testInfoPath = Path.GetDirectoryName(file9990.FullFilePathMain) + "\\TestInfo.xml";

@@ -601,7 +601,7 @@ namespace BTSDALib
                         int maxCurrRange = 0;
                         if (nullable.HasValue)
                         {
-                            maxCurrRange = nullable.Value.stRange.nCur;
+                            maxCurrRange = (int)nullable.Value.stRange.nCur;
                             step2.DevType = (Common.DevType.type) nullable.Value.btDevType;
                         }
                         dictionary3[pair.Key] = step2.ChangeFromNdaStep(pair.Value, maxCurrRange, step2.DevType);

@@ -1561,7 +1561,7 @@ namespace BTSDALib
             {
                 List<Common.Nda.Curve.AxisType> listAllDataType;
                 // TESLA start mode uses its own full list for the record layer.
-                if (_sysConfig.sysSet.StartModee == SystemConfig.StarMode.TESLA)
+                if (_sysConfig.sysSet.StartModee == SystemSet.StartMode.TESLA)
                 {
                     listAllDataType = GetAllDataType(_config.ListAllDetailDataType,
                     GFReportConfig.AllDetailDataTypePrivibex);

@@ -10,7 +10,7 @@ namespace Common.Nda
         /// (per cycle for cycle-layer lines); DicData holds named series for the lines drawn in
         /// several parts.
         /// </summary>
-        public class CurveDatas
+        public class CurveDatas : Data.LineF64
         {
             public CurveDatas(CurveLineParam line)
             {
@@ -19,8 +19,6 @@ namespace Common.Nda
 
             /// <summary>What the line shows (axis type, aux channel).</summary>
             public CurveLineParam Line { get; private set; }
-
-            public List<double> ListData { get; } = new List<double>();
 
             public Dictionary<string, List<double>> DicData { get; } = new Dictionary<string, List<double>>();
 

@@ -25,7 +25,7 @@ namespace Common.Nda
             private double _supCap;
 
             /// <summary>Program step number (the step ID of the records).</summary>
-            public int StepID { get; set; }
+            public uint StepID { get; set; }
 
             /// <summary>1-based position of the step in the whole test (AllStepList[StepIndex - 1]).</summary>
             public int StepIndex { get; set; }
@@ -256,7 +256,7 @@ namespace Common.Nda
             {
                 StepIndex = stepIndex;
                 StepIndexInZwj = (int)file.StepIndex();
-                StepID = (int)file.StepID();
+                StepID = file.StepID();
                 _stepIDStr = file.StepIDStr() ?? string.Empty;
                 StepTypee = (StepType.type)file.StepType();
                 _isCharge = Common.StepType.IsCharge(StepTypee);

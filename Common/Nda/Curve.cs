@@ -275,6 +275,11 @@ namespace Common.Nda
         /// The name of a value. Values without a text of their own get their enum name split into
         /// words ("ChgEndCurr" gives "Chg End Curr").
         /// </summary>
+        public static string Text(CycleMode mode)
+        {
+            return Regex.Replace(mode.ToString().Replace('_', ' ').Trim(), "(?<=[a-z0-9])(?=[A-Z])", " ");
+        }
+
         public static string Text(AxisType t)
         {
             string name;

@@ -454,10 +454,10 @@ namespace Common.Nda
             return OpenFile(true) && ReadHead();
         }
 
-        public void SetAuxRange(uint voltRange, uint tempRange)
+        public void SetAuxRange(int voltRange, int tempRange)
         {
-            _head._AuxVoltRange = voltRange;
-            _head._AuxTempRange = tempRange;
+            _head._AuxVoltRange = (uint)voltRange;
+            _head._AuxTempRange = (uint)tempRange;
         }
 
         public void SetBatteryMass(uint mass)

@@ -22,9 +22,9 @@ namespace Common.Ndc
         private const int KindFree = 2;
         private const int KindDf = 3;
 
-        public static long GetKey(int auxID, int auxType, int typeID, NdcDefine.NDC_DATA_TYPE dataType)
+        public static long GetKey(long auxID, int auxType, int typeID, NdcDefine.NDC_DATA_TYPE dataType)
         {
-            return Make(KindAux, auxID, auxType, typeID, (int)dataType);
+            return Make(KindAux, (int)auxID, auxType, typeID, (int)dataType);
         }
 
         public static long GetDBCKey(int auxID)

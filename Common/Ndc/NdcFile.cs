@@ -21,7 +21,7 @@ namespace Common.Ndc
     ///   &lt;base&gt;_Step.ndc, &lt;base&gt;_RunInfo.ndc  opaque blocks kept beside the data
     /// One physical layout serves every NdcVer; the version selects only where aux data live.
     /// </summary>
-    public partial class NdcFile : RecordFile
+    public partial class NdcFile : RecordFile, IDisposable
     {
         public const uint Magic = 0x3143444E;
 
@@ -59,9 +59,9 @@ namespace Common.Ndc
         /// <summary>A range of server data rows downloaded as one task.</summary>
         public class DownloadDfTask
         {
-            public int Min { get; set; }
+            public uint Min { get; set; }
 
-            public int Max { get; set; }
+            public uint Max { get; set; }
         }
 
         /// <summary>Records decoded from one block of server data.</summary>
@@ -340,6 +340,14 @@ namespace Common.Ndc
         {
             string path = FullFilePathEs;
             return path.Length > 0 && File.Exists(path) ? File.ReadAllBytes(path) : null;
+        }
+
+        /// <summary>
+        /// Closes the files (callers open an NdcFile in a using block).
+        /// </summary>
+        public void Dispose()
+        {
+            CloseFile();
         }
 
         public override void CloseFile()

@@ -223,8 +223,8 @@ namespace Common
             {
                 listTask.Add(new NdcFile.DownloadDfTask
                 {
-                    Min = (int)Math.Max(Sql.ParseUInt32(dataView, i, "seq_min"), startSeqID),
-                    Max = Sql.ParseInt32(dataView, i, "seq_max")
+                    Min = Math.Max(Sql.ParseUInt32(dataView, i, "seq_min"), startSeqID),
+                    Max = Sql.ParseUInt32(dataView, i, "seq_max")
                 });
             }
             return true;

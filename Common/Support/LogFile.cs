@@ -74,12 +74,12 @@ namespace Common
     public class FuncTime : IDisposable
     {
         private readonly string _name;
-        private readonly int _limitMs;
+        private readonly double _limitMs;
         private readonly bool _isDebug;
         private readonly System.Diagnostics.Stopwatch _watch = System.Diagnostics.Stopwatch.StartNew();
 
         /// <param name="isDebug">true logs as debug, false as a hint</param>
-        public FuncTime(string name, int limitMs, bool isDebug = false)
+        public FuncTime(string name, double limitMs = 0, bool isDebug = false)
         {
             _name = name;
             _limitMs = limitMs;

@@ -73,6 +73,24 @@ namespace Common
         }
 
         /// <summary>
+        /// The first length bytes, padded with zeros when there are fewer (a fixed-size field).
+        /// </summary>
+        public static byte[] ToArray(this IEnumerable<byte> bytes, int length)
+        {
+            byte[] buf = new byte[length];
+            int i = 0;
+            foreach (byte b in bytes)
+            {
+                if (i >= length)
+                {
+                    break;
+                }
+                buf[i++] = b;
+            }
+            return buf;
+        }
+
+        /// <summary>
         /// A path without surrounding blanks and without a trailing separator.
         /// </summary>
         public static string TrimPath(string strPath)
@@ -139,9 +157,9 @@ namespace Common
             return (byte)(devUid >> 24);
         }
 
-        public static int GetDevIDFromDevUid(uint devUid)
+        public static ushort GetDevIDFromDevUid(uint devUid)
         {
-            return (int)(devUid & 0xFFFFFF);
+            return (ushort)(devUid & 0xFFFFFF);
         }
 
         /// <summary>

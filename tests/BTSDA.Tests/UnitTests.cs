@@ -77,10 +77,11 @@ namespace BTSDA.Tests
             Assert.Equal(100, SystemUnit.ToBaseValue(212, Unit.UnitIndex.Fahrenheit), 9);
             Assert.Equal(0.5, SystemUnit.ToBaseValue(500, Unit.UnitIndex.mA), 9);
 
-            // A value shown with its unit in a text box reads back (CycleConfig).
+            // A value shown in a text box without trailing zeros reads back (CycleConfig), also
+            // with the unit that the exports append.
             string text = SystemUnit.ToDisplayValueStr(3.2, Unit.UnitIndex.VOLT, 1000, true, 0);
-            Assert.Equal("3.2000V", text);
-            Assert.Equal(3.2, SystemUnit.ToBaseValue(text, Unit.UnitIndex.VOLT), 9);
+            Assert.Equal("3.2", text);
+            Assert.Equal(3.2, SystemUnit.ToBaseValue(text + Unit.GetUnit(Unit.UnitIndex.VOLT), Unit.UnitIndex.VOLT), 9);
         }
 
         [Fact]

@@ -217,6 +217,7 @@ namespace BTSDALib.Export
 
             var ndaxConfig = _testInfo.GetNdaxConfig();
             var step = _testInfo.GetStep();
+            var bDateTime = false;
             if (auxData != null)
             {
                 AuxStepParam aux = null;
@@ -346,11 +347,13 @@ namespace BTSDALib.Export
             {
                 cell = _btsExcel.GetCellValue(_sysUnit.ToAbsTimeStr(cycle.StartATime, Unit.type.DATE_TIME));
                 style = _styleDetailDateTime;
+                bDateTime = true;
             }
             else if (t == AxisType.EndTime)
             {
                 cell = _btsExcel.GetCellValue(_sysUnit.ToAbsTimeStr(cycle.EndATime, Unit.type.DATE_TIME));
                 style = _styleDetailDateTime;
+                bDateTime = true;
             }
             else if (t == AxisType.CV_Time)
             {
@@ -382,7 +385,7 @@ namespace BTSDALib.Export
 
             // Without a unit index the cell keeps the style its value carries, except for the
             // date columns above.
-            if ((int)rateIndex <= 0 && style != _styleDetailDateTime)
+            if ((int)rateIndex <= 0 && !bDateTime)
             {
                 style = cell.s;
             }
