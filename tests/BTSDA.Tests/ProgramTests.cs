@@ -1,5 +1,8 @@
-using System.Linq;
+using System.IO;
+using System.Windows.Forms;
 using BTSDALib;
+using Common;
+using Common.Ndc;
 using Xunit;
 
 namespace BTSDA.Tests
@@ -9,9 +12,22 @@ namespace BTSDA.Tests
         [Theory]
         [InlineData("example.ndax")]
         [InlineData("example.nda")]
+        [InlineData("example.ndc")]
         public void ProgramOpensTheExampleWithItsCyclesAndCurves(string name)
         {
-            ChildFrame frame = TestFrame.Open(TestFrame.Example(name));
+            string path;
+            if (name.EndsWith(".ndc"))
+            {
+                // The .ndc files of the example as they lie in its .ndax.
+                string err = string.Empty;
+                NdcFile ndc = Ndax.OpenFile(TestFrame.Example(), null, ref err);
+                path = ndc.FullFilePathMain;
+            }
+            else
+            {
+                path = TestFrame.Example(name);
+            }
+            ChildFrame frame = TestFrame.Open(path);
             try
             {
                 Assert.Equal(3, frame.BTSDataa.CycleList.Count);
@@ -19,6 +35,40 @@ namespace BTSDA.Tests
             }
             finally
             {
+                frame.Close();
+            }
+        }
+
+        [Fact]
+        public void AnEmptyFileIsReportedAndNothingLoads()
+        {
+            string path = Path.Combine(Path.GetDirectoryName(TestFrame.Example()), "empty.nda");
+            File.WriteAllBytes(path, new byte[0]);
+            Form message = null;
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (sender, e) =>
+            {
+                foreach (Form form in Application.OpenForms)
+                {
+                    if (!(form is ChildFrame) && form.Visible)
+                    {
+                        message = form;
+                        form.Close();
+                        return;
+                    }
+                }
+            };
+            timer.Start();
+            ChildFrame frame = Program.Open(path);
+            try
+            {
+                TestFrame.WaitUntil(() => message != null);
+                Assert.Empty(frame.BTSDataa.CycleList);
+                Assert.False(string.IsNullOrEmpty(frame.BTSDataa.ErrCode));
+            }
+            finally
+            {
+                timer.Dispose();
                 frame.Close();
             }
         }
