@@ -88,7 +88,8 @@ namespace Common.Nda
 
         /// <summary>
         /// The value of the record under the cursor as text in the unit chosen for its quantity
-        /// (with its unit when addUnit); a custom column (auxType not Normal) shows the file's
+        /// (with its unit when addUnit); a custom column (auxType and ndcType other than Normal,
+        /// Unsed and NDC_DATA_T, ND_NULL, the "no custom" values the callers pass) shows the file's
         /// custom channel of ndcType. Empty when there is no such value.
         /// </summary>
         public static string ToDisplayValueStr(IBTSFile file, AxisType t, SystemUnit sysUnit, bool addUnit = false,
@@ -98,7 +99,8 @@ namespace Common.Nda
             {
                 return string.Empty;
             }
-            bool custom = auxType != AuxDataType.type.Normal && auxType != 0 && ndcType != NdcDefine.NDC_DATA_TYPE.NDC_DATA_T && ndcType != 0;
+            bool custom = auxType != AuxDataType.type.Normal && auxType != 0 && auxType != AuxDataType.type.Unsed
+                && ndcType != NdcDefine.NDC_DATA_TYPE.NDC_DATA_T && ndcType != 0 && ndcType != NdcDefine.NDC_DATA_TYPE.ND_NULL;
             double v = custom ? file.GetCustomD(ndcType) : FileValue(file, t);
             if (double.IsNaN(v))
             {

@@ -68,10 +68,16 @@ namespace Common.Nda
             return mass > 0 ? value / mass : value;
         }
 
-        /// <summary>GetRate as text with 3 decimals.</summary>
+        /// <summary>
+        /// A capacity (addUnit true, as the callers pass it for capacities) or energy in the base
+        /// unit (Ah, Wh) as text with 3 decimals in the user's unit: per gram in the specific unit
+        /// when the test has a battery mass, else in the capacity or energy unit.
+        /// </summary>
         public static string GetRateStr(double value, XmlNdaxConfig ndaxConfig, Step step, SystemUnit sysUnit, bool addUnit = false, bool bUnitUseMa = false)
         {
-            return GetRate(value, ndaxConfig, step, sysUnit, addUnit).ToString("f3", CultureInfo.InvariantCulture);
+            double mass = GetMass(ndaxConfig, step);
+            Unit.type t = mass > 0 ? (addUnit ? Unit.type.UT_CAP_RATE : Unit.type.UT_ENG_RATE) : (addUnit ? Unit.type.UT_CAP : Unit.type.UT_ENG);
+            return sysUnit.ToDisplayValue(mass > 0 ? value / mass : value, t).ToString("f3", CultureInfo.InvariantCulture);
         }
 
         /// <summary>

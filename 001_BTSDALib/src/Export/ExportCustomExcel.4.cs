@@ -305,7 +305,7 @@ namespace BTSDALib.Export
             }
             else
             {
-                if (t == Common.Nda.Curve.AxisType.STEP_TYPE)
+                if (t == Common.Nda.Curve.AxisType.STEP_TYPE || t == Common.Nda.Curve.AxisType.StepType)
                 {
                     string stepType = StepTypeText(stepData.StepTypee);
                     cell = _btsExcel.GetCellValue(stepType);

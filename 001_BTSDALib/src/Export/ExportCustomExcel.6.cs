@@ -543,7 +543,7 @@ namespace BTSDALib.Export
                             }
                             else
                             {
-                                value9s = Curve.GetRate(this._file.CCap(), _testInfo.GetNdaxConfig(), _testInfo.GetStep(), _sysUnit, true);
+                                value9s = Curve.GetRate(this._file.CCap(_sysUnit), _testInfo.GetNdaxConfig(), _testInfo.GetStep(), _sysUnit, true);
                             }
                             value9s = _btsExcel.SetPointCount(value9s, pointStr);
                             cellValue = _btsExcel.GetCellValue(value9s);
@@ -557,7 +557,7 @@ namespace BTSDALib.Export
                             }
                             else
                             {
-                                value9s = Curve.GetRate(this._file.DCap(), _testInfo.GetNdaxConfig(), _testInfo.GetStep(), _sysUnit, true);
+                                value9s = Curve.GetRate(this._file.DCap(_sysUnit), _testInfo.GetNdaxConfig(), _testInfo.GetStep(), _sysUnit, true);
                             }
                             value9s = _btsExcel.SetPointCount(value9s, pointStr);
                             cellValue = _btsExcel.GetCellValue(value9s);
@@ -571,7 +571,7 @@ namespace BTSDALib.Export
                             }
                             else
                             {
-                                value9s = Curve.GetRate(this._file.Eng(), _testInfo.GetNdaxConfig(), _testInfo.GetStep(), _sysUnit, false);
+                                value9s = Curve.GetRate(this._file.Eng(_sysUnit), _testInfo.GetNdaxConfig(), _testInfo.GetStep(), _sysUnit, false);
                             }
                             value9s = _btsExcel.SetPointCount(value9s, pointStr);
                             cellValue = _btsExcel.GetCellValue(value9s);
@@ -585,7 +585,7 @@ namespace BTSDALib.Export
                             }
                             else
                             {
-                                value9s = Curve.GetRate(this._file.CEng(), _testInfo.GetNdaxConfig(), _testInfo.GetStep(), _sysUnit, false);
+                                value9s = Curve.GetRate(this._file.CEng(_sysUnit), _testInfo.GetNdaxConfig(), _testInfo.GetStep(), _sysUnit, false);
                             }
                             value9s = _btsExcel.SetPointCount(value9s, pointStr);
                             cellValue = _btsExcel.GetCellValue(value9s);
@@ -599,7 +599,7 @@ namespace BTSDALib.Export
                             }
                             else
                             {
-                                value9s = Curve.GetRate(this._file.DEng(), _testInfo.GetNdaxConfig(), _testInfo.GetStep(), _sysUnit, false);
+                                value9s = Curve.GetRate(this._file.DEng(_sysUnit), _testInfo.GetNdaxConfig(), _testInfo.GetStep(), _sysUnit, false);
                             }
                             value9s = _btsExcel.SetPointCount(value9s, pointStr);
                             cellValue = _btsExcel.GetCellValue(value9s);
