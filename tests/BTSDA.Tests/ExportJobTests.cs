@@ -183,6 +183,8 @@ namespace BTSDA.Tests
 
             Assert.Equal(new[] { Common.Resource.Resource.exportFinish }, messages);
             Assert.Contains(lines, l => l.Contains(title));
+            // The info's record condition (time/voltage/current) gives the voltage as a voltage.
+            Assert.DoesNotContain(lines, l => l.Contains(":00.000V"));
             // Text and CSV files hold the one table chosen (the cycles); Excel and PDF all tables
             // (Excel's info sheet also lists the six steps of the step plan).
             Assert.Equal(rows, DataRows(lines));

@@ -493,7 +493,7 @@ namespace BTSDALib.Export
                     }
                     strData += _sysUnit.GetUnitStr(Unit.type.TimeMs) + "/";
 
-                    strTmp = _sysUnit.ToDisplayTimeStr(stepInfo.ListStep[0].Prt.recordVolt);
+                    strTmp = _sysUnit.ToDisplayVoltStr(stepInfo.ListStep[0].Prt.recordVolt);
                     if (String.IsNullOrWhiteSpace(strTmp))
                     {
                         strData += "0";
@@ -504,7 +504,7 @@ namespace BTSDALib.Export
                     }
                     strData += _sysUnit.GetUnitStr(Unit.type.Voltage) + "/";
 
-                    strTmp = _sysUnit.ToDisplayTimeStr(stepInfo.ListStep[0].Prt.recordCurr);
+                    strTmp = _sysUnit.ToDisplayCurrStr(stepInfo.ListStep[0].Prt.recordCurr);
                     if (String.IsNullOrWhiteSpace(strTmp))
                     {
                         strData += "0";
