@@ -96,6 +96,11 @@ namespace Common
 
         public SystemDA.ExportType ExportTypee { get; set; }
 
+        /// <summary>
+        /// The custom report of the export; not kept in BackupSet.xml (its title dictionaries do
+        /// not serialize), so the host sets it when it adds the task.
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
         public CustomReportParam CustomReport { get; set; }
 
         public bool ExportAux { get; set; }

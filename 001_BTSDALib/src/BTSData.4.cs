@@ -734,7 +734,7 @@ namespace BTSDALib
                 return false;
             // A trailing separator is added so that a sibling directory sharing the prefix, such
             // as "dir2" for "dir", does not match.
-            string baseFull = Path.GetFullPath(dir).TrimEnd('\\', '/') + "\\";
+            string baseFull = Path.GetFullPath(dir).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
             string full = Path.GetFullPath(path);
             return full.StartsWith(baseFull, StringComparison.OrdinalIgnoreCase);
         }

@@ -503,10 +503,15 @@ namespace Common
 
         /// <summary>
         /// The step plan the test was started with as Step.xml text (step_xml; nXmlModifyID 0 is
-        /// the plan as started, n its n-th modification); empty when none was stored.
+        /// the plan as started, n its n-th modification); empty when none was stored. testID 0 is
+        /// the channel's current test (StepHelper.GetStep's default).
         /// </summary>
         public static StepStartXmlInfo GetXmlInfoFromSql(string strIP, byte devType, ushort devID, byte unitID, int chlID, uint testID, int nXmlModifyID)
         {
+            if (testID == 0)
+            {
+                testID = GetCurrTestID(strIP, devType, devID, unitID, chlID);
+            }
             Dictionary<string, object> keys = Keys(devType, devID, unitID, chlID, testID);
             keys["modify"] = nXmlModifyID;
             DataView dataView = MySqlHelper.Execute(strIP, "select step_name,step_xml from step_xml" + TestWhere + " and modify_id = @modify", false, keys);

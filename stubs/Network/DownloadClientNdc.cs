@@ -61,8 +61,8 @@ namespace Network
 
         /// <summary>
         /// Asks for a file of the test last listed, from nStartPos to its end: one
-        /// DOWNLOADNDC_SUCCESS per piece (MISC.ProtocGetNdcDataResp in Msg2, EndFlag 1 on the
-        /// last), or DOWNLOADNDC_FAILED when the file is not there.
+        /// DOWNLOADNDC_SUCCESS per piece (MISC.ProtocGetNdcDataResp in Msg2), then an empty one
+        /// with EndFlag 1 at the file's end, or DOWNLOADNDC_FAILED when the file is not there.
         /// </summary>
         public void SendGetNdcData(byte devType, ushort devID, string strFileName, ulong nStartPos)
         {
@@ -74,16 +74,19 @@ namespace Network
             }
             byte[] data = File.ReadAllBytes(path);
             ulong pos = Math.Min(nStartPos, (ulong)data.Length);
-            do
+            while (true)
             {
                 int size = (int)Math.Min((ulong)PieceSize, (ulong)data.Length - pos);
                 var resp = new MISC.ProtocGetNdcDataResp { NdcFileName = Path.GetFileName(path), LocalPos = pos };
                 resp.DataBuf.AddRange(data.Skip((int)pos).Take(size));
                 pos += (ulong)size;
-                resp.EndFlag = (byte)(pos >= (ulong)data.Length ? 1 : 0);
+                resp.EndFlag = (byte)(size == 0 ? 1 : 0);
                 Post(NetEvent.type.DOWNLOADNDC_SUCCESS, 0, null, resp, null, devType, devID);
+                if (size == 0)
+                {
+                    break;
+                }
             }
-            while (pos < (ulong)data.Length);
         }
     }
 }
