@@ -76,28 +76,32 @@ namespace Common
             Cycle
         }
 
+        // The pulse dialogs write one set of names and DcirWnd reads another: the names of one
+        // choice share one value. OddEven pairs neighbouring pulses 1-2, 3-4...; One the two
+        // numbered pulses; Custom the pairs of the chosen charge/discharge teams.
         public enum PulseDcirRangeMode
         {
-            Custom,
-            CustomPulse,
-            Near,
-            NearPulse,
-            Noi,
-            NoPulse,
             OddEven,
-            One
+            Near = OddEven,
+            NearPulse = OddEven,
+            One,
+            Noi = One,
+            NoPulse = One,
+            Custom,
+            CustomPulse = Custom
         }
 
+        // Which pulse steps are evaluated: all, the first (Head) or the last (Tail).
         public enum PulseDcirStepMode
         {
             AllPulseStep,
-            First,
-            FirstPulseStep,
+            Normal = AllPulseStep,
             Head,
-            Last,
-            LastPulseStep,
-            Normal,
-            Tail
+            First = Head,
+            FirstPulseStep = Head,
+            Tail,
+            Last = Tail,
+            LastPulseStep = Tail
         }
 
         // The pulse DCIR dialogs cast their combo index (charge, discharge, rest) to this enum.

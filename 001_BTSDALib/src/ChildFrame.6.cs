@@ -752,7 +752,7 @@ namespace BTSDALib
                 {
                     foreach (var item in panelCycleRange.ListRange)
                     {
-                        for (int i = item.X; i < item.Y; i++)
+                        for (int i = item.X; i <= item.Y; i++)
                         {
                             _dcirPWnd.ListCycleID.Add(i);
                         }
@@ -785,7 +785,7 @@ namespace BTSDALib
                     {
                         foreach (var item in panelCycleRange.ListRange)
                         {
-                            for (int i = item.X; i < item.Y; i++)
+                            for (int i = item.X; i <= item.Y; i++)
                             {
                                 _dcirPWnd.ListCycleID.Add(i);
                             }

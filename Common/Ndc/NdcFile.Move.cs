@@ -165,10 +165,8 @@ namespace Common.Ndc
             file = file ?? this;
             switch (cnd.T)
             {
+                // seq, SEQ_RECORD and 数据序号 are the same value.
                 case SysSet.DcrCndParam.type.Seq:
-                case SysSet.DcrCndParam.type.seq:
-                case SysSet.DcrCndParam.type.SEQ_RECORD:
-                case SysSet.DcrCndParam.type.数据序号:
                     file.Seek(0, cnd.N);
                     return file.IsOK();
             }

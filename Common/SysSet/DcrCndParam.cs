@@ -6,12 +6,20 @@ namespace Common.SysSet
     /// </summary>
     public class DcrCndParam
     {
+        /// <summary>
+        /// Each settings dialog writes its own names and DcirCalculation / DcirWnd read others, so
+        /// the names of one choice share one value: the step's first record, its last record, the
+        /// N-th record, the record nearest N ms into the step (or range), and the first record
+        /// whose current is within N / 1e6 % of the step's set current.
+        /// </summary>
         public enum type
         {
-            curr, CURRENT, D_RECORD_LAST, DELTCURRENT, EveryRec, First, FIRST_RECORD, firstRec,
-            FirstRecord, I1, Last, lastRec, LastRecord, MsRec, OCV, point5_5s, rest0_5s, Seq, seq,
-            SEQ_RECORD, SET_CURR_X_PRECENT, t_No, t_PulseWidth, t_Time, t_Vaule, Time, time,
-            TIMER_RECORD, V1, 数据序号, 最后, 步次时间, 结束, 通道电流
+            firstRec, First = firstRec, FirstRecord = firstRec, FIRST_RECORD = firstRec, 最后 = firstRec, t_No = firstRec,
+            lastRec, Last = lastRec, LastRecord = lastRec, D_RECORD_LAST = lastRec, 结束 = lastRec, t_PulseWidth = lastRec,
+            seq, Seq = seq, SEQ_RECORD = seq, V1 = seq, EveryRec = seq, 数据序号 = seq, t_Vaule = seq,
+            time, Time = time, TIMER_RECORD = time, I1 = time, MsRec = time, 步次时间 = time, t_Time = time,
+            curr, SET_CURR_X_PRECENT = curr, OCV = curr, 通道电流 = curr,
+            CURRENT, DELTCURRENT, point5_5s, rest0_5s
         }
 
         /// <summary>
