@@ -138,7 +138,8 @@ namespace BTSDA.Tests
             loading.RunAllTask();
 
             Assert.Equal(string.Empty, loading.ListTask[0].LoadErrCode);
-            Assert.Equal(Common.Resource.Resource.failed, loading.ListTask[0].StatusStr);
+            // The server answers on its own thread.
+            TestFrame.WaitUntil(() => loading.ListTask[0].StatusStr == Common.Resource.Resource.failed);
             Assert.Equal(Common.Resource.Resource.chlOffline, loading.ListTask[1].LoadErrCode);
             Assert.Equal(HisContinueMultLoading.TaskItem.Status.Wait, loading.ListTask[1].ContinueStatus);
         }
