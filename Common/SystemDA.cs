@@ -563,11 +563,11 @@ namespace Common
         }
 
         /// <summary>
-        /// One curve of voltage and current against time.
+        /// One curve of voltage and current against the test time (the X that the grid follows).
         /// </summary>
         private static List<CurveParam> DefaultCurves()
         {
-            var curve = new CurveParam { XType = AxisType.Time };
+            var curve = new CurveParam { XType = AxisType.TestTime };
             curve.ListYLine.Add(new CurveLineParam { AxisType = AxisType.Volt, Color = Color.Red, YAxisType = YAxisType.Y1 });
             curve.ListYLine.Add(new CurveLineParam { AxisType = AxisType.Curr, Color = Color.Blue, YAxisType = YAxisType.Y2 });
             return new List<CurveParam> { curve };

@@ -161,7 +161,8 @@ namespace Common.Nda
         void Clone(IBTSFile target);
 
         /// <summary>Appends, for records startSeqID .. startSeqID + count - 1, each line's value to
-        /// its ListData; times get lastTotalTime (ms) added.</summary>
+        /// its ListData; TestTime is the test time (ms) counted from lastTotalTime, the test time
+        /// before the first record's step. A STEP_ID line of seq IDs is added when missing.</summary>
         void GetCurveDetailDataEx(List<Curve.CurveDatas> lines, uint startSeqID, uint count, double lastTotalTime);
 
         /// <summary>dQ/dV between the record under last and the record under this cursor.</summary>

@@ -605,6 +605,16 @@ namespace Common.Nda
             {
                 return;
             }
+            // CurveSplit cuts the points into steps by the seq IDs it finds under STEP_ID.
+            if (Curve.CurveDatas.LookForLineData(lines, Curve.AxisType.STEP_ID) == null)
+            {
+                lines.Add(new Curve.CurveDatas(new CurveLineParam { AxisType = Curve.AxisType.STEP_ID }));
+            }
+            // The test time of a record is the time of its step plus the end times of the steps
+            // before it (as StepParam.TotalTime), counted from lastTotalTime.
+            double stepStartTime = lastTotalTime;
+            ulong prevTime = 0;
+            long prevStep = -1;
             for (long seq = startSeqID; seq < (long)startSeqID + count; seq++)
             {
                 Seek(0, seq);
@@ -612,6 +622,12 @@ namespace Common.Nda
                 {
                     continue;
                 }
+                if (prevStep >= 0 && _cur.nStepIndex != prevStep)
+                {
+                    stepStartTime += prevTime;
+                }
+                prevStep = _cur.nStepIndex;
+                prevTime = _cur.dwTime;
                 foreach (Curve.CurveDatas line in lines)
                 {
                     long key = line.Line.AuxKey;
@@ -627,7 +643,11 @@ namespace Common.Nda
                         v = AxisValue(line.Line.AxisType);
                         if (line.Line.AxisType == Curve.AxisType.TestTime)
                         {
-                            v += lastTotalTime;
+                            v += stepStartTime;
+                        }
+                        else if (line.Line.AxisType == Curve.AxisType.STEP_ID)
+                        {
+                            v = _cur.nSeq;
                         }
                     }
                     if (!double.IsNaN(v))
@@ -775,7 +795,8 @@ namespace Common.Nda
                 case Curve.AxisType.Temperature_Min:
                     return AuxKeysOfType(AuxKey.AuxTemp) > 0;
                 default:
-                    return !double.IsNaN(AxisValue(type)) || GetDfParam(type) != null;
+                    // By the record value a name stands for, as the cells read it (Time: the step time).
+                    return !double.IsNaN(Curve.FileValue(this, type)) || GetDfParam(type) != null;
             }
         }
 
