@@ -14,6 +14,9 @@ namespace BTSDALib
     /// </summary>
     public partial class ChildFrame : CurveForm
     {
+        /// <summary>Whether the program runs on Mono, whose grid raises no mouse events for heads.</summary>
+        private static readonly bool _isMono = Type.GetType("Mono.Runtime") != null;
+
         #region 行
 
         /// <summary>
@@ -369,6 +372,17 @@ namespace BTSDALib
         {
             if (e.Button == MouseButtons.Left)
             {
+                if (_isMono && e.Location.Y < dataGridView1.ColumnHeadersHeight)
+                {
+                    // Mono raises CellMouseDown for cells only, so a click on a column head is
+                    // passed on here as .NET passes it (row -1).
+                    DataGridView.HitTestInfo hit = dataGridView1.HitTest(e.Location.X, e.Location.Y);
+                    if (hit.Type == DataGridViewHitTestType.ColumnHeader)
+                    {
+                        dataGridView1CellMouseDown(sender, new DataGridViewCellMouseEventArgs(hit.ColumnIndex, -1,
+                            e.Location.X, e.Location.Y, new MouseEventArgs(e.Button, 1, e.Location.X, e.Location.Y, 0)));
+                    }
+                }
                 if (e.RowIndex < 0 || e.RowIndex >= _btsData.TreeGridRows.Count)
                 {
                     return;

@@ -105,7 +105,8 @@ namespace Common.Nda
                 return string.Empty;
             }
             Unit.type ut = UnitType(t);
-            string s = sysUnit.ToDisplayValueStr(v, ut, file.CurStepRangeF());
+            // Values without a unit (record ID, step ID, dQ/dV) drop trailing zeros: 52, not 52.000.
+            string s = sysUnit.ToDisplayValueStr(v, ut, file.CurStepRangeF(), ut == Unit.Null);
             return addUnit ? s + sysUnit.GetUnitStr(ut) : s;
         }
     }

@@ -75,9 +75,9 @@ namespace Common.Nda
         }
 
         /// <summary>
-        /// The unit factor of a curve axis (Scale.UnitMag): the base value of one unit u, so the
-        /// axis shows base value / factor (1 mA gives 0.001); times the battery mass (g) for the
-        /// per-gram unit mA/g.
+        /// The unit factor of a curve axis in unit u (Scale.UnitMag): a base value divided by it
+        /// is the value in u, e.g. 0.001 for mA; for the per-gram unit mA/g it is also multiplied
+        /// by the battery mass (g).
         /// </summary>
         public static double GetRateScale(string batteryMass, Unit.UnitIndex u, AuxDataType.type t = default(AuxDataType.type))
         {

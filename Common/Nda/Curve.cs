@@ -267,6 +267,7 @@ namespace Common.Nda
             { AxisType.DChgTime, nameof(Resource.Resource.dchgTime) }, { AxisType.ChgEndVolt, nameof(Resource.Resource.chgEndVoltt) },
             { AxisType.DChgEndVolt, nameof(Resource.Resource.dchgEndVoltt) }, { AxisType.ChgMidVolt, nameof(Resource.Resource.chgPlatVolt) },
             { AxisType.DChgMidVolt, nameof(Resource.Resource.dchgPlatVolt) }, { AxisType.ContactIR, nameof(Resource.Resource.ir) },
+            { AxisType.At_Head_Index, nameof(Resource.Resource.index) },
                     };
 
         private static readonly Regex _irName = new Regex("DCIR|ACIR|(?<!D)IR$|^IR|_IR|IR_|RESISTANCE", RegexOptions.Compiled);

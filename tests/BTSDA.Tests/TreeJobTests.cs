@@ -89,6 +89,11 @@ namespace BTSDA.Tests
             return Data.ListCurveData.First(c => c.Line.AxisType == t).ListData;
         }
 
+        private string Cycles()
+        {
+            return string.Join(",", Data.CycleList.Select(c => c.CycleID));
+        }
+
         private string Rows()
         {
             return string.Join(",", Data.TreeGridRows.Select(r => (r.Type == DataType.Cycle ? "C" : r.Type == DataType.Step ? "S" : "R") + r.Index));
@@ -214,6 +219,102 @@ namespace BTSDA.Tests
             Assert.Equal(DataType.Data, selected.Type);
             Assert.Equal(picked, time[selected.Index - 1]);
             Assert.InRange(picked, point.X - 120000, point.X + 120000);
+        }
+
+        [Fact]
+        public void CycleRangeBoxesBarAndWindowLoadOnlyTheChosenCycles()
+        {
+            CommonCtrl.CycleRange bar = TestFrame.Get<CommonCtrl.CycleRange>(_frame, "panelCycleRange");
+            Assert.Equal(3u, bar.Count);
+            // From / To and Enter.
+            TextBox from = TestFrame.Get<TextBox>(_frame, "txtCycleFrom");
+            TestFrame.Get<TextBox>(_frame, "txtCycleTo").Text = "3";
+            from.Text = "2";
+            Raise(from, "OnKeyDown", new KeyEventArgs(Keys.Enter));
+            TestFrame.WaitLoaded(_frame);
+            Assert.Equal("2,3", Cycles());
+            Assert.Equal(2 * 142, Line(AxisType.Volt).Count);
+            // The curve's time goes on from the end of cycle 1.
+            Assert.Equal(8280000, Line(AxisType.TestTime)[0]);
+            Assert.Equal("C0,S0,S1,S2,S3,C1,S4,S5,S6,S7", Rows());
+
+            // The bar's left arrow moves the span down by one cycle.
+            Raise(bar, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 2, bar.Height / 2, 0));
+            TestFrame.WaitLoaded(_frame);
+            Assert.Equal("1,2", Cycles());
+            Assert.Equal("1", from.Text);
+
+            // btnAdd opens the range window: cycle 1 and, in a row added below it, cycle 3.
+            WithDialog<BTSDALib.CycleRange>(() => TestFrame.Get<Button>(_frame, "btnAdd").PerformClick(), dialog =>
+            {
+                List<CycleRangePanel> rows = TestFrame.Get<List<CycleRangePanel>>(dialog, "_listRangePanel");
+                Assert.Equal("1-2", rows[0].From + "-" + rows[0].To);
+                rows[0].To = "1";
+                TestFrame.Get<Button>(rows[0], "btnAdd").PerformClick();
+                rows[1].From = "3";
+                rows[1].To = "3";
+                TestFrame.Get<Button>(dialog, "btnOK").PerformClick();
+            });
+            TestFrame.WaitLoaded(_frame);
+            Assert.Equal(new[] { new Point(1, 1), new Point(3, 3) }, bar.ListRange);
+            Assert.Equal("1,3", Cycles());
+            Assert.Equal(2 * 142, Line(AxisType.Volt).Count);
+            Assert.Equal(new[] { 0.0, 16560000 }, Line(AxisType.TestTime).Where((t, i) => i % 142 == 0));
+        }
+
+        [Fact]
+        public void ExpandRangeExpandsAndFoldsTheGivenCycles()
+        {
+            Click("MenuItemCollapseCycle");
+            foreach (var pair in new[] { Tuple.Create("2-3", "btnExpend", 11), Tuple.Create("2", "btnFold", 7) })
+            {
+                WithDialog<ExpendRange>(() => Click("MenuItemExpendRange"), dialog =>
+                {
+                    TestFrame.Get<TextBox>(dialog, "txtCycleRange").Text = pair.Item1;
+                    TestFrame.Get<Button>(dialog, pair.Item2).PerformClick();
+                });
+                Assert.Equal(pair.Item3, Data.TreeGridRows.Count);
+            }
+            Assert.Equal("C0,C1,C2,S8,S9,S10,S11", Rows());
+        }
+
+        /// <summary>
+        /// Issue 9: a ChildFrame made and shown by itself loads the test, opens to its records and
+        /// copies a picked record column.
+        /// </summary>
+        [Fact]
+        public void ChildFrameOnItsOwnLoadsExpandsAndCopiesAColumn()
+        {
+            var frame = new ChildFrame { SysConfig = new SysConfigParam(), FilePathName = TestFrame.Example("example.nda") };
+            frame.Show();
+            try
+            {
+                TestFrame.WaitLoaded(frame);
+                Assert.True(frame.Visible);
+                Assert.Equal(3, frame.BTSDataa.CycleList.Count);
+                frame.MenuItemExpandStep_Click(null, EventArgs.Empty);
+                frame.MenuItemExpandDetail_Click(null, EventArgs.Empty);
+                Assert.Equal(3 + 12 + 426, frame.BTSDataa.TreeGridRows.Count);
+                TreeGridView grid = TestFrame.Get<TreeGridView>(frame, "dataGridView1");
+                // A record row shows the record columns; a click on a column head picks it.
+                Raise(grid, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 100, grid.ColumnHeadersHeight + grid.RowHeight * 5 / 2, 0));
+                int col = grid.Columns.OfType<TreeGridColumn>().Single(c => c.Value == AxisType.Volt).Index;
+                Rectangle head = grid.GetCellDisplayRectangle(col, -1, false);
+                Raise(grid, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, head.X + head.Width / 2, head.Y + head.Height / 2, 0));
+                Raise(grid, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, head.X + head.Width / 2, head.Y + head.Height / 2, 0));
+                Clipboard.Clear();
+                ContextMenuStrip menu = TestFrame.Get<ContextMenuStrip>(frame, "contextMenuStripList");
+                menu.Show(grid, new Point(50, 50));
+                TestFrame.Get<ToolStripItem>(frame, "MenuItemCopyCol").PerformClick();
+                menu.Close();
+                string[] lines = Clipboard.GetText().Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+                Assert.Equal(new[] { "Voltage(V)\t", "2.9900\t" }, lines.Take(2));
+                Assert.Equal(1 + 426, lines.Length);
+            }
+            finally
+            {
+                frame.Close();
+            }
         }
     }
 }
