@@ -56,6 +56,7 @@ namespace BTSDA.Tests
         private static void WithDialog<T>(Action click, Action<T> onShown) where T : Form
         {
             Exception error = null;
+            bool shown = false;
             using (Timer timer = new Timer { Interval = 50 })
             {
                 timer.Tick += (s, e) =>
@@ -64,6 +65,7 @@ namespace BTSDA.Tests
                     if (form != null)
                     {
                         timer.Stop();
+                        shown = true;
                         try
                         {
                             onShown(form);
@@ -82,6 +84,7 @@ namespace BTSDA.Tests
             {
                 throw error;
             }
+            Assert.True(shown);
         }
 
         private List<double> Line(AxisType t)
@@ -243,6 +246,12 @@ namespace BTSDA.Tests
             TestFrame.WaitLoaded(_frame);
             Assert.Equal("1,2", Cycles());
             Assert.Equal("1", from.Text);
+
+            // A double-click on the bar opens the range window too; Cancel changes nothing.
+            WithDialog<BTSDALib.CycleRange>(() => Raise(bar, "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, bar.Width / 2, 5, 0)),
+                dialog => TestFrame.Get<Button>(dialog, "btnCancel").PerformClick());
+            Assert.Equal(1u, bar.Min);
+            Assert.Empty(bar.ListRange);
 
             // btnAdd opens the range window: cycle 1 and, in a row added below it, cycle 3.
             WithDialog<BTSDALib.CycleRange>(() => TestFrame.Get<Button>(_frame, "btnAdd").PerformClick(), dialog =>
