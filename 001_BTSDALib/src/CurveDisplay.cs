@@ -789,9 +789,9 @@ namespace BTSDALib
                             bFinish = false;
                             if (bX == true)
                             {
-                                // In this branch no tab is appended after X, so X and the first Y
-                                // value share a cell. The AllPoint branch below does append one.
+                                // X gets its own cell, as in the AllPoint branch below.
                                 sbText.Append(SystemUnit.ToDisplayValueStr(item.Points[iIndex].X, this.Curve.XUnitIndex, 1000, true, 0));
+                                sbText.Append("\t");
                                 bX = false;
                             }
 

@@ -75,16 +75,17 @@ namespace Common.Nda
         }
 
         /// <summary>
-        /// Factor from a base value to unit u of a curve axis: SystemUnit's factor for u, divided
-        /// by the battery mass (g) for the per-gram unit mA/g.
+        /// The unit factor of a curve axis in unit u (Scale.UnitMag): a base value divided by it
+        /// is the value in u, e.g. 0.001 for mA; for the per-gram unit mA/g it is also multiplied
+        /// by the battery mass (g).
         /// </summary>
         public static double GetRateScale(string batteryMass, Unit.UnitIndex u, AuxDataType.type t = default(AuxDataType.type))
         {
-            double scale = SystemUnit.ToDisplayValue(1.0, u);
+            double scale = 1.0 / Unit.GetScale(u);
             double mass = ToDouble(batteryMass);
             if (u == Unit.UnitIndex.mA_g && mass > 0)
             {
-                scale /= mass;
+                scale *= mass;
             }
             return scale;
         }

@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Windows.Forms;
+using BTSDALib;
+using Xunit;
+
+namespace BTSDA.Tests
+{
+    /// <summary>The copy items of the list menu and of the curve, read back from the clipboard.</summary>
+    public class CopyJobTests
+    {
+        internal static object Call(object obj, string method, params object[] args)
+        {
+            return obj.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(obj, args);
+        }
+
+        private static string[] Copy(ChildFrame frame, string item)
+        {
+            Clipboard.Clear();
+            Call(frame, item, null, EventArgs.Empty);
+            return Clipboard.GetText().Split(new[] { "\r\n" }, StringSplitOptions.None);
+        }
+
+        /// <summary>A left click on the head of column col (picks it) or on row row.</summary>
+        private static void ClickHead(ChildFrame frame, int col)
+        {
+            Call(frame, "dataGridView1CellMouseDown", null, new DataGridViewCellMouseEventArgs(col, -1, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
+        }
+
+        [Fact]
+        public void CopiesSelectedColumnsAndRowsWithAndWithoutRest()
+        {
+            ChildFrame frame = TestFrame.Open(TestFrame.Example());
+            try
+            {
+                // Cycle level: the charge capacity column.
+                ClickHead(frame, 2);
+                Assert.Equal(new[] { "Charge capacity(mAh)\t", "1000.000\t", "1000.000\t", "1000.000\t", "" }, Copy(frame, "MenuItemCopyCol_Click"));
+
+                // Step level, the four steps of cycle 1: without rest the two rest steps are left out.
+                Call(frame, "MenuItemExpandStep_Click", null, EventArgs.Empty);
+                List<TreeGridRow> tree = frame.BTSDataa.TreeGridRows;
+                TestFrame.Get<TreeGridView>(frame, "dataGridView1").SelectRows.AddRange(
+                    tree.FindAll(r => r.Type == Common.Nda.Curve.DataType.Step && r.Index < 4).ConvertAll(r => tree.IndexOf(r)));
+                string[] rows = Copy(frame, "MenuItemCopyRow_Click");
+                Assert.Equal(6, rows.Length);
+                Assert.StartsWith("\t2\tRest\t", rows[2]);
+                rows = Copy(frame, "MenuItemCopyRowWithRest_Click");
+                Assert.Equal(4, rows.Length);
+                Assert.StartsWith("\t1\tCC Chg\t", rows[1]);
+                Assert.StartsWith("\t3\tCC DChg\t", rows[2]);
+
+                // Record level, voltage by cycle: a block per cycle; 11 records in each of the two
+                // rest steps of a cycle go without rest.
+                Call(frame, "MenuItemExpandDetail_Click", null, EventArgs.Empty);
+                Call(frame, "dataGridView1RowMouseDown", null, new RowMouseDownEventAgrs(4, new System.Drawing.Point(400, 100), MouseButtons.Left));
+                ClickHead(frame, 4);
+                string[] withRest = Copy(frame, "MenuItemCopyColByCycle_Click");
+                Assert.Equal("Cycle 1\t\tCycle 2\t\tCycle 3\t\t", withRest[0]);
+                Assert.Equal("Voltage(V)\t\tVoltage(V)\t\tVoltage(V)\t\t", withRest[1]);
+                Assert.Equal("2.9900\t\t2.9800\t\t2.9700\t\t", withRest[2]);
+                Assert.Contains("4.1500\t\t4.1500\t\t4.1500\t\t", withRest);
+                string[] withoutRest = Copy(frame, "MenuItemCopyColByCycleRest_Click");
+                Assert.Equal(withRest.Length - 22, withoutRest.Length);
+                Assert.DoesNotContain("4.1500\t\t4.1500\t\t4.1500\t\t", withoutRest);
+            }
+            finally
+            {
+                frame.Close();
+            }
+        }
+
+        [Fact]
+        public void CurveCopyHoldsTheCurvesPoints()
+        {
+            ChildFrame frame = TestFrame.Open(TestFrame.Example());
+            try
+            {
+                Call(frame, "Curve_OnCopyData", null, EventArgs.Empty);
+                string[] lines = Clipboard.GetText().Split('\n');
+                Assert.Equal(new[] { "Step time\tVoltage(V)\tCurrent(mA)\t", "0:00:00.000\t2.9900\t1000.0000\t" }, new[] { lines[0], lines[1] });
+                // The last line holds only the empty cells after the last points.
+                Assert.Equal(428, lines.Length);
+            }
+            finally
+            {
+                frame.Close();
+            }
+        }
+    }
+}
