@@ -9,7 +9,8 @@ namespace BTSDA
 {
     /// <summary>
     /// The start: opens the test named on the command line (or chosen in an open-file dialog) in a
-    /// ChildFrame, and each data-filter result in another, and runs until the last one closes.
+    /// ChildFrame, and each data-filter result in another, and runs until the last one closes;
+    /// then it saves the settings.
     /// </summary>
     public static class Program
     {
@@ -61,6 +62,8 @@ namespace BTSDA
                 Frames.Remove(frame);
                 if (Frames.Count == 0)
                 {
+                    // The settings changed in the windows (the log lights, ...) are kept for the next start.
+                    _sysConfig.Save();
                     _context.ExitThread();
                 }
             };
