@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using BTSDALib;
@@ -82,6 +84,32 @@ namespace BTSDA.Tests
                 Assert.Equal(new[] { "Step time\tVoltage(V)\tCurrent(mA)\t", "0:00:00.000\t2.9900\t1000.0000\t" }, new[] { lines[0], lines[1] });
                 // The last line holds only the empty cells after the last points.
                 Assert.Equal(428, lines.Length);
+            }
+            finally
+            {
+                frame.Close();
+            }
+        }
+    
+        [Fact]
+        public void SavedAsNdaxOpensAgainWithTheSameCycles()
+        {
+            string path = Path.Combine(Path.GetDirectoryName(TestFrame.Example()), "saved.ndax");
+            ChildFrame frame = TestFrame.Open(TestFrame.Example());
+            try
+            {
+                frame.SaveAs(path);
+                TestFrame.WaitUntil(() => frame.BTSDataa.SaveAsStatuss == BTSDALib.BTSData.SaveAsStatus.finish);
+            }
+            finally
+            {
+                frame.Close();
+            }
+            frame = TestFrame.Open(path);
+            try
+            {
+                Assert.Equal(new[] { 1000.0, 1000.0, 1000.0 }, frame.BTSDataa.CycleList.Select(c => Math.Round(c.CCap * 1000, 3)));
+                Assert.Equal(12, frame.BTSDataa.StepList.Count);
             }
             finally
             {
