@@ -14,7 +14,8 @@ namespace Common
             CCCP, CCCV, CCCVC, CCCVDC, CCCVDCG, CCDP, CHG, chg, CIR, CONTACT_CHECK, CP, CPCDP, ctrl,
             CURSTANDBY, CV, CV_DCR, CVC, CVDC, CVSTANDBY, CVV_CHG, Cycle, CYCLEEND, DCC, DCHG, dchg,
             DCIR, Dcir, Dcr, DIR, DPCDP, END, GEnd, GOTO, LastEnd, Lazy, Leave, MultiCC, MultiCC_DChg,
-            RecordData, Reserved, REST, Rest = REST, rest = REST, RestStep = REST, SIM = REST + 4, Sim, Simulate, slope, STATICCUR_CHG,
+            RecordData, Reserved, REST, Rest = REST, rest = REST, RestStep = REST, SIM = REST + 4, Sim,
+            Simulate, slope, STATICCUR_CHG,
             STATICCUR_DCHG, step, STEP_CCCharge, STEP_CCDisCharge, STEP_CRCharge, STEP_CRDisCharge,
             STEP_CVCharge, STEP_CVDisCharge, STEP_LOOP, t_StepPulse, t_StepPulseE, VOLSTANDBY
         }

@@ -24,7 +24,7 @@ namespace BTSDA.Tests
             return Clipboard.GetText().Split(new[] { "\r\n" }, StringSplitOptions.None);
         }
 
-        /// <summary>A left click on the head of column col (picks it) or on row row.</summary>
+        /// <summary>A left click on the head of column col, which picks it for the column copy.</summary>
         private static void ClickHead(ChildFrame frame, int col)
         {
             Call(frame, "dataGridView1CellMouseDown", null, new DataGridViewCellMouseEventArgs(col, -1, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
@@ -90,7 +90,7 @@ namespace BTSDA.Tests
                 frame.Close();
             }
         }
-    
+
         [Fact]
         public void SavedAsNdaxOpensAgainWithTheSameCycles()
         {
