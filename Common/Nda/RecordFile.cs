@@ -582,8 +582,7 @@ namespace Common.Nda
                 case Curve.AxisType.StepType: return _cur.btStepType;
                 case Curve.AxisType.TestTime: return _cur.dwTime;
                 case Curve.AxisType.TotalTime: return _cur.dwTotalTime;
-                // The curves' time axis runs over the whole test.
-                case Curve.AxisType.Time: return _cur.dwTotalTime;
+                case Curve.AxisType.Time: return _cur.dwTime;
                 case Curve.AxisType.ATime: return (ATime() - new DateTime(1970, 1, 1)).TotalSeconds;
                 case Curve.AxisType.Volt: return VoltBase();
                 case Curve.AxisType.Curr: return CurrBase();

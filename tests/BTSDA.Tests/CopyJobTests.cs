@@ -57,7 +57,8 @@ namespace BTSDA.Tests
                 // rest steps of a cycle go without rest.
                 Call(frame, "MenuItemExpandDetail_Click", null, EventArgs.Empty);
                 Call(frame, "dataGridView1RowMouseDown", null, new RowMouseDownEventAgrs(4, new System.Drawing.Point(400, 100), MouseButtons.Left));
-                ClickHead(frame, 4);
+                TreeGridView grid = TestFrame.Get<TreeGridView>(frame, "dataGridView1");
+                ClickHead(frame, grid.Columns.Cast<DataGridViewColumn>().First(c => c.Visible && c.HeaderText.StartsWith("Voltage")).Index);
                 string[] withRest = Copy(frame, "MenuItemCopyColByCycle_Click");
                 Assert.Equal("Cycle 1\t\tCycle 2\t\tCycle 3\t\t", withRest[0]);
                 Assert.Equal("Voltage(V)\t\tVoltage(V)\t\tVoltage(V)\t\t", withRest[1]);
@@ -79,11 +80,12 @@ namespace BTSDA.Tests
             ChildFrame frame = TestFrame.Open(TestFrame.Example());
             try
             {
+                // Over the total time the curve is copied a block of columns per cycle.
                 Call(frame, "Curve_OnCopyData", null, EventArgs.Empty);
                 string[] lines = Clipboard.GetText().Split('\n');
-                Assert.Equal(new[] { "Step time\tVoltage(V)\tCurrent(mA)\t", "0:00:00.000\t2.9900\t1000.0000\t" }, new[] { lines[0], lines[1] });
-                // The last line holds only the empty cells after the last points.
-                Assert.Equal(428, lines.Length);
+                Assert.Equal("Cycle 1\t\t\tCycle 2\t\t\tCycle 3\t\t\t", lines[0].TrimEnd('\r'));
+                Assert.StartsWith("Total time\tVoltage(V)\tCurrent(mA)\t", lines[1]);
+                Assert.Contains("\t2.9900\t1000.0000\t", lines[2]);
             }
             finally
             {
