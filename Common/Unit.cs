@@ -128,8 +128,10 @@ namespace Common
             ma = mA, mA_ID = mA, MULT_CURRENT_RANGE = mA,
             U_UA = uA,
 
-            CAP = AH, Cap = AH, cap = AH, CapA = AH, RATED_CAP = AH, RCap = AH,
-            mAH = mAh, MAH = mAh, MAh_ID = mAh, MilliAH = mAh,
+            CAP = AH, CapA = AH, RATED_CAP = AH, RCap = AH,
+            // Cap and cap are mAh: the formation reports print them with "mAh", the GITT export
+            // under "(mAh/g)".
+            mAH = mAh, MAH = mAh, MAh_ID = mAh, MilliAH = mAh, Cap = mAh, cap = mAh,
             ENG = WH, Eng = WH, EngW = WH, Engy = WH, RATED_ENG = WH,
             mWH = mWh, mwh = mWh, MWh_ID = mWh,
             Power = Watt, Pow1W = Watt,

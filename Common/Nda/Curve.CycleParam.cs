@@ -635,7 +635,7 @@ namespace Common.Nda
             /// / charge in percent); NaN for a column the cycle has no value for.</summary>
             public double GetValue(AxisType t)
             {
-                switch (t)
+                switch (LayerColumn(t))
                 {
                     case AxisType.CycleID:
                     case AxisType.CycleIndex:

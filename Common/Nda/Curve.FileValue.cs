@@ -17,6 +17,7 @@ namespace Common.Nda
             {
                 return double.NaN;
             }
+            t = LayerColumn(t);
             double v = rf.AxisValue(t);
             return double.IsNaN(v) ? rf.AxisValue(RecordAxis(t)) : v;
         }

@@ -517,7 +517,7 @@ namespace Common.Nda
             /// step has no value for.</summary>
             public double GetValue(AxisType t)
             {
-                switch (t)
+                switch (LayerColumn(t))
                 {
                     case AxisType.StepID:
                     case AxisType.STEP_ID:

@@ -269,6 +269,29 @@ namespace Common.Nda
             { AxisType.DChgMidVolt, nameof(Resource.Resource.dchgPlatVolt) }, { AxisType.ContactIR, nameof(Resource.Resource.ir) },
                     };
 
+        // The layered report (ExportLayerBase) names its cycle, step and record columns with these
+        // names; each stands for the value beside it. Its Excel writer draws cycle columns 2 and 3 as
+        // the charge and discharge capacity and column 4 as the life, and titles _RcdIndex the cycle
+        // index and _StepOrderID the record ID; the others are read from their names.
+        private static readonly Dictionary<AxisType, AxisType> _layerColumns = new Dictionary<AxisType, AxisType>
+        {
+            { AxisType._strStateStep, AxisType.StepType }, { AxisType._RcdIndex, AxisType.CycleID },
+            { AxisType._Wh, AxisType.CCap }, { AxisType._Power, AxisType.DCap },
+            { AxisType._Quantity, AxisType.DChgFadingRate }, { AxisType._StepOrderID, AxisType.SeqID },
+            { AxisType._StepIndex, AxisType.StepIndex }, { AxisType._StepPower, AxisType.EndPow },
+            { AxisType._Capacity, AxisType.Cap }, { AxisType._Energy, AxisType.Eng },
+            { AxisType._Volt, AxisType.EndVolt }, { AxisType._Current, AxisType.EndCurr },
+            { AxisType._Temper, AxisType.EndTemp }, { AxisType._Time, AxisType.StepTime },
+            { AxisType._StepTime, AxisType.StepTime }, { AxisType._RasedTime, AxisType.TotalTime },
+        };
+
+        /// <summary>The value a layered report column stands for (t itself for any other value).</summary>
+        public static AxisType LayerColumn(AxisType t)
+        {
+            AxisType value;
+            return _layerColumns.TryGetValue(t, out value) ? value : t;
+        }
+
         private static readonly Regex _irName = new Regex("DCIR|ACIR|(?<!D)IR$|^IR|_IR|IR_|RESISTANCE", RegexOptions.Compiled);
 
         /// <summary>
@@ -283,6 +306,7 @@ namespace Common.Nda
         public static string Text(AxisType t)
         {
             string name;
+            t = LayerColumn(t);
             if (_texts.TryGetValue(t, out name))
             {
                 return Resource.Resource.ResourceManager.GetString(name, Resource.Resource.Culture);
@@ -309,6 +333,7 @@ namespace Common.Nda
         /// </summary>
         public static Unit.type UnitType(AxisType t, Step.RateType rateType = Step.RateType.ByWeight)
         {
+            t = LayerColumn(t);
             if ((int)t >= (int)AxisType.CustomDefineValueStart)
             {
                 return Unit.Null;
