@@ -389,7 +389,7 @@ namespace BTSDALib
 
             // 参数类型
             _lineSeq = new CurveLineParam();
-            _lineSeq.AxisType = AxisType.StepID;
+            _lineSeq.AxisType = AxisType.SeqID;
             listCurveDatas.Add(new CurveDatas(_lineSeq));
 
             _lineVolt = new CurveLineParam();
@@ -469,13 +469,13 @@ namespace BTSDALib
                 return;
             }
 
-            CurveDatas seqData = CurveDatas.LookForLineData(listCurveData, AxisType.StepID,
+            CurveDatas seqData = CurveDatas.LookForLineData(listCurveData, AxisType.SeqID,
                 0, AuxDataType.type.Main, false, "");
 
             CurveDatas cycleData = CurveDatas.LookForLineData(listCurveData, AxisType.StepChangeCnt,
                 0, AuxDataType.type.Main, false, "");
 
-            // With no StepID or StepChangeCnt column nothing is split, and no lines get drawn.
+            // With no SeqID or StepChangeCnt column nothing is split, and no lines get drawn.
             if (null == seqData || null == cycleData)
             {
                 return;
@@ -493,8 +493,8 @@ namespace BTSDALib
             {
                 if (StepType.type.CV == s.StepTypee)
                 {
-                    // StartSeqID is used directly as a row index into the loaded lists.
-                    curSplit.FirstPos = (int)s.StartSeqID;
+                    // The loaded lists start at record 1, so record StartSeqID is row StartSeqID - 1.
+                    curSplit.FirstPos = (int)s.StartSeqID - 1;
                     int cycle = -1;
 
                     for (int i = curSplit.FirstPos; i < cnt; i++)
@@ -517,7 +517,8 @@ namespace BTSDALib
                         }
 
                         // cycle is -1 only on the first row of a step, so a step's first row is
-                        // never treated as a cycle change.
+                        // never treated as a cycle change. The row that starts a new segment is
+                        // counted in it.
                         if (-1 != cycle && cycle != cycleData.ListData[i])
                         {
                             if (curSplit.DataCount > 0)
@@ -528,7 +529,6 @@ namespace BTSDALib
 
                             curSplit.FirstPos = i;
                         }
-                        else
                         {
                             curSplit.DataCount++;
                             curSplit.StepType = s.StepTypee;

@@ -161,7 +161,8 @@ namespace Common.Nda
         void Clone(IBTSFile target);
 
         /// <summary>Appends, for records startSeqID .. startSeqID + count - 1, each line's value to
-        /// its ListData; times get lastTotalTime (ms) added.</summary>
+        /// its ListData (the value a line's name stands for, Curve.FileValue); times get lastTotalTime
+        /// (ms) added.</summary>
         void GetCurveDetailDataEx(List<Curve.CurveDatas> lines, uint startSeqID, uint count, double lastTotalTime);
 
         /// <summary>dQ/dV between the record under last and the record under this cursor.</summary>

@@ -580,6 +580,7 @@ namespace Common.Nda
                 case Curve.AxisType.StepID: return _cur.btStepID;
                 case Curve.AxisType.StepIndex: return _cur.nStepIndex;
                 case Curve.AxisType.StepType: return _cur.btStepType;
+                case Curve.AxisType.StepChangeCnt: return _cur.btStepChgCount;
                 case Curve.AxisType.TestTime: return _cur.dwTime;
                 case Curve.AxisType.TotalTime: return _cur.dwTotalTime;
                 case Curve.AxisType.ATime: return (ATime() - new DateTime(1970, 1, 1)).TotalSeconds;
@@ -624,7 +625,7 @@ namespace Common.Nda
                     }
                     else
                     {
-                        v = AxisValue(line.Line.AxisType);
+                        v = Curve.FileValue(this, line.Line.AxisType);
                         if (line.Line.AxisType == Curve.AxisType.TestTime)
                         {
                             v += lastTotalTime;

@@ -120,14 +120,18 @@ namespace BTSDALib.GITT
             // it is.
             Step step = _testInfo.GetStep();
             Channel chl = _testInfo.GetChl();
+            _btsExcel.AddRowTail(sw);
             nRowIndex++;
+            _btsExcel.AddRowHead(sw, nRowIndex, 0);
 
             //fileName
             cell = _btsExcel.GetCellValue(Resource.fileName);
             _btsExcel.AddCell(sw, nRowIndex, 0, cell.v, cell.t, cell.s);
             cell = _btsExcel.GetCellValue(_testInfo.FileName());
             _btsExcel.AddCell(sw, nRowIndex, 1, cell.v, cell.t, cell.s);
+            _btsExcel.AddRowTail(sw);
             nRowIndex++;
+            _btsExcel.AddRowHead(sw, nRowIndex, 0);
 
             //devUnitChl
             cell = _btsExcel.GetCellValue(Resource.devUnitChl);
@@ -141,14 +145,18 @@ namespace BTSDALib.GITT
                 cell = _btsExcel.GetCellValue("");
             }
             _btsExcel.AddCell(sw, nRowIndex, 1, cell.v, cell.t, cell.s);
+            _btsExcel.AddRowTail(sw);
             nRowIndex++;
+            _btsExcel.AddRowHead(sw, nRowIndex, 0);
 
             //startTime
             cell = _btsExcel.GetCellValue(Resource.StartTime);
             _btsExcel.AddCell(sw, nRowIndex, 0, cell.v, cell.t, cell.s);
             cell = _btsExcel.GetCellValue(_testInfo.GetStartTime());
             _btsExcel.AddCell(sw, nRowIndex, 1, cell.v, cell.t, cell.s);
+            _btsExcel.AddRowTail(sw);
             nRowIndex++;
+            _btsExcel.AddRowHead(sw, nRowIndex, 0);
 
 
             //record param
@@ -212,7 +220,9 @@ namespace BTSDALib.GITT
             }
             cell = _btsExcel.GetCellValue(strRecord);
             _btsExcel.AddCell(sw, nRowIndex, 1, cell.v, cell.t, cell.s);
+            _btsExcel.AddRowTail(sw);
             nRowIndex++;
+            _btsExcel.AddRowHead(sw, nRowIndex, 0);
 
             //voltageRange
             cell = _btsExcel.GetCellValue(Resource.VoltageRange);
@@ -226,7 +236,9 @@ namespace BTSDALib.GITT
             }
             cell = _btsExcel.GetCellValue(strRecord);
             _btsExcel.AddCell(sw, nRowIndex, 1, cell.v, cell.t, cell.s);
+            _btsExcel.AddRowTail(sw);
             nRowIndex++;
+            _btsExcel.AddRowHead(sw, nRowIndex, 0);
 
             //currRange
             cell = _btsExcel.GetCellValue(Resource.currRange);
