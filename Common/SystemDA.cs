@@ -49,12 +49,13 @@ namespace Common
             Excel,
             Csv,
             milatec,
-            EXCEL,
-            CSV,
-            txt,
+            txt = 5,
             excel,
             pdf,
-            csv
+            csv,
+            // The GF report's exporter names its file by these: the same types as Excel and Csv.
+            EXCEL = Excel,
+            CSV = Csv
         }
 
         // ExportWnd keeps its choice as an int (default 1: custom); BTSData starts at Default (0),

@@ -615,7 +615,8 @@ namespace BTSDALib
                                         testInfo.Barcode = Encoding.Default.GetString(listTest[listTest.Count - 1].chBarcode).Trim('\0');
                                         testInfo.SN = Encoding.Default.GetString(listTest[listTest.Count - 1].chBatchs).Trim('\0');
                                         testInfo.StepFileName = Encoding.Default.GetString(listTest[listTest.Count - 1].chStepName).Trim('\0');
-                                        testInfo.Chl.DevType = (DevType.type)ndaDevInfo.Value.btDevType;
+                                        // A file without device info (checked above) keeps the default type.
+                                        testInfo.Chl.DevType = (DevType.type)ndaDevInfo.GetValueOrDefault().btDevType;
                                         testInfo.Chl.DevID = listTest[listTest.Count - 1].btDevID;
                                         testInfo.Chl.UnitID = listTest[listTest.Count - 1].btSubDevID;
                                         testInfo.Chl.ChlID = listTest[listTest.Count - 1].btChlID;

@@ -195,7 +195,9 @@ namespace BTSDALib
             gbExportModeGraph.Size = gbExportMode.Size;
 
             // Four rows in DataType order: 0 cycle, 1 step, 2 record, 3 graph. Other code casts
-            // row indexes to DataType, so this order must not change.
+            // row indexes to DataType, so this order must not change. The parameter grid is still
+            // empty, so the layer changes raised here must not read it into the config.
+            _isSetting = true;
             dataGridViewExportSet.RowCount = 4;
             DataGridViewRow dgvRowCycle = dataGridViewExportSet.Rows[0];
             dgvRowCycle.Cells[colLayerCheck.Index].Value = _config.ExportCycle;
@@ -217,6 +219,7 @@ namespace BTSDALib
             _currGraphType = 0;
             // Start on the cycle row, matching _currLayerRowIndex = 0 set just above.
             dataGridViewExportSet.CurrentCell = dataGridViewExportSet.Rows[0].Cells[0];
+            _isSetting = false;
             // Item order must match GraphType and GraphMode values, because SelectedIndex is cast
             // to and from them.
             cbxGraphType.Items.Add(Common.Resource.Resource.BTSDAGraph);

@@ -242,6 +242,12 @@ namespace Common
 
         private static object ScalarFromString(string str, Type type)
         {
+            // Enum names are read case-sensitively: some enums have names that differ only in case
+            // (AxisType BarCode and Barcode), which the converter would mix up.
+            if (type.IsEnum && Enum.IsDefined(type, str))
+            {
+                return Enum.Parse(type, str);
+            }
             return TypeDescriptor.GetConverter(type).ConvertFromInvariantString(str);
         }
 

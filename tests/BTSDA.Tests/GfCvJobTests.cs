@@ -5,12 +5,74 @@ using System.Linq;
 using System.Windows.Forms;
 using BTSDALib;
 using Common;
+using NPOI.XSSF.UserModel;
 using Xunit;
 
 namespace BTSDA.Tests
 {
     public class GfCvJobTests
     {
+        [Fact]
+        public void GfReportWritesTheCyclesOfEachTest()
+        {
+            // The report's schemes are kept beside the program: start from the default one.
+            string schemes = Path.Combine(BTS.ConfigDir(), "GFReport");
+            if (Directory.Exists(schemes))
+            {
+                Directory.Delete(schemes, true);
+            }
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "BTSDA.Gf-" + Guid.NewGuid().ToString("N"))).FullName;
+            var gf = new GFReport("user", true)
+            {
+                ListFilePath = new List<string> { TestFrame.Example("example.ndax"), TestFrame.Example("example.nda") },
+                DstDir = dir
+            };
+            try
+            {
+                gf.Show();
+                JobFiles.OnDialog<GFConfigForm>(cfg =>
+                {
+                    ((GFConfigForm.Settings)TestFrame.Get<PropertyGrid>(cfg, "propertyGrid1").SelectedObject).ExportFile = GFConfigForm.FileType.Excel;
+                    TestFrame.Get<Button>(cfg, "btnOK").PerformClick();
+                });
+                JobFiles.Click(gf, "btnProgramSet_Click");
+                bool done = false;
+                gf.ExportFinish += (sender, e) => done = true;
+                Assert.True(gf.StartExport());
+                TestFrame.WaitUntil(() => done);
+
+                // One file (BtsDa mode, not by channel): both tests side by side on the cycle
+                // sheet, each with its name, the configured columns and its three cycles.
+                string path = Directory.GetFiles(dir).Single();
+                Assert.Equal(".xlsx", Path.GetExtension(path));
+                using (var stream = File.OpenRead(path))
+                {
+                    var sheet = new XSSFWorkbook(stream).GetSheet("Cycle");
+                    int width = GFReportConfig.AllCycleDataType.Count;
+                    int barcode = GFReportConfig.AllCycleDataType.IndexOf(Common.Nda.Curve.AxisType.Barcode);
+                    Assert.Equal(4, sheet.LastRowNum);
+                    for (int test = 0; test < 2; test++)
+                    {
+                        Assert.Equal("example", sheet.GetRow(0).GetCell(test * width).StringCellValue);
+                        Assert.StartsWith("Barcode", sheet.GetRow(1).GetCell(test * width + barcode).StringCellValue);
+                    }
+                }
+            }
+            finally
+            {
+                gf.Close();
+            }
+        }
+
+        [Fact]
+        public void GfSchemeKeepsColumnNamesThatDifferOnlyInCase()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".cfg");
+            var types = new List<Common.Nda.Curve.AxisType> { Common.Nda.Curve.AxisType.Barcode, Common.Nda.Curve.AxisType.BarCode };
+            GFReportConfig.Save(new GFReportConfig { ListCycleDataType = types }, path);
+            Assert.Equal(types, GFReportConfig.Load(path).ListCycleDataType);
+        }
+
         [Fact]
         public void CvCurveShowsCurrentAgainstVoltageOfEachSweep()
         {
