@@ -110,8 +110,9 @@ namespace Common
             NOT = IndexNone, NULL = IndexNone, Null = IndexNone, NO_UNIT_ID = IndexNone,
             Undefine = IndexNone, UNKNOW = IndexNone, Unknow = IndexNone, U_UNKNOW = IndexNone,
 
-            Sec = S, Second = S, second = S, 时间 = S,
-            Ms = MS, Ms1 = MS, MILLISECOND = MS, Timestamp = MS,
+            Sec = S, Second = S, second = S,
+            // 时间 is a time as stored (the data filter passes its seconds through it unchanged).
+            Ms = MS, Ms1 = MS, MILLISECOND = MS, Timestamp = MS, 时间 = MS,
             Minute = MIN, minute = MIN,
             Hour = H, hour = H, h = H, HOUR_ID = H,
             HH_MM_SS_ID = HHMMSS, Time_HMS = HHMMSS, hms = HHMMSS, _h_m_s = HHMMSS, No8 = HHMMSS,
