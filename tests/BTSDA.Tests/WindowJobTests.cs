@@ -273,8 +273,8 @@ namespace BTSDA.Tests
         {
             int[] vol = { 3000, 3005, 3030, 3031, 3032, 3033, 3034, 3040, 3060, 3061 };
             string f;
-            // Up to 120 s a record 20 mV from the last kept one; then to 300 s one a minute (or more: 2 min);
-            // after that 20 mV again; each step keeps its first and last record.
+            // Up to 120 s a record 20 mV from the last kept one, up to 300 s one 2 min or more after it,
+            // later 20 mV again; each step keeps its first and last record.
             Assert.Equal(new uint[] { 1, 3, 5, 9, 10, 11, 13 }, Filter(Cnd(120, 20, 300, 120, 20), vol, out f));
             // Every 4th record (and the last) of each step; the zero-time records go first.
             Assert.Equal(new uint[] { 2, 6, 10, 12, 13 }, Filter(Cnd(byRecord: 4, del0: true), vol, out f));
@@ -286,6 +286,7 @@ namespace BTSDA.Tests
             Assert.Equal(Enumerable.Range(1, 9).Select(i => (uint)i), Seqs(f, "f.ndc"));
             Assert.Equal(Seqs(f, "f.ndc"), Seqs(f, "f_1.ndc"));
             Assert.Equal(5u, Seqs(f, "f_Free1.ndc").Single());
+            Directory.Delete(f, true);
         }
 
         [Fact]
@@ -299,6 +300,7 @@ namespace BTSDA.Tests
             Assert.Equal(new uint[] { 103, 104, 105, 106, 107 }, buf.Select(d => d.nSeq));
             Assert.All(buf, d => Assert.Equal(7, d.btAuxChlID));
             Assert.Equal(3, NdcToNda(Path.Combine(dir, "t_1.ndc"), 11, buf, 5, 0, 7));
+            Directory.Delete(dir, true);
         }
 
         #endregion
