@@ -102,7 +102,7 @@ namespace BTSDA.Tests
             frame.Close();
             var sheet = new XSSFWorkbook(tasks[1].LastBackupFilePath).GetSheetAt(0);
             // Row 6 is record 2, one minute at 1000 mA: 1000 / 60 mAh; 443 = 3 title rows, 3 cycles, 12 steps, 426 records, less 1.
-            Assert.Equal(1000 / 60.0, sheet.GetRow(6).GetCell(5).NumericCellValue, 3);
+            Assert.Equal(1000 / 60.0, sheet.GetRow(6).GetCell(6).NumericCellValue, 3);
             Assert.Equal(443, sheet.LastRowNum);
             // Layered rows: cycle rows start in column 0, step rows in 1, record rows in 2.
             string[] csv = File.ReadAllLines(tasks[2].LastBackupFilePath).Skip(3).ToArray();

@@ -213,7 +213,7 @@ namespace BTSDA.Tests
             Assert.Equal(new[] { "report.xlsx", "report_1.xlsx", "report_2.xlsx" }, files.Select(Path.GetFileName));
             string[] lines = files.SelectMany(Read).ToArray();
             AssertCyclesAndSteps(lines);
-            IEnumerable<double> records = lines.Select(Values).Where(v => v.Length == 6 && IsNumber(v[0])).Select(v => double.Parse(v[0], CultureInfo.InvariantCulture));
+            IEnumerable<double> records = lines.Select(Values).Where(v => v.Length == 7 && IsNumber(v[0]) && v[1].Contains(":")).Select(v => double.Parse(v[0], CultureInfo.InvariantCulture));
             Assert.Equal(Enumerable.Range(1, 426).Select(i => (double)i), records);
         }
     }

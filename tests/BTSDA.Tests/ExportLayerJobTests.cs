@@ -131,7 +131,7 @@ namespace BTSDA.Tests
             Assert.Equal(3, CycleRows(text));
             // The three discharge steps in the step table, the last record in the record table.
             Assert.True(Regex.Matches(text, @"(?m)^.*\s966\.667\s.*$").Count >= 6);
-            Assert.Matches(@"(?m)^\s*426\.000\s", text);
+            Assert.Matches(@"(?m)^\s*426(\.000)?\s", text);
         }
 
         [Theory]
