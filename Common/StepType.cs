@@ -6,11 +6,12 @@ namespace Common
     public static class StepType
     {
         // Stored as a byte in data files (DownloadTaskItem), so values stay below 256. Rest,
-        // rest and RestStep are other names of REST (the rest step of the files); SIM keeps its
-        // number.
+        // rest and RestStep are other names of REST (the rest step of the files), CC and CC_DChg
+        // of CC_CHG and CC_DCHG; SIM and the numbers the files hold stay.
         public enum type
         {
-            blank, AcImped, ACIR, Acr, AUX, AUX2, CANJUMP, CC, CC_CHG, CC_DCHG, CC_DChg, CC_DCR, CCC,
+            blank, AcImped, ACIR, Acr, AUX, AUX2, CANJUMP, CC_CHG = CANJUMP + 2, CC = CC_CHG, CC_DCHG,
+            CC_DChg = CC_DCHG, CC_DCR = CC_DCHG + 2, CCC,
             CCCP, CCCV, CCCVC, CCCVDC, CCCVDCG, CCDP, CHG, chg, CIR, CONTACT_CHECK, CP, CPCDP, ctrl,
             CURSTANDBY, CV, CV_DCR, CVC, CVDC, CVSTANDBY, CVV_CHG, Cycle, CYCLEEND, DCC, DCHG, dchg,
             DCIR, Dcir, Dcr, DIR, DPCDP, END, GEnd, GOTO, LastEnd, Lazy, Leave, MultiCC, MultiCC_DChg,

@@ -668,11 +668,9 @@ namespace Common.Nda
                         return DEng;
                     case AxisType.ChgDchgEff:
                     case AxisType.ChgDChgEff:
-                    case AxisType.CapEff:
                     case AxisType.Efficiency:
                         return GetChgDchgEff(false);
                     case AxisType.EngEff:
-                    case AxisType.EnergyEff:
                     case AxisType.EngEfficiency:
                     case AxisType.TotalEngEff:
                         return GetEngEff(false);
@@ -735,10 +733,8 @@ namespace Common.Nda
                     case AxisType.AuxCycle:
                     case AxisType.ChgDchgEff:
                     case AxisType.ChgDChgEff:
-                    case AxisType.CapEff:
                     case AxisType.Efficiency:
                     case AxisType.EngEff:
-                    case AxisType.EnergyEff:
                     case AxisType.EngEfficiency:
                     case AxisType.TotalEngEff:
                         return true;

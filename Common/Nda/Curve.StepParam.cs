@@ -521,7 +521,6 @@ namespace Common.Nda
                 {
                     case AxisType.StepID:
                     case AxisType.STEP_ID:
-                    case AxisType.StepId:
                     case AxisType.StepNo:
                         return StepID;
                     case AxisType.StepIndex:
@@ -644,7 +643,6 @@ namespace Common.Nda
                 {
                     case AxisType.StepID:
                     case AxisType.STEP_ID:
-                    case AxisType.StepId:
                     case AxisType.StepNo:
                     case AxisType.StepIndex:
                     case AxisType.T_StepIndex:

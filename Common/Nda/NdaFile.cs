@@ -413,7 +413,7 @@ namespace Common.Nda
             NdaHead h = new NdaHead();
             h._Magic = Magic;
             h._Version = (int)FileVer.ver_29;
-            h._NdcVer = (int)NdcDefine.NdcVer.Version_320;
+            h._NdcVer = (int)NdcDefine.NdcVer.NDC_V11;
             h._RecordSize = (uint)Marshal.SizeOf(typeof(NdaData29));
             h._Reserved = new byte[36];
             return h;

@@ -42,19 +42,28 @@ namespace BTSDA.Tests
                 TestFrame.WaitUntil(() => done);
 
                 // One file (BtsDa mode, not by channel): both tests side by side on the cycle
-                // sheet, each with its name, the configured columns and its three cycles.
+                // sheet, each with its name, the configured columns and its three cycles, whose
+                // numbers and charge capacities are written under the GF column names.
                 string path = Directory.GetFiles(dir).Single();
                 Assert.Equal(".xlsx", Path.GetExtension(path));
+                ChildFrame frame = TestFrame.Open(TestFrame.Example("example.ndax"));
+                var cycles = frame.BTSDataa.CycleList;
+                frame.Close();
                 using (var stream = File.OpenRead(path))
                 {
                     var sheet = new XSSFWorkbook(stream).GetSheet("Cycle");
-                    int width = GFReportConfig.AllCycleDataType.Count;
-                    int barcode = GFReportConfig.AllCycleDataType.IndexOf(Common.Nda.Curve.AxisType.Barcode);
+                    var columns = GFReportConfig.AllCycleDataType;
+                    int width = columns.Count;
                     Assert.Equal(4, sheet.LastRowNum);
                     for (int test = 0; test < 2; test++)
                     {
                         Assert.Equal("example", sheet.GetRow(0).GetCell(test * width).StringCellValue);
-                        Assert.StartsWith("Barcode", sheet.GetRow(1).GetCell(test * width + barcode).StringCellValue);
+                        for (int i = 0; i < 3; i++)
+                        {
+                            var row = sheet.GetRow(2 + i);
+                            Assert.Equal(i + 1, row.GetCell(test * width + columns.IndexOf(Common.Nda.Curve.AxisType.LoopTimes)).NumericCellValue);
+                            Assert.Equal(cycles[i].CCap * 1000, row.GetCell(test * width + columns.IndexOf(Common.Nda.Curve.AxisType.CCAH)).NumericCellValue, 3);
+                        }
                     }
                 }
             }
@@ -68,7 +77,7 @@ namespace BTSDA.Tests
         public void GfSchemeKeepsColumnNamesThatDifferOnlyInCase()
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".cfg");
-            var types = new List<Common.Nda.Curve.AxisType> { Common.Nda.Curve.AxisType.Barcode, Common.Nda.Curve.AxisType.BarCode };
+            var types = new List<Common.Nda.Curve.AxisType> { Common.Nda.Curve.AxisType.DqDV, Common.Nda.Curve.AxisType.DQDV };
             GFReportConfig.Save(new GFReportConfig { ListCycleDataType = types }, path);
             Assert.Equal(types, GFReportConfig.Load(path).ListCycleDataType);
         }

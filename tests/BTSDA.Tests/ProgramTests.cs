@@ -32,6 +32,8 @@ namespace BTSDA.Tests
             {
                 Assert.Equal(3, frame.BTSDataa.CycleList.Count);
                 Assert.Contains(frame.BTSDataa.ListCurveData, data => data.ListData.Count == 426);
+                // A bare .ndc holds no test information.
+                Assert.Equal(name.EndsWith(".ndc") ? "" : "2026-01-05 09:00:00", frame.BTSDataa.GetStartTime());
             }
             finally
             {
