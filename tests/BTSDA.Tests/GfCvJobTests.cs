@@ -74,6 +74,34 @@ namespace BTSDA.Tests
         }
 
         [Fact]
+        public void GfLineChartSetBecomesTheReportsLineChart()
+        {
+            var gf = new GFReport("user", true);
+            try
+            {
+                gf.Show();
+                TestFrame.Get<ComboBox>(gf, "cbxGraphType").SelectedIndex = (int)GFReportConfig.GraphType.LineChart;
+                JobFiles.OnDialog<LineChartConfig>(wnd =>
+                {
+                    TestFrame.Get<Button>(wnd, "btnAdd").PerformClick();
+                    TestFrame.Get<CheckedListBox>(wnd, "checkedListBoxY").SetItemChecked(0, true);
+                    TestFrame.Get<Button>(wnd, "btnOK").PerformClick();
+                });
+                JobFiles.Click(gf, "btnCurveSet_Click");
+
+                // A curve of the first X value offered (relative time) with its first Y value.
+                var curve = Assert.Single(TestFrame.Get<GFReportConfig>(gf, "_config").ListLineChart);
+                Assert.Equal(Common.Nda.Curve.AxisType.TimeRel, curve.XType);
+                Assert.Equal(Common.Nda.Curve.AxisType.Energy, Assert.Single(curve.ListYLine).AxisType);
+                Assert.Equal(1, TestFrame.Get<DataGridView>(gf, "dataGridViewGraph").RowCount);
+            }
+            finally
+            {
+                gf.Close();
+            }
+        }
+
+        [Fact]
         public void GfSchemeKeepsColumnNamesThatDifferOnlyInCase()
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".cfg");
