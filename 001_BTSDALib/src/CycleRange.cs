@@ -142,11 +142,11 @@ namespace BTSDALib
             Point last = list[0];
             _listRange.Add(last);
 
-            // Against a kept (1,5): (3,8) extends it to (1,8), (6,9) starts a new range, (5,9) is
+            // Against a kept (1,5): (3,8) extends it to (1,8), (6,9) joins it to (1,9), (5,9) is
             // kept as a separate range, (5,5) is dropped, and (2,4) lies inside and is dropped.
             for (int i = 1; i < list.Count; i++)
             {
-                if (list[i].X + 1 == last.Y)
+                if (list[i].X == last.Y + 1)
                 {
                     last.Y = list[i].Y;
                     _listRange[_listRange.Count - 1] = last;

@@ -129,6 +129,18 @@ namespace BTSDA.Tests
         }
 
         [Fact]
+        public void CycleRangeWindowJoinsTouchingRangesAndDropsTheInnerOnes()
+        {
+            // 4-4 lies inside 1-5 and must not cut cycle 5 off; 6-9 goes on from 1-5.
+            using (var wnd = new BTSDALib.CycleRange { MaxCycleCount = 10, ListRange = new List<Point> { new Point(1, 5), new Point(4, 4), new Point(6, 9) } })
+            {
+                wnd.Show();
+                TestFrame.Get<Button>(wnd, "btnOK").PerformClick();
+                Assert.Equal(new[] { new Point(1, 9) }, wnd.ListRange);
+            }
+        }
+
+        [Fact]
         public void PanelExPaintsAnErrorLightAtItsRow()
         {
             using (var panel = new PanelEx { Size = new Size(19, 60), BackColor = Color.White, ListPosError = new List<int> { 30 } })
