@@ -25,7 +25,7 @@ namespace Common
 
             BadType = NONE, NO = NONE, Non = NONE, None = NONE, none = NONE, NOT = NONE, NULL = NONE,
             Undefine = NONE, Undefined = NONE, unit = NONE, UNIT_NONE = NONE, UNIT_NULL = NONE,
-            UNKNOWN = NONE, Unsed = NONE, TYPE_NOUNIT = NONE, UNIT_LGX = NONE, MAX = NONE,
+            UNKNOWN = NONE, Unsed = NONE, TYPE_NOUNIT = NONE, MAX = NONE,
 
             S = UT_TIME, S_s = UT_TIME, s_show = UT_TIME, second = UT_TIME, t_ms = UT_TIME,
             t_Time = UT_TIME, TIME = UT_TIME, Time = UT_TIME, time = UT_TIME, Time1 = UT_TIME,
@@ -71,12 +71,13 @@ namespace Common
             Power_Battery_Pressure_KPa = UT_AIRPRESSURE,
 
             SPEC_RATE = UT_CAP_RATE, SPECIFIC_CAPACITY = UT_CAP_RATE, TYPE_RATE_C = UT_CAP_RATE,
-            SPECIFIC_ENERGY = UT_ENG_RATE, TYPE_RATE_EN = UT_ENG_RATE,
+            UNIT_LGX = UT_CAP_RATE, SPECIFIC_ENERGY = UT_ENG_RATE, TYPE_RATE_EN = UT_ENG_RATE,
+            UNIT_LGU = UT_ENG_RATE,
 
             Hum = UT_HUMIDITY, humidity = UT_HUMIDITY, ParRH = UT_HUMIDITY,
             Power_Humidity_Percent = UT_HUMIDITY,
             CRATE = UT_RATE, Rate = UT_RATE, RateDev = UT_RATE, RateMul = UT_RATE,
-            RateRevers = UT_RATE, raterivative_Rate_PerMin = UT_RATE, UNIT_LGU = UT_RATE,
+            RateRevers = UT_RATE, raterivative_Rate_PerMin = UT_RATE,
             flow = UT_FLOW
         }
 

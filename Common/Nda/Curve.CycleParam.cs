@@ -647,12 +647,10 @@ namespace Common.Nda
                     case AxisType.ChargeCap:
                     case AxisType.ChargeCapacity:
                     case AxisType.CapacityCharge:
-                    case AxisType.ChgCap:
                         return CCap;
                     case AxisType.DCap:
                     case AxisType.DisChargeCap:
                     case AxisType.CapacityDisCharge:
-                    case AxisType.DChgCap:
                     case AxisType.DchgCap:
                         return DCap;
                     case AxisType.CEng:

@@ -12,8 +12,10 @@ namespace BTSDA.Tests
 {
     public class GfCvJobTests
     {
-        [Fact]
-        public void GfReportWritesTheCyclesOfEachTest()
+        [Theory]
+        [InlineData(GFConfigForm.FileType.Excel)]
+        [InlineData(GFConfigForm.FileType.Csv)]
+        public void GfReportWritesTheCyclesOfEachTest(GFConfigForm.FileType type)
         {
             // The report's schemes are kept beside the program: start from the default one.
             string schemes = Path.Combine(BTS.ConfigDir(), "GFReport");
@@ -32,7 +34,7 @@ namespace BTSDA.Tests
                 gf.Show();
                 JobFiles.OnDialog<GFConfigForm>(cfg =>
                 {
-                    ((GFConfigForm.Settings)TestFrame.Get<PropertyGrid>(cfg, "propertyGrid1").SelectedObject).ExportFile = GFConfigForm.FileType.Excel;
+                    ((GFConfigForm.Settings)TestFrame.Get<PropertyGrid>(cfg, "propertyGrid1").SelectedObject).ExportFile = type;
                     TestFrame.Get<Button>(cfg, "btnOK").PerformClick();
                 });
                 JobFiles.Click(gf, "btnProgramSet_Click");
@@ -42,28 +44,43 @@ namespace BTSDA.Tests
                 TestFrame.WaitUntil(() => done);
 
                 // One file (BtsDa mode, not by channel): both tests side by side on the cycle
-                // sheet, each with its name, the configured columns and its three cycles, whose
-                // numbers and charge capacities are written under the GF column names.
+                // sheet, each with the configured columns and its three cycles, whose numbers and
+                // charge capacities are written under the GF column names (the Excel sheet has a
+                // row of test names above the titles).
                 string path = Directory.GetFiles(dir).Single();
-                Assert.Equal(".xlsx", Path.GetExtension(path));
                 ChildFrame frame = TestFrame.Open(TestFrame.Example("example.ndax"));
                 var cycles = frame.BTSDataa.CycleList;
                 frame.Close();
-                using (var stream = File.OpenRead(path))
+                Func<int, int, string> cell;
+                int first;
+                if (type == GFConfigForm.FileType.Excel)
                 {
-                    var sheet = new XSSFWorkbook(stream).GetSheet("Cycle");
-                    var columns = GFReportConfig.AllCycleDataType;
-                    int width = columns.Count;
-                    Assert.Equal(4, sheet.LastRowNum);
-                    for (int test = 0; test < 2; test++)
+                    Assert.Equal(".xlsx", Path.GetExtension(path));
+                    using (var stream = File.OpenRead(path))
                     {
-                        Assert.Equal("example", sheet.GetRow(0).GetCell(test * width).StringCellValue);
-                        for (int i = 0; i < 3; i++)
-                        {
-                            var row = sheet.GetRow(2 + i);
-                            Assert.Equal(i + 1, row.GetCell(test * width + columns.IndexOf(Common.Nda.Curve.AxisType.LoopTimes)).NumericCellValue);
-                            Assert.Equal(cycles[i].CCap * 1000, row.GetCell(test * width + columns.IndexOf(Common.Nda.Curve.AxisType.CCAH)).NumericCellValue, 3);
-                        }
+                        var sheet = new XSSFWorkbook(stream).GetSheet("Cycle");
+                        Assert.Equal(4, sheet.LastRowNum);
+                        Assert.Equal("example", sheet.GetRow(0).GetCell(0).StringCellValue);
+                        var format = new NPOI.SS.UserModel.DataFormatter(System.Globalization.CultureInfo.InvariantCulture);
+                        cell = (r, c) => format.FormatCellValue(sheet.GetRow(r).GetCell(c));
+                    }
+                    first = 2;
+                }
+                else
+                {
+                    Assert.Equal(".csv", Path.GetExtension(path));
+                    string[] lines = File.ReadAllLines(path);
+                    Assert.Equal(4, lines.Length);
+                    cell = (r, c) => lines[r].Split(',')[c];
+                    first = 1;
+                }
+                var columns = GFReportConfig.AllCycleDataType;
+                for (int test = 0; test < 2; test++)
+                {
+                    for (int i = 0; i < 3; i++)
+                    {
+                        Assert.Equal((i + 1).ToString(), cell(first + i, test * columns.Count + columns.IndexOf(Common.Nda.Curve.AxisType.LoopTimes)));
+                        Assert.Equal(cycles[i].CCap * 1000, double.Parse(cell(first + i, test * columns.Count + columns.IndexOf(Common.Nda.Curve.AxisType.CCAH)), System.Globalization.CultureInfo.InvariantCulture), 3);
                     }
                 }
             }
