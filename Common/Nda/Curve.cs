@@ -10,9 +10,9 @@ namespace Common.Nda
         // ACRCurrDR..DCRGcDR must stay consecutive (ExportGfRreportCsv).
         public enum AxisType
         {
-            Undefined, _ah, _cap, _Capacity, _Current, _Density, _Energy, _LineCap, _LineEnergy,
-            _Power, _Quantity, _R2, _R4, _RasedTime, _RcdIndex, _Spec, _SpecCap, _SpecEnergy,
-            _StepIndex, _StepOrderID, _StepPower, _StepTime, _strStateStep, _Temper, _Time, _Volt, _Wh,
+            Undefined, _ah, _cap, _Current, _Density, _Energy, _LineCap, _LineEnergy,
+            _R2, _R4, _Spec, _SpecCap, _SpecEnergy,
+            _StepOrderID, _StepPower, _Temper, _Volt,
             A, AAvg, AbsTime, AccCapacitance, AccTestRelTime, AccumulationCap, AccumulationCycle,
             AccumulationEng, AccumulationTime, ACRCurrDR, ACRCapDR, ACRVoltDR, DCRCurrDR, DCRCapDR,
             DCRVoltDR, DCRGvDR, DCRGcDR, AcrVolt, AH_V, AH_VG, AllTime, AMax, AMin, ArrangeCnt, AT_AUX,
@@ -161,6 +161,11 @@ namespace Common.Nda
             DfParamBegin = CustomInputPlaceHolder, DfParamMin = CustomInputPlaceHolder,
             DfParamValueStart = CustomInputPlaceHolder, DfParamEnd = DfParam9_Column_Max,
             DfParamMax = DfParam9_Column_Max, DefineValueEnd = DfParam9_Column_Max,
+            // The layered report's column names (ExportLayerBase) for the values its Excel writer
+            // writes in each column.
+            _strStateStep = T_ChlID, _RcdIndex = T_CycleID, _Wh = T_Charge_Q, _Power = T_DisCharge_Q,
+            _Quantity = T_Life, _StepIndex = T_StepIndex, _Capacity = T_Capacity, _Time = T_CycleTime,
+            _StepTime = T_CycleTime, _RasedTime = T_AccumulatedCycleTime,
             // The GF report's column names (GFReportConfig) and the names its CSV exporter reads
             // for the values its Excel exporter writes.
             Cycle = CycleID, CCap = ChgCap, DCap = DChgCap, Eff = ChgDchgEff, Barocde = BarCode,
@@ -276,20 +281,18 @@ namespace Common.Nda
             { AxisType.At_Head_Index, nameof(Resource.Resource.index) },
                     };
 
-        // The layered report (ExportLayerBase) names its cycle, step and record columns with these
-        // names; each stands for the value beside it. Its Excel writer draws cycle columns 2 and 3 as
-        // the charge and discharge capacity and column 4 as the life, and titles _RcdIndex the cycle
-        // index and _StepOrderID the record ID; the others are read from their names.
+        // The value each column of the layered report (ExportLayerBase) stands for, where its
+        // writers read it from the cycle, step or record rather than writing it themselves.
         private static readonly Dictionary<AxisType, AxisType> _layerColumns = new Dictionary<AxisType, AxisType>
         {
-            { AxisType._strStateStep, AxisType.StepType }, { AxisType._RcdIndex, AxisType.CycleID },
-            { AxisType._Wh, AxisType.CCap }, { AxisType._Power, AxisType.DCap },
-            { AxisType._Quantity, AxisType.DChgFadingRate }, { AxisType._StepOrderID, AxisType.SeqID },
-            { AxisType._StepIndex, AxisType.StepIndex }, { AxisType._StepPower, AxisType.EndPow },
-            { AxisType._Capacity, AxisType.Cap }, { AxisType._Energy, AxisType.Eng },
+            { AxisType.T_ChlID, AxisType.ChlNo }, { AxisType.T_CycleID, AxisType.CycleID },
+            { AxisType.T_Charge_Q, AxisType.CCap }, { AxisType.T_DisCharge_Q, AxisType.DCap },
+            { AxisType.T_Life, AxisType.DChgFadingRate }, { AxisType._StepOrderID, AxisType.SeqID },
+            { AxisType.T_StepIndex, AxisType.StepIndex }, { AxisType._StepPower, AxisType.EndPow },
+            { AxisType.T_Capacity, AxisType.Cap }, { AxisType._Energy, AxisType.Eng },
             { AxisType._Volt, AxisType.EndVolt }, { AxisType._Current, AxisType.EndCurr },
-            { AxisType._Temper, AxisType.EndTemp }, { AxisType._Time, AxisType.StepTime },
-            { AxisType._StepTime, AxisType.StepTime }, { AxisType._RasedTime, AxisType.TotalTime },
+            { AxisType._Temper, AxisType.EndTemp }, { AxisType.T_CycleTime, AxisType.StepTime },
+            { AxisType.T_AccumulatedCycleTime, AxisType.TotalTime },
         };
 
         /// <summary>The value a layered report column stands for (t itself for any other value).</summary>

@@ -101,7 +101,8 @@ namespace BTSDA.Tests
         /// <summary>The example's cycles as rows of cycle number, charge and discharge capacity.</summary>
         private static int CycleRows(string text)
         {
-            return Regex.Matches(text, @"(?m)^\s*[123]\.000\s+1000\.000\s+966\.667\s").Count;
+            // The Excel cycle sheet starts each row with the channel.
+            return Regex.Matches(text, @"(?m)^\s*(1(\.000)? )?[123]\.000\s+1000\.000\s+966\.667\s").Count;
         }
 
         private static string ExportExample(string kind, string fileType, out List<string> messages)
