@@ -32,14 +32,14 @@ namespace Common
 
         private static readonly HashSet<type> _charge = new HashSet<type>
         {
-            type.CC, type.CC_CHG, type.CCC, type.CCCP, type.CCCV, type.CCCVC, type.CHG, type.chg,
+            type.CC_CHG, type.CCC, type.CCCP, type.CCCV, type.CCCVC, type.CHG, type.chg,
             type.CP, type.CV, type.CVC, type.CVV_CHG, type.MultiCC, type.STATICCUR_CHG,
             type.STEP_CCCharge, type.STEP_CRCharge, type.STEP_CVCharge
         };
 
         private static readonly HashSet<type> _disCharge = new HashSet<type>
         {
-            type.CC_DCHG, type.CC_DChg, type.CCCVDC, type.CCCVDCG, type.CCDP, type.CVDC, type.DCC,
+            type.CC_DCHG, type.CCCVDC, type.CCCVDCG, type.CCDP, type.CVDC, type.DCC,
             type.DCHG, type.dchg, type.DPCDP, type.MultiCC_DChg, type.STATICCUR_DCHG,
             type.STEP_CCDisCharge, type.STEP_CRDisCharge, type.STEP_CVDisCharge
         };
