@@ -393,11 +393,11 @@ namespace BTSDALib
                 panelCycleRange.Max = (uint)_btsData.AllCycleList.Count;
                 int min = 1;
                 // With a count of 0 all cycles from 1 are shown. Otherwise the window covers the
-                // last N cycles: 100 cycles with a count of 20 gives Min 80 and Max 100. The
+                // last N cycles: 100 cycles with a count of 20 gives Min 81 and Max 100. The
                 // minimum is held at 1 when the count is larger.
                 if (_sysConfig.SysDA.DisplayCycleCount != 0)
                 {
-                    min = _btsData.AllCycleList.Count - _sysConfig.SysDA.DisplayCycleCount;
+                    min = _btsData.AllCycleList.Count - _sysConfig.SysDA.DisplayCycleCount + 1;
                     if (min <= 0)
                     {
                         min = 1;

@@ -369,9 +369,9 @@ namespace BTSDALib {
                     txtSaveFileName.Text += "(1)";
                 }
 
-                // The output extension shown, and used by FilterFilePath, follows the source
-                // file's extension.
-                lblSaveFileType.Text = Path.GetExtension(txtSourceFilePath.Text);
+                // The output extension shown, and used by FilterFilePath, is the one the filter
+                // writes: .nda for an .nda source (FilterNdaData), else .ndax (FilterData).
+                lblSaveFileType.Text = Path.GetExtension(txtSourceFilePath.Text).ToLower() == ".nda" ? ".nda" : ".ndax";
             }
             catch(Exception ex) {
                 LogFile.LogErr(string.Format("txtSourceFilePath_TextChanged {0}", ex.ToString()));
@@ -537,8 +537,7 @@ namespace BTSDALib {
             nLogCount = _file.DataCount(0, 0);
             FilterNdc(ndc, strNewDir, strDataFile, false, ref nStepIndex, nFirstSeqID, ref nDataCount, nFirstStepPos, ref nStepCount, nFirstLogPos, ref nLogCount, nFirstFreePpos, ref nFreePos);
 
-            // This output always carries the .ndax extension. FilterFilePath, which btnOK checks,
-            // takes its extension from lblSaveFileType instead.
+            // This output always carries the .ndax extension, as lblSaveFileType shows.
             FileStream fsOUT = File.Create(Path.Combine(txtSaveFilePath.Text, txtSaveFileName.Text + ".ndax"));
             ZipOutputStream fsOut = new ZipOutputStream(fsOUT);
             fsOut.SetLevel(3);

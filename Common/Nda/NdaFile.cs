@@ -497,7 +497,7 @@ namespace Common.Nda
                 int headSize = Marshal.SizeOf(typeof(NdaHead));
                 if (_fs.Length < headSize)
                 {
-                    ErrCode = Resource.Resource1.invalidFileVer;
+                    ErrCode = string.Format(Resource.Resource1.invalidFileVer, 0);
                     return false;
                 }
                 byte[] hb = new byte[headSize];

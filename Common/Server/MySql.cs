@@ -146,10 +146,15 @@ namespace Common
         }
 
         /// <summary>
-        /// The barcode of the channel's test (chl.TestID, or the current test when that is 0).
+        /// The barcode of the channel's test (chl.TestID, or the current test when that is 0); a
+        /// 9-series channel's from its test row (MySqlHelper9).
         /// </summary>
         public static string GetBarcode(Channel chl)
         {
+            if (DevType.Is9S(chl.DevType))
+            {
+                return MySqlHelper9.GetBarcode(chl);
+            }
             return TestStr(chl, "barcode", chl.TestID != 0 ? chl.TestID : GetCurrTestID(chl));
         }
 
@@ -186,6 +191,10 @@ namespace Common
 
         public static string GetStartTime(Channel chl, uint testID)
         {
+            if (DevType.Is9S(chl.DevType))
+            {
+                return MySqlHelper9.GetStartTime(chl.SvrIP, chl.Zwj.Nuid, chl.RealChlID, testID).ToString("yyyy-MM-dd HH:mm:ss");
+            }
             return TestStr(chl, "start_time", testID);
         }
 
@@ -275,8 +284,16 @@ namespace Common
             return info;
         }
 
+        /// <summary>
+        /// A 9-series channel's notes are its test row's batch and plan name (MySqlHelper9).
+        /// </summary>
         public static TestNoteChlInfo GetTestNoteChlInfo(Channel chl)
         {
+            if (DevType.Is9S(chl.DevType))
+            {
+                BTS9.SqlStartInfo9 info = MySqlHelper9.GetStartInfo(chl.SvrIP, chl.Zwj.Nuid, chl.RealChlID, chl.TestID);
+                return new TestNoteChlInfo { SN = info.batch, StepName = info.stepname };
+            }
             return GetTestNoteChlInfo(chl.SvrIP, (byte)chl.DevType, chl.DevID, chl.UnitID, chl.ChlID, chl.TestID);
         }
 

@@ -23,7 +23,8 @@ namespace Network
         }
 
         /// <summary>
-        /// The channel with its latest test in the folder; null when the folder has none.
+        /// The channel with its latest test in the folder, as a 9-series channel whose device uid
+        /// is its middle unit's nuid; null when the folder has none.
         /// </summary>
         public Channel LookForChl(uint nuid, int unitID, int chlID)
         {
@@ -34,7 +35,8 @@ namespace Network
             }
             return new Channel
             {
-                SvrIP = SvrIP, UnitID = (byte)unitID, ChlID = chlID, RealChlID = chlID, TestID = tests[0],
+                SvrIP = SvrIP, DevType = DevType.type.bts_9_system, DevUid = nuid, UnitID = (byte)unitID, ChlID = chlID,
+                RealChlID = chlID, TestID = tests[0], RtTestID = tests[0],
                 Zwj = new ZwjItem { Nuid = nuid }, IsOnline = true, IsAuxOnline = true
             };
         }

@@ -1,12 +1,8 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using BTSDALib;
 using Common;
-using Common.Nda;
-using Common.Ndc;
 using ICSharpCode.SharpZipLib.Zip;
 using Xunit;
 
@@ -79,40 +75,14 @@ namespace BTSDA.Tests
             }
         }
     
-        /// <summary>The example test with log records added (NdcFile.SaveLogData9), as an .ndax.</summary>
-        private static string ExampleWithLogs(List<NdaFile.NdaLog9> logs)
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "BTSDA.Log-" + Guid.NewGuid().ToString("N"));
-            new FastZip().ExtractZip(TestFrame.Example(), dir, null);
-            using (var ndc = new NdcFile { FilePathMain = Path.Combine(dir, "data") })
-            {
-                Assert.True(ndc.OpenFile() && ndc.SaveLogData9(logs));
-            }
-            string path = dir + ".ndax";
-            using (var zip = new ZipOutputStream(File.Create(path)))
-            {
-                foreach (string f in Directory.GetFiles(dir))
-                {
-                    ZipHelper.ZipFile(f, zip, 4096, Path.GetFileName(f), null);
-                }
-            }
-            return path;
-        }
-
+        /// <summary>
+        /// The example's four log lines, at records 30 (cycle 1), 70, 100 and 200 (cycle 2), one
+        /// code of each level as the shipped DevLog.xml defines them.
+        /// </summary>
         [Fact]
         public void LogLinesJumpToTheirRecordsAndTheLightsFollowTheirItems()
         {
-            // One log code of each level, at records 30 (cycle 1), 70, 100 and 200 (cycle 2).
-            var levels = new[] { DevLogItem.LogLeaver.RECORD_LEAVER, DevLogItem.LogLeaver.TIP_LEAVER, DevLogItem.LogLeaver.WARNING_LEAVER, DevLogItem.LogLeaver.ERR_PACK_LEAVER };
-            var seqs = new uint[] { 30, 70, 100, 200 };
-            var logs = new List<NdaFile.NdaLog9>();
-            for (int i = 0; i < 4; i++)
-            {
-                var item = new DevLogItem { Code = 0x7F01 + (uint)i, LogLeaverr = levels[i] };
-                DevLog.GetInstance().DicLogs[item.Code] = DevLog.GetInstance().DicLogs9[item.Code] = DevLog.GetInstance().DicLogsPlus[item.Code] = item;
-                logs.Add(new NdaFile.NdaLog9 { nSeq = seqs[i], nLogCode = item.Code, nTime = 1767600000 + i });
-            }
-            ChildFrame frame = TestFrame.Open(ExampleWithLogs(logs));
+            ChildFrame frame = TestFrame.Open(TestFrame.Example());
             SysConfigParam config = TestFrame.Get<SysConfigParam>(frame, "_sysConfig");
             try
             {
@@ -134,6 +104,8 @@ namespace BTSDA.Tests
                 DataGridView lines = TestFrame.Get<DataGridView>(log, "dataGridView1");
                 Assert.Equal(4, lines.RowCount);
                 Assert.Equal(100u, lines.Rows[2].Cells["colSeqID"].Value);
+                Assert.Equal("Warning", lines.Rows[2].Cells["colLevel"].FormattedValue);
+                Assert.Equal("Over voltage", lines.Rows[3].Cells["colAction"].FormattedValue);
                 CopyJobTests.Call(log, "dataGridView1_CellDoubleClick", null, new DataGridViewCellEventArgs(0, 2));
                 TreeGridView grid = TestFrame.Get<TreeGridView>(frame, "dataGridView1");
                 TreeGridRow row = frame.BTSDataa.TreeGridRows[grid.SelectRows.Single()];

@@ -2,7 +2,6 @@ using System.IO;
 using System.Windows.Forms;
 using BTSDALib;
 using Common;
-using Common.Ndc;
 using Xunit;
 
 namespace BTSDA.Tests
@@ -15,19 +14,7 @@ namespace BTSDA.Tests
         [InlineData("example.ndc")]
         public void ProgramOpensTheExampleWithItsCyclesAndCurves(string name)
         {
-            string path;
-            if (name.EndsWith(".ndc"))
-            {
-                // The .ndc files of the example as they lie in its .ndax.
-                string err = string.Empty;
-                NdcFile ndc = Ndax.OpenFile(TestFrame.Example(), null, ref err);
-                path = ndc.FullFilePathMain;
-            }
-            else
-            {
-                path = TestFrame.Example(name);
-            }
-            ChildFrame frame = TestFrame.Open(path);
+            ChildFrame frame = TestFrame.Open(TestFrame.Example(name));
             try
             {
                 Assert.Equal(3, frame.BTSDataa.CycleList.Count);
@@ -67,6 +54,7 @@ namespace BTSDA.Tests
                 TestFrame.WaitUntil(() => message != null);
                 Assert.Empty(frame.BTSDataa.CycleList);
                 Assert.False(string.IsNullOrEmpty(frame.BTSDataa.ErrCode));
+                Assert.DoesNotContain("{0}", frame.BTSDataa.ErrCode);
             }
             finally
             {

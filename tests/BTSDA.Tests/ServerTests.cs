@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Reflection;
 using Common;
 using MySqlConnector;
 using Xunit;
@@ -64,6 +66,43 @@ namespace BTSDA.Tests
             {
                 Exec("update server_info set svr_version = 1888");
             }
+        }
+
+        /// <summary>
+        /// Channel info of a 9-series channel (ChildFrame on a server channel) shows the barcode,
+        /// batch and start time of its bts902_test row.
+        /// </summary>
+        [Fact]
+        public void ChannelInfoOfA9SeriesChannelReadsItsTestRow()
+        {
+            Exec("delete from bts902_test where nuid = 77; insert into bts902_test (nuid, unit_id, chl_id, test_id, barcode, batch, start_time)" +
+                 " values (77, 1, 4, 12, 'Z9-12', 'LOT9', '2024-06-01 10:00:00')");
+            var chl = new Channel { SvrIP = "127.0.0.1", DevType = DevType.type.bts_9_system, UnitID = 1, ChlID = 4, RealChlID = 4, TestID = 12, Zwj = new ZwjItem { Nuid = 77 } };
+            var frame = new BTSDALib.ChildFrame { SysConfig = new SysConfigParam(), Chl = chl };
+            frame.BTSDataa.SetFilePathType(BTSDALib.BTSData.OpenFileType.mysql);
+            string text = null;
+            var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                // The test has no records: the load's message is answered.
+                System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm")?.Close();
+                var wnd = System.Windows.Forms.Application.OpenForms.OfType<ViewChlInfo>().FirstOrDefault(f => f.Visible);
+                if (wnd != null)
+                {
+                    timer.Dispose();
+                    text = ((System.Windows.Forms.TextBox)wnd.Controls.Find("txtInfo", true)[0]).Text;
+                    wnd.Close();
+                }
+            };
+            timer.Start();
+            frame.Show();
+            TestFrame.WaitUntil(() => !TestFrame.Get<bool>(frame, "_isLoading"));
+            frame.GetType().GetMethod("OnMenuItemChlInfo_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(frame, new object[] { null, EventArgs.Empty });
+
+            frame.Close();
+            Assert.Contains("Z9-12", text);
+            Assert.Contains("LOT9", text);
+            Assert.Contains("2024-06-01 10:00:00", text);
         }
 
         [Fact]

@@ -21,10 +21,16 @@ namespace BTSDA.Tests
         }
 
         /// <summary>
-        /// A copy of one of the program's example tests, in a folder of its own.
+        /// A copy of one of the program's example tests, in a folder of its own; "example.ndc" is
+        /// the main .ndc file of the example as it lies in its .ndax.
         /// </summary>
         public static string Example(string name = "example.ndax")
         {
+            if (name == "example.ndc")
+            {
+                string err = string.Empty;
+                return Common.Ndax.OpenFile(Example(), null, ref err).FullFilePathMain;
+            }
             string dir = Path.Combine(Path.GetTempPath(), "BTSDA.Example-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             string path = Path.Combine(dir, name);

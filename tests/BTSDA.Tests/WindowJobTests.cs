@@ -86,6 +86,36 @@ namespace BTSDA.Tests
         }
 
         [Fact]
+        public void SettingTheLastNCyclesShowsTheSameCyclesAsReopening()
+        {
+            string path = TestFrame.Example();
+            ChildFrame frame = TestFrame.Open(path);
+            try
+            {
+                Click<ConfigWnd>(frame, "MenuItemSystemSet", wnd =>
+                {
+                    TestFrame.Get<TabControl>(wnd, "tabControl1").SelectedIndex = 1;
+                    Application.DoEvents();
+                    Find<CheckBox>(wnd, "checkBoxDisplayAllCycle").Checked = false;
+                    Find<TextBox>(wnd, "txtDisplayCycleCount").Text = "2";
+                    TestFrame.Get<Button>(wnd, "btnOK").PerformClick();
+                });
+                TestFrame.WaitLoaded(frame);
+                Assert.Equal(new uint[] { 2, 3 }, frame.BTSDataa.CycleList.Select(c => c.CycleID));
+                frame.Close();
+
+                frame = TestFrame.Open(path);
+                Assert.Equal(new uint[] { 2, 3 }, frame.BTSDataa.CycleList.Select(c => c.CycleID));
+            }
+            finally
+            {
+                frame.SysConfig.SysDA.DisplayCycleCount = 0;
+                frame.SysConfig.Save();
+                frame.Close();
+            }
+        }
+
+        [Fact]
         public void ChannelInfoShowsTheBarcodeAndStepPlanOfTheTest()
         {
             ChildFrame frame = TestFrame.Open(TestFrame.Example());
@@ -174,6 +204,7 @@ namespace BTSDA.Tests
         [Theory]
         [InlineData("example.ndax", true, 36)]
         [InlineData("example.nda", false, 54)]
+        [InlineData("example.ndc", true, 36)]
         public void DataFilterOpensTheFilteredTestInANewWindow(string name, bool byRecord, int count)
         {
             string path = TestFrame.Example(name);
@@ -196,7 +227,8 @@ namespace BTSDA.Tests
                 filtered = Program.Frames.Last();
                 TestFrame.WaitLoaded(filtered);
 
-                Assert.Equal(Path.Combine(saveDir, name), filtered.FilePathName);
+                // An .nda gives an .nda, an .ndax or a bare .ndc an .ndax.
+                Assert.Equal(Path.Combine(saveDir, Path.GetFileNameWithoutExtension(path) + (name.EndsWith(".nda") ? ".nda" : ".ndax")), filtered.FilePathName);
                 Assert.Equal(3, filtered.BTSDataa.CycleList.Count);
                 Assert.Contains(filtered.BTSDataa.ListCurveData, data => data.ListData.Count == count);
             }
