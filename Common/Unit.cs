@@ -30,11 +30,11 @@ namespace Common
             S = UT_TIME, S_s = UT_TIME, s_show = UT_TIME, second = UT_TIME, t_ms = UT_TIME,
             t_Time = UT_TIME, TIME = UT_TIME, Time = UT_TIME, time = UT_TIME, Time1 = UT_TIME,
             TIME_64 = UT_TIME, time_Auto = UT_TIME, time_auto = UT_TIME, TimeMs = UT_TIME,
-            HourTimeMs = UT_TIME, UNIT_TIME_HMS_EXT = UT_TIME, STEP_TIME = UT_STEP_TIME,
+            HourTimeMs = UT_TIME, UNIT_TIME_HMS_EXT = UT_TIME, TIME_STAMP = UT_TIME, STEP_TIME = UT_STEP_TIME,
 
             ABSTime = UT_ABS_TIME, ABSTIME_INVALID = UT_ABS_TIME, CH_DataTime = UT_ABS_TIME,
             DATE_millisecond = UT_ABS_TIME, DATE_TIME = UT_ABS_TIME, DateTime = UT_ABS_TIME,
-            datetime = UT_ABS_TIME, TIME_STAMP = UT_ABS_TIME, Time_a_by_file = UT_ABS_TIME,
+            datetime = UT_ABS_TIME, Time_a_by_file = UT_ABS_TIME,
             Univ = UT_ABS_TIME, Zt32 = UT_ABS_TIME,
 
             U_V = UT_VOL, u_Volt = UT_VOL, V = UT_VOL, V2 = UT_VOL, VOLT = UT_VOL, Volt = UT_VOL,
@@ -116,10 +116,10 @@ namespace Common
             Ms = MS, Ms1 = MS, MILLISECOND = MS, Timestamp = MS, 时间 = MS,
             Minute = MIN, minute = MIN,
             Hour = H, hour = H, h = H, HOUR_ID = H,
-            HH_MM_SS_ID = HHMMSS, Time_HMS = HHMMSS, hms = HHMMSS, _h_m_s = HHMMSS, No8 = HHMMSS,
-            HH_MM_SS_SS_ID = HHMMSS_2, No9 = HHMMSS_2,
-            ABS_Time = UNIT_SOURCE_TIME, AbsTimeDateTime = UNIT_SOURCE_TIME, DATE_8SEC = UNIT_SOURCE_TIME,
-            ABS_Time_Ms = UNIT_MS, DATE_8SEC_ms = UNIT_MS,
+            HH_MM_SS_ID = HHMMSS, Time_HMS = HHMMSS, hms = HHMMSS, _h_m_s = HHMMSS, No8 = HHMMSS, DATE_8SEC = HHMMSS,
+            HH_MM_SS_SS_ID = HHMMSS_2, No9 = HHMMSS_2, DATE_8SEC_ms = HHMMSS_2,
+            ABS_Time = UNIT_SOURCE_TIME, AbsTimeDateTime = UNIT_SOURCE_TIME,
+            ABS_Time_Ms = UNIT_MS,
 
             VOLT = V, Volt = V, volt = V, Voltage = V, VoltV = V, VOLT_V = V, V_ID = V, 电压 = V,
             VoltChgParal = V, UnitIndex_DispVRangeChlSet = V, VOLT_PLAT_VOLT_RANGE = V,

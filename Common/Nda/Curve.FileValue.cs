@@ -81,9 +81,14 @@ namespace Common.Nda
             return SystemUnit.ToDisplayValue(FileValue(file, t), u);
         }
 
-        /// <summary>FileValue in the unit chosen for its quantity.</summary>
-        public static double ToDisplayValue(IBTSFile file, AxisType t, SystemUnit sysUnit)
+        /// <summary>FileValue in the unit chosen for its quantity; the specific columns per gram
+        /// of the test's battery mass (ndaxConfig, step) when it has one.</summary>
+        public static double ToDisplayValue(IBTSFile file, AxisType t, SystemUnit sysUnit, XmlNdaxConfig ndaxConfig = null, Step step = null)
         {
+            if (IsSpecific(t))
+            {
+                return ToDisplayRate(FileValue(file, t), ndaxConfig, step, sysUnit, t == AxisType._SpecCap);
+            }
             return sysUnit.ToDisplayValue(FileValue(file, t), UnitType(t));
         }
 
@@ -91,10 +96,12 @@ namespace Common.Nda
         /// The value of the record under the cursor as text in the unit chosen for its quantity
         /// (with its unit when addUnit); a custom column (auxType and ndcType other than Normal,
         /// Unsed and NDC_DATA_T, ND_NULL, the "no custom" values the callers pass) shows the file's
-        /// custom channel of ndcType. Empty when there is no such value.
+        /// custom channel of ndcType. Empty when there is no such value. The specific columns are
+        /// per gram of the test's battery mass (ndaxConfig, step) when it has one (GetRateStr).
         /// </summary>
         public static string ToDisplayValueStr(IBTSFile file, AxisType t, SystemUnit sysUnit, bool addUnit = false,
-            AuxDataType.type auxType = AuxDataType.type.Normal, NdcDefine.NDC_DATA_TYPE ndcType = NdcDefine.NDC_DATA_TYPE.NDC_DATA_T)
+            AuxDataType.type auxType = AuxDataType.type.Normal, NdcDefine.NDC_DATA_TYPE ndcType = NdcDefine.NDC_DATA_TYPE.NDC_DATA_T,
+            XmlNdaxConfig ndaxConfig = null, Step step = null)
         {
             if (file == null)
             {
@@ -106,6 +113,10 @@ namespace Common.Nda
             if (double.IsNaN(v))
             {
                 return string.Empty;
+            }
+            if (IsSpecific(t))
+            {
+                return GetRateStr(v, ndaxConfig, step, sysUnit, t == AxisType._SpecCap);
             }
             Unit.type ut = UnitType(t);
             // Values without a unit (record ID, step ID, dQ/dV) drop trailing zeros: 52, not 52.000.

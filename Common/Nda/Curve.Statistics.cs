@@ -75,9 +75,24 @@ namespace Common.Nda
         /// </summary>
         public static string GetRateStr(double value, XmlNdaxConfig ndaxConfig, Step step, SystemUnit sysUnit, bool addUnit = false, bool bUnitUseMa = false)
         {
+            return ToDisplayRate(value, ndaxConfig, step, sysUnit, addUnit).ToString("f3", CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// A capacity (isCap) or energy in the base unit in the user's unit: per gram in the
+        /// specific unit when the test has a battery mass, else in the capacity or energy unit.
+        /// </summary>
+        private static double ToDisplayRate(double value, XmlNdaxConfig ndaxConfig, Step step, SystemUnit sysUnit, bool isCap)
+        {
             double mass = GetMass(ndaxConfig, step);
-            Unit.type t = mass > 0 ? (addUnit ? Unit.type.UT_CAP_RATE : Unit.type.UT_ENG_RATE) : (addUnit ? Unit.type.UT_CAP : Unit.type.UT_ENG);
-            return sysUnit.ToDisplayValue(mass > 0 ? value / mass : value, t).ToString("f3", CultureInfo.InvariantCulture);
+            Unit.type t = mass > 0 ? (isCap ? Unit.type.UT_CAP_RATE : Unit.type.UT_ENG_RATE) : (isCap ? Unit.type.UT_CAP : Unit.type.UT_ENG);
+            return sysUnit.ToDisplayValue(mass > 0 ? value / mass : value, t);
+        }
+
+        /// <summary>The layered report's specific capacity and energy columns (ToDisplayRate).</summary>
+        private static bool IsSpecific(AxisType t)
+        {
+            return t == AxisType._SpecCap || t == AxisType._SpecEnergy;
         }
 
         /// <summary>

@@ -605,6 +605,10 @@ namespace Common.Nda
             /// step has no value for it).</summary>
             public double ToDisplayValue(AxisType t, SystemUnit sysUnit, XmlNdaxConfig ndaxConfig, Step step = null)
             {
+                if (IsSpecific(t) && sysUnit != null)
+                {
+                    return ToDisplayRate(t == AxisType._SpecCap ? Cap : Eng, ndaxConfig, step, sysUnit, t == AxisType._SpecCap);
+                }
                 double value = GetValue(t);
                 if (double.IsNaN(value) || IsPlainNumber(t) || sysUnit == null)
                 {

@@ -13,7 +13,7 @@ namespace Common.Nda
             Undefined, _ah, _cap, _Current, _Density, _Energy, _LineCap, _LineEnergy,
             _R2, _R4, _Spec, _SpecCap, _SpecEnergy,
             _StepOrderID, _StepPower, _Temper, _Volt,
-            A, AAvg, AbsTime, AccCapacitance, AccTestRelTime, AccumulationCap, AccumulationCycle,
+            A, AAvg, AbsTime, AccCapacitance, AccumulationCap, AccumulationCycle,
             AccumulationEng, AccumulationTime, ACRCurrDR, ACRCapDR, ACRVoltDR, DCRCurrDR, DCRCapDR,
             DCRVoltDR, DCRGvDR, DCRGcDR, AcrVolt, AH_V, AH_VG, AllTime, AMax, AMin, ArrangeCnt, AT_AUX,
             At_Head_DetailAuxData, At_Head_Index, At_Head_StepAuxData, At_Step_InterC, At_Step_InterV,
@@ -33,7 +33,7 @@ namespace Common.Nda
             AuxMinTemp, AuxMinVolt, AuxMinVoltage, AuxStartTemp, AuxStartVolt, AuxStartVoltage,
             AuxValue, AuxVolt, AvgSupperCapWorkVoltage, BarCode, BatteryNo,
             BeginTemp, BeginTime, BeginVolt, BoardID, BTime, BtsStep, Call_LossRate, Cap, CapA, Capa,
-            CapAccu, CapAccumulate, Capacity, Capacity_C, Capacity_P, CapacityCharge, CapacityChargeAh,
+            CapAccu, Capacity, Capacity_C, Capacity_P, CapacityCharge, CapacityChargeAh,
             CapacityChg, CapacityCycle, CapacityDisCharge, CapacityDisChargeAh, CapacityPercent,
             CapacityWattCharge, CapacityWattDisCharge, CapaRetention, CapDen, CapDiffRatio,
             CapDiffRatioDown, CapPercent, CapRatio, CapRetentionRate, Caps,
@@ -49,7 +49,7 @@ namespace Common.Nda
             ChgEndVoltage, ChgEnergy, ChgEng, ChgEngRate, ChgIR, ChgMaxAuxTemperature, ChgMaxTemp,
             ChgMidVolt, ChgMidVoltage, ChgMinAuxTemperature, ChgMinTemp, ChgPower, ChgRate,
             ChgStartTime, ChgStartVolt, ChgStartVoltage, ChgSuperCap, ChgSupperCap,
-            ChgSupperCapEfficiency, ChgSupperCapWorkVoltage, ChgTime, ChlID, ChlId, ChlNo, Code,
+            ChgSupperCapEfficiency, ChgSupperCapWorkVoltage, ChgTime, ChlID, ChlId, Code,
             ContactDirection, ContactIR, Control_Time, Control_Time_SpanChg, Control_Time_SpanChg_step,
             Control_Time_step, ControlValue, CopyType, COREDiffVolt, COUNT, CRate, CreateTime,
             CurChgMaxCap, CurChgMaxEnergy, CurDChgMaxCap, CurDChgMaxEnergy, CurMaxCap, CurMaxEnergy,
@@ -62,7 +62,7 @@ namespace Common.Nda
             CyclePlatTime3, CycleTVolt, DATA_FLAG_9PARAM, DATA_FLAG_CUSTOM, DATA_FLAG_SMBUS,
             DATA_FLAG_USER, DataCount, DataID, DATE_WEEKDAY, DateTime, DCapacity,
             DCapDiscount, DCC, DCCC, DCE, DCEE, DChargeCapEff, DCHG_MID_VOLT, DChgCap, DchgCap,
-            DchgCapa, DChgCapAttenuationRatio, DChgCapRate, DChgCapTotal, DChgDqdvRate, DChgEndCurr,
+            DchgCapa, DChgCapRate, DChgCapTotal, DChgDqdvRate, DChgEndCurr,
             DChgEndVolt, DChgEndVoltage, DchgEnergy, DchgEng, DChgEngRate, DChgFadeRate,
             DChgFadingRate, DChgIR, DChgMaxAuxTemperature, DChgMaxTemp, DChgMidVolt, DchgMidVolt,
             DChgMidVoltage, DChgMinAuxTemperature, DChgMinTemp, DchgPower, DChgRate, DChgStartVolt,
@@ -126,7 +126,7 @@ namespace Common.Nda
             Temper2Min, Temper3, Temper3Max, Temper3Min, Temper4, Temper4Avg, Temper4Max, Temper4Min,
             Temper5, Temper6, Temper7, Temper8, Temperature, Temperature_Max, Temperature_Min,
             TemperAvg, TemperEnvironmentAvg, TemperEnvironmentMax, TemperEnvironmentMin, Tepr,
-            TEST_TIME, TestAbsTime, TestCap, TestFileName, TestID, TestTime, THERMAL, Time, Time_step,
+            TestAbsTime, TestCap, TestFileName, TestID, TestTime, THERMAL, Time, Time_step,
             TimeAbs, TimeAbsolute, TimeLongFormat, TimeRel, TimeRel1, TimeStamp, TMax, TotalCCap,
             TotalCEng, TotalDCap, TotalDEng, TotalEng, TotalEngEff, TotalIR, TotalTime, TvdtDivCap,
             Type, TYPE_ABS_TIME_ID, TYPE_ACIR2_ID, TYPE_AVGDVOL_ID, TYPE_CCVOL_ID, Type_CCVOLE_ID,
@@ -161,11 +161,14 @@ namespace Common.Nda
             DfParamBegin = CustomInputPlaceHolder, DfParamMin = CustomInputPlaceHolder,
             DfParamValueStart = CustomInputPlaceHolder, DfParamEnd = DfParam9_Column_Max,
             DfParamMax = DfParam9_Column_Max, DefineValueEnd = DfParam9_Column_Max,
-            // The layered report's column names (ExportLayerBase) for the values its Excel writer
-            // writes in each column.
+            // The layered report's column names (ExportLayerBase) and the names its PDF writer
+            // handles, for the values its Excel writer writes in each column.
             _strStateStep = T_ChlID, _RcdIndex = T_CycleID, _Wh = T_Charge_Q, _Power = T_DisCharge_Q,
             _Quantity = T_Life, _StepIndex = T_StepIndex, _Capacity = T_Capacity, _Time = T_CycleTime,
-            _StepTime = T_CycleTime, _RasedTime = T_AccumulatedCycleTime,
+            _StepTime = T_AccumulatedCycleTime, _RasedTime = T_ATime, ChlNo = T_ChlID,
+            DChgCapAttenuationRatio = T_Life, CapAccumulate = T_Capacity, AccTestRelTime = T_AccumulatedCycleTime,
+            // The custom report's step writer's name for the step time.
+            TEST_TIME = StepTime,
             // The GF report's column names (GFReportConfig) and the names its CSV exporter reads
             // for the values its Excel exporter writes.
             Cycle = CycleID, CCap = ChgCap, DCap = DChgCap, Eff = ChgDchgEff, Barocde = BarCode,
@@ -257,6 +260,7 @@ namespace Common.Nda
             { AxisType.TotalTime, nameof(Resource.Resource.totalTime) }, { AxisType.TestTime, nameof(Resource.Resource.totalTime) },
             { AxisType.ATIME, nameof(Resource.Resource.absTime) }, { AxisType.ATime, nameof(Resource.Resource.absTime) },
             { AxisType.AbsTime, nameof(Resource.Resource.absTime) }, { AxisType.T_ATime, nameof(Resource.Resource.absTime) },
+            { AxisType.ChlNo, nameof(Resource.Resource.chl) },
             { AxisType.DateTime, nameof(Resource.Resource.absTime) },
             { AxisType.StartATime, nameof(Resource.Resource.StartAbsTime) }, { AxisType.EndATime, nameof(Resource.Resource.EndAbsTime) },
             { AxisType.Volt, nameof(Resource.Resource.volt) }, { AxisType.Voltage, nameof(Resource.Resource.volt) },
@@ -285,14 +289,15 @@ namespace Common.Nda
         // writers read it from the cycle, step or record rather than writing it themselves.
         private static readonly Dictionary<AxisType, AxisType> _layerColumns = new Dictionary<AxisType, AxisType>
         {
-            { AxisType.T_ChlID, AxisType.ChlNo }, { AxisType.T_CycleID, AxisType.CycleID },
+            { AxisType.T_CycleID, AxisType.CycleID }, { AxisType.T_StepTypee, AxisType.StepType },
             { AxisType.T_Charge_Q, AxisType.CCap }, { AxisType.T_DisCharge_Q, AxisType.DCap },
             { AxisType.T_Life, AxisType.DChgFadingRate }, { AxisType._StepOrderID, AxisType.SeqID },
             { AxisType.T_StepIndex, AxisType.StepIndex }, { AxisType._StepPower, AxisType.EndPow },
-            { AxisType.T_Capacity, AxisType.Cap }, { AxisType._Energy, AxisType.Eng },
-            { AxisType._Volt, AxisType.EndVolt }, { AxisType._Current, AxisType.EndCurr },
-            { AxisType._Temper, AxisType.EndTemp }, { AxisType.T_CycleTime, AxisType.StepTime },
-            { AxisType.T_AccumulatedCycleTime, AxisType.TotalTime },
+            { AxisType.T_Capacity, AxisType.Cap }, { AxisType._cap, AxisType.Cap }, { AxisType._ah, AxisType.Cap },
+            { AxisType._Energy, AxisType.Eng }, { AxisType._Volt, AxisType.EndVolt },
+            { AxisType._Current, AxisType.EndCurr }, { AxisType._Temper, AxisType.EndTemp },
+            { AxisType.T_CycleTime, AxisType.StepTime }, { AxisType.T_AccumulatedCycleTime, AxisType.StepTime },
+            { AxisType.T_ATime, AxisType.ATime },
         };
 
         /// <summary>The value a layered report column stands for (t itself for any other value).</summary>

@@ -129,6 +129,8 @@ namespace BTSDA.Tests
             Assert.Equal(3, steps(dchg));
             Assert.Equal(3, steps(StepType.Text(StepType.type.CC_CHG)));
             Assert.Equal(6, steps(StepType.Text(StepType.type.REST)));
+            // Each charge step's hour as the grid shows it.
+            Assert.Equal(3, lines.Count(l => l.Contains(StepType.Text(StepType.type.CC_CHG)) && l.Contains("1:00:00.000")));
         }
 
         [Theory]
@@ -144,8 +146,9 @@ namespace BTSDA.Tests
             Assert.Equal(new[] { Common.Resource.Resource.exportFinish }, messages);
             AssertCyclesAndSteps(lines);
             Assert.Equal(3 + 12 + 426, DataRows(lines));
-            // Record 2 (a minute into the first charge at 1 A): 16.667 mAh, 52.415 mWh.
-            Assert.Contains(lines, l => l.Contains("16.667") && l.Contains("52.415"));
+            // Record 2 (a minute into the first charge at 1 A): 16.667 mAh, 52.415 mWh (and, in
+            // Excel, its step time).
+            Assert.Contains(lines, l => l.Contains("16.667") && l.Contains("52.415") && (type != "rbExcel" || l.Contains("0:01:00.000")));
         }
 
         [Theory]
@@ -193,7 +196,7 @@ namespace BTSDA.Tests
             if (rows > 3)
             {
                 AssertCyclesAndSteps(lines);
-                Assert.Contains(lines, l => l.Contains("16.667") && l.Contains("52.415"));
+                Assert.Contains(lines, l => l.Contains("16.667") && l.Contains("52.415") && (type != "rbExcel" || l.Contains("0:01:00.000")));
             }
         }
 

@@ -102,15 +102,16 @@ namespace BTSDA.Tests
         private static int CycleRows(string text)
         {
             // The Excel cycle sheet starts each row with the channel.
-            return Regex.Matches(text, @"(?m)^\s*(1(\.000)? )?[123]\.000\s+1000\.000\s+966\.667\s").Count;
+            return Regex.Matches(text, @"(?m)^\s*(1(\.000)?\s+)?[123]\.000\s+1000\.000\s+966\.667\s").Count;
         }
 
-        private static string ExportExample(string kind, string fileType, out List<string> messages)
+        private static string ExportExample(string kind, string fileType, out List<string> messages, string mass = "")
         {
             string path = TestFrame.Example();
             ChildFrame frame = TestFrame.Open(path);
             try
             {
+                frame.BTSDataa.GetStep().BatteryMass = mass;
                 messages = Export(frame, kind, fileType, Path.GetDirectoryName(path));
             }
             finally
@@ -125,11 +126,19 @@ namespace BTSDA.Tests
         [InlineData("rbPdf", ".pdf")]
         public void LayeredReportHoldsTheCyclesStepsAndRecords(string fileType, string extension)
         {
-            string path = ExportExample("rbExportLayer", fileType, out List<string> messages);
+            // 2 g of active material.
+            string path = ExportExample("rbExportLayer", fileType, out List<string> messages, "2");
             Assert.Equal(new[] { Common.Resource.Resource.exportFinish }, messages);
             Assert.EndsWith(extension, path);
             string text = ReportText(path);
             Assert.Equal(3, CycleRows(text));
+            // Each cycle with its channel and discharge fading rate.
+            Assert.Equal(3, Regex.Matches(text, @"(?m)^\s*1(\.000)?\s+[123]\.000\s+1000\.000\s+966\.667\s+0\.00").Count);
+            // The first step with its channel, cycle, step number and type; Excel also with its
+            // specific capacity (500 mAh/g).
+            Assert.Matches(@"(?m)^\s*1(\.000)?\s+1(\.000)?\s+1(\.000)?\s+CC Chg\s" + (extension == ".xlsx" ? @".* 500\.000 " : ""), text);
+            // Record 2: 26.208 Wh/kg, its step time and its absolute time.
+            Assert.Matches(@"(?m)^\s*2(\.000)?\s.*\s26\.208\s+0:01:00(\.000)?\s+2026-01-05 09:01:00", text);
             // The three discharge steps in the step table, the last record in the record table.
             Assert.True(Regex.Matches(text, @"(?m)^.*\s966\.667\s.*$").Count >= 6);
             Assert.Matches(@"(?m)^\s*426(\.000)?\s", text);

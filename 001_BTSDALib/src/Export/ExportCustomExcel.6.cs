@@ -722,12 +722,12 @@ namespace BTSDALib.Export
 
                         }
                         //测试时间，工步时间
-                        else if (axisType == AxisType.TestTime || axisType == AxisType.StepTime)
+                        else if (axisType == AxisType.TestTime || axisType == AxisType.StepTime || axisType == AxisType.Time)
                         {
                             //时间类型
                             ulong timeVal;
 
-                            if (axisType == AxisType.TestTime)
+                            if (axisType == AxisType.TestTime || axisType == AxisType.Time)
                             {
 
                                 // For 9s files, TestTime shows TotalTime unless single-step time
@@ -776,16 +776,16 @@ namespace BTSDALib.Export
                                 }
                             }
 
-                            // In seconds or milliseconds the time is written as text with a time
-                            // style. Any other unit writes a plain number converted from the raw
-                            // time.
-                            if (unitIndex == Common.Unit.UnitIndex.S)
+                            // In seconds or h:min:s, milliseconds or h:min:s.ms the time is written
+                            // as text with a time style. Any other unit writes a plain number
+                            // converted from the raw time.
+                            if (unitIndex == Common.Unit.UnitIndex.S || unitIndex == Common.Unit.UnitIndex.HHMMSS)
                             {
                                 auStyle = this._styleDetailTime;
                                 var timeText = SystemUnit.ToDisplayValueStr(timeVal, unitIndex, stepRange);
                                 cellValue = _btsExcel.GetCellValue(timeText);
                             }
-                            else if (unitIndex == Common.Unit.UnitIndex.MS)
+                            else if (unitIndex == Common.Unit.UnitIndex.MS || unitIndex == Common.Unit.UnitIndex.HHMMSS_2)
                             {
                                 auStyle = this._styleDetailTimeMs;
                                 var timeText = SystemUnit.ToDisplayValueStr(timeVal, unitIndex, stepRange, true, 0);

@@ -871,7 +871,7 @@ namespace BTSDALib.Export
 
         // Time columns use the duration style. Step number, cycle and type are right-aligned text,
         // and the step number is an integer format.
-        if (axisType == (AxisType.TestTime) || axisType == (AxisType.Time))
+        if (axisType == (AxisType.TestTime) || axisType == (AxisType.Time) || axisType == AxisType.StepTime)
         {
           nStyle = _styleStepTime;
         }
@@ -916,6 +916,7 @@ namespace BTSDALib.Export
           }
             break;
           case AxisType.TestTime:
+          case AxisType.StepTime:
           {
             double dTestTime = step.TestTime;
 

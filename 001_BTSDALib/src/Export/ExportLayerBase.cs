@@ -59,6 +59,9 @@ namespace BTSDALib.Export
         };
         protected AxisType[] _allStepType = new AxisType[]{ //输出的数据
             AxisType._strStateStep,
+            AxisType._RcdIndex,
+            AxisType._StepIndex,
+            AxisType.T_StepTypee,
             AxisType._StepPower,
             AxisType._Capacity,
             AxisType._Energy,

@@ -1506,7 +1506,7 @@ namespace BTSDALib.Export
                             }
                             else
                             {
-                                double dValue = Curve.ToDisplayValue(_file, type, _sysUnit);
+                                double dValue = Curve.ToDisplayValue(_file, type, _sysUnit, _testInfo.GetNdaxConfig(), _testInfo.GetStep());
                                 cell = _btsExcel.GetCellValue(dValue);
                             }
                             _btsExcel.AddCell(stream, row, col++, cell.v, cell.t, styleIndex);

@@ -490,7 +490,7 @@ namespace BTSDALib.Export
                                 }
                                 else
                                 {
-                                    string text = Curve.ToDisplayValueStr(_file, type, _sysUnit, false, AuxDataType.type.Normal, NdcDefine.NDC_DATA_TYPE.NDC_DATA_T);
+                                    string text = Curve.ToDisplayValueStr(_file, type, _sysUnit, false, AuxDataType.type.Normal, NdcDefine.NDC_DATA_TYPE.NDC_DATA_T, _testInfo.GetNdaxConfig(), _testInfo.GetStep());
                                     _btsDbf.AddPdfSingleCell(text, table, _btsDbf.FontData, 2);
                                 }
                             }
