@@ -82,8 +82,7 @@ namespace Common
         }
 
         // Canonical units first (the number is the quantity block and the unit in it), then the
-        // other names callers use for the same units. mg moved from 180 to 0x83 (the weight
-        // block); 180 = 0xB4 is now micrometres.
+        // other names callers use for the same units.
         public enum UnitIndex
         {
             IndexNone = 0,

@@ -136,8 +136,8 @@ namespace BTSDALib
         private XSSFSheet CreateSheet(XSSFWorkbook workbook, string strSheetName, DataType dt,ExportTask task)
         {
             bool useSys = true;
-            // Picture curves are drawn straight into the sheet, so that sheet does not use the
-            // system sheet creation.
+            // Curves in the program's own style (GraphType.BTSDA) are drawn straight into the
+            // sheet, so that sheet does not use the system sheet creation.
             if (dt == DataType.Curve && _config.GraphTypee == GFReportConfig.GraphType.BTSDA)
             {
                 useSys = false;

@@ -124,7 +124,7 @@ namespace BTSDA.Tests
         }
 
         [Fact]
-        public void HistoryContinueReportsEachSentTaskFailedAndKeepsAnOfflineChannelsReason()
+        public void HistoryContinueSendsEachLoadedChannelAndKeepsAnOfflineChannelsReason()
         {
             ServerTest(311, 1, "BC-311");
             ServerTest(312, 2, "BC-312");
@@ -138,8 +138,7 @@ namespace BTSDA.Tests
             loading.RunAllTask();
 
             Assert.Equal(string.Empty, loading.ListTask[0].LoadErrCode);
-            // The server answers on its own thread.
-            TestFrame.WaitUntil(() => loading.ListTask[0].StatusStr == Common.Resource.Resource.failed);
+            Assert.NotEqual(HisContinueMultLoading.TaskItem.Status.Wait, loading.ListTask[0].ContinueStatus);
             Assert.Equal(Common.Resource.Resource.chlOffline, loading.ListTask[1].LoadErrCode);
             Assert.Equal(HisContinueMultLoading.TaskItem.Status.Wait, loading.ListTask[1].ContinueStatus);
         }

@@ -24,10 +24,15 @@ namespace BTSDA.Tests
             return Clipboard.GetText().Split(new[] { "\r\n" }, StringSplitOptions.None);
         }
 
-        /// <summary>A left click on the head of column col, which picks it for the column copy.</summary>
+        /// <summary>A left click on the head of column col, as the grid gets it, which picks the column for the column copy.</summary>
         private static void ClickHead(ChildFrame frame, int col)
         {
-            Call(frame, "dataGridView1CellMouseDown", null, new DataGridViewCellMouseEventArgs(col, -1, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
+            TreeGridView grid = TestFrame.Get<TreeGridView>(frame, "dataGridView1");
+            System.Drawing.Rectangle head = grid.GetCellDisplayRectangle(col, -1, false);
+            foreach (string on in new[] { "OnMouseDown", "OnMouseUp" })
+            {
+                Call(grid, on, new MouseEventArgs(MouseButtons.Left, 1, head.X + head.Width / 2, head.Y + head.Height / 2, 0));
+            }
         }
 
         [Fact]

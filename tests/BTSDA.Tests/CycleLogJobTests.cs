@@ -15,26 +15,6 @@ namespace BTSDA.Tests
     /// <summary>The cycle statistics and log windows of the list menu.</summary>
     public class CycleLogJobTests
     {
-        /// <summary>
-        /// Runs fill on the first open window of type T once it shows (a modal dialog opened by
-        /// the next call).
-        /// </summary>
-        internal static Timer OnDialog<T>(Action<T> fill) where T : Form
-        {
-            var timer = new Timer { Interval = 50 };
-            timer.Tick += (s, e) =>
-            {
-                T wnd = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
-                if (wnd != null)
-                {
-                    timer.Stop();
-                    fill(wnd);
-                }
-            };
-            timer.Start();
-            return timer;
-        }
-
         [Fact]
         public void CycleStatisticsRuleChangesTheCyclesAndIsKeptInTheNdax()
         {
@@ -44,7 +24,7 @@ namespace BTSDA.Tests
             {
                 Assert.Equal(1000, frame.BTSDataa.CycleList[0].CCap * 1000, 3);
                 // Discharge first: cycle 1 runs to the second discharge, so it holds two charges.
-                OnDialog<CycleStatisticsWnd>(wnd =>
+                TestFrame.OnDialog<CycleStatisticsWnd>(wnd =>
                 {
                     TestFrame.Get<RadioButton>(wnd, "rbDChg_Chg").Checked = true;
                     TestFrame.Get<TextBox>(wnd, "txtAttRateCycleID").Text = "2";

@@ -32,7 +32,7 @@ namespace BTSDA.Tests
             try
             {
                 gf.Show();
-                JobFiles.OnDialog<GFConfigForm>(cfg =>
+                TestFrame.OnDialog<GFConfigForm>(cfg =>
                 {
                     ((GFConfigForm.Settings)TestFrame.Get<PropertyGrid>(cfg, "propertyGrid1").SelectedObject).ExportFile = type;
                     TestFrame.Get<Button>(cfg, "btnOK").PerformClick();
@@ -98,7 +98,7 @@ namespace BTSDA.Tests
             {
                 gf.Show();
                 TestFrame.Get<ComboBox>(gf, "cbxGraphType").SelectedIndex = (int)GFReportConfig.GraphType.LineChart;
-                JobFiles.OnDialog<LineChartConfig>(wnd =>
+                TestFrame.OnDialog<LineChartConfig>(wnd =>
                 {
                     TestFrame.Get<Button>(wnd, "btnAdd").PerformClick();
                     TestFrame.Get<CheckedListBox>(wnd, "checkedListBoxY").SetItemChecked(0, true);
@@ -116,15 +116,6 @@ namespace BTSDA.Tests
             {
                 gf.Close();
             }
-        }
-
-        [Fact]
-        public void GfSchemeKeepsColumnNamesThatDifferOnlyInCase()
-        {
-            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".cfg");
-            var types = new List<Common.Nda.Curve.AxisType> { Common.Nda.Curve.AxisType.DqDV, Common.Nda.Curve.AxisType.DQDV };
-            GFReportConfig.Save(new GFReportConfig { ListCycleDataType = types }, path);
-            Assert.Equal(types, GFReportConfig.Load(path).ListCycleDataType);
         }
 
         [Fact]

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace BTSDA.Tests
 {
-    /// <summary>Test files the example lacks, made with Common's writers, and modal dialogs driven as a user does.</summary>
+    /// <summary>Test files the example lacks, made with Common's writers, and clicks on a window's handlers.</summary>
     internal static class JobFiles
     {
         /// <summary>
@@ -56,22 +56,6 @@ namespace BTSDA.Tests
             return path;
         }
 
-        /// <summary>When a modal dialog of type T shows, act on it (set its inputs, press OK).</summary>
-        public static void OnDialog<T>(Action<T> act) where T : Form
-        {
-            var timer = new Timer { Interval = 50 };
-            timer.Tick += (sender, e) =>
-            {
-                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
-                if (form != null)
-                {
-                    timer.Dispose();
-                    act(form);
-                }
-            };
-            timer.Start();
-        }
-
         public static void Click(object obj, string handler)
         {
             obj.GetType().GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
@@ -103,7 +87,7 @@ namespace BTSDA.Tests
             {
                 frame.OnMenuItemGITT_Click(null, EventArgs.Empty);
                 GITTWnd wnd = Application.OpenForms.OfType<GITTWnd>().Single();
-                JobFiles.OnDialog<GittConfigWnd>(cfg =>
+                TestFrame.OnDialog<GittConfigWnd>(cfg =>
                 {
                     TestFrame.Get<RadioButton>(cfg, "rbVM").Checked = true;
                     TestFrame.Get<TextBox>(cfg, "txtVmMbg").Text = "0.01";
@@ -124,7 +108,7 @@ namespace BTSDA.Tests
                 Assert.Equal(1, (float)grid.Rows[0].Cells[colD].Value / expected[0], 5);
                 Assert.Equal(1, (float)grid.Rows[4].Cells[colD].Value / expected[1], 5);
 
-                JobFiles.OnDialog<GittExportWnd>(exp =>
+                TestFrame.OnDialog<GittExportWnd>(exp =>
                 {
                     TestFrame.Get<ComboBox>(exp, "comboBoxDir").Text = dir;
                     TestFrame.Get<ComboBox>(exp, "comboBoxFileName").Text = "gitt";

@@ -43,8 +43,13 @@ namespace BTSDA.Tests
         public void ChangedSettingsSurviveSaveAndLoad()
         {
             var saved = new SysConfigParam();
+            // Saved twice: list entries removed in between do not come back.
+            saved.SysDA.ListHideDbcSignal.AddRange(new[] { new[] { "BMS", "Volt" }, new[] { "BMS", "Curr" } });
+            saved.Save();
+            saved.SysDA.ListHideDbcSignal.Clear();
             saved.SysUnit.Volt = 3;
-            saved.SysDA.ListCycleDisplay = new List<AxisType> { AxisType.DCap, AxisType.CycleID };
+            // DqDV differs from DQDV only in case.
+            saved.SysDA.ListCycleDisplay = new List<AxisType> { AxisType.DCap, AxisType.CycleID, AxisType.DqDV };
             saved.SysDA.CycleLayerColor = Color.FromArgb(10, 20, 30);
             saved.SysDA.CycleMode = new SysCycleMode { CycleMode = CycleMode.UASER_DEFINE, CycleModeStartStep = 3, CycleModeStepRange = 4 };
             saved.SysDA.DicCycleMode["127.0.0.1_0_1_1_2"] = new SysCycleMode { CycleMode = CycleMode.DISCHARGE_CHARGE };
@@ -60,7 +65,7 @@ namespace BTSDA.Tests
             Assert.Equal(saved.SysDA.CycleLayerColor.ToArgb(), loaded.SysDA.CycleLayerColor.ToArgb());
             Assert.True(saved.SysDA.CycleMode.Equal(loaded.SysDA.CycleMode));
             Assert.Equal(CycleMode.DISCHARGE_CHARGE, loaded.SysDA.DicCycleMode["127.0.0.1_0_1_1_2"].CycleMode);
-            Assert.True(SystemDA.Contains(loaded.SysDA.ListHideDbcSignal, new[] { "BMS", "Cell|1 %" }));
+            Assert.Equal(new[] { "BMS", "Cell|1 %" }, Assert.Single(loaded.SysDA.ListHideDbcSignal));
             Assert.True(SystemDA.Contains(loaded.SysDA.ListHideAuxData, new AuxDataTypeItem(AuxDataType.type.Temp, 42)));
             Assert.Single(loaded.SysDA.ListCurve[0].ListYLine);
             Assert.Equal(500u, loaded.sysSet.DicProcessV1_DCIR["T1"].N);

@@ -1,10 +1,16 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using BTSDALib;
+using Xunit;
+
+// The settings classes keep the last loaded file in static state and the windows share one
+// display, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace BTSDA.Tests
 {
@@ -73,6 +79,28 @@ namespace BTSDA.Tests
                 }
             }
             throw new MissingFieldException(obj.GetType().Name, field);
+        }
+
+        /// <summary>A control of the window by its name, at any depth.</summary>
+        public static T Find<T>(Control parent, string name) where T : Control
+        {
+            return (T)parent.Controls.Find(name, true)[0];
+        }
+
+        /// <summary>When a modal dialog of type T shows, act on it (set its inputs, press OK).</summary>
+        public static void OnDialog<T>(Action<T> act) where T : Form
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (sender, e) =>
+            {
+                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                if (form != null)
+                {
+                    timer.Dispose();
+                    act(form);
+                }
+            };
+            timer.Start();
         }
     }
 }

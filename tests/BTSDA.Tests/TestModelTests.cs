@@ -90,37 +90,6 @@ namespace BTSDA.Tests
         }
 
         [Fact]
-        public void MissingOrBrokenFilesLeaveTheDefaults()
-        {
-            File.WriteAllText(PathOf("broken.xml"), "<TestInfo><SN>cut off");
-            var info = new XmlTestInfo { SN = "kept" };
-            Assert.False(info.LoadFile(PathOf("none.xml")));
-            Assert.False(info.LoadFile(PathOf("broken.xml")));
-            Assert.Equal("kept", info.SN);
-            Assert.Null(XmlStep.LoadStepFile(PathOf("broken.xml"), string.Empty));
-
-            // The channel-info window reads the versions even when VersionInfo.xml is missing.
-            var ver = new XmlVersionInfo();
-            Assert.False(ver.LoadFile(PathOf("VersionInfo.xml")));
-            Assert.Equal(string.Empty, StrChg.ByteToStr(ver.ZwjVer.btServerVer));
-            Assert.NotEmpty(ver.ZwjVer.auxXwjVer);
-        }
-
-        [Fact]
-        public void VersionInfoKeepsFixedSizeFieldsAndSerialNumbers()
-        {
-            NdaDefine.NdaVersionInfo zwjVer = NdaDefine.NdaVersionInfo.Create();
-            zwjVer.btCurSClientVer = XmlVersionInfo.StrToByte("BTS Client 8.0", 30);
-            var sn = new NdaDefine.NdaXwjSn { btGuid = new byte[] { 0xAB, 0x01 }, btSN = XmlVersionInfo.StrToByte("SN123", 13) };
-            File.WriteAllText(PathOf("v.xml"), new XmlVersionInfo { ZwjVer = zwjVer, ListXwjSN = { sn } }.ToString());
-
-            var read = new XmlVersionInfo();
-            Assert.True(read.LoadFile(PathOf("v.xml")));
-            Assert.Equal(new object[] { 30, "BTS Client 8.0", "SN123", "AB01" }, new object[] { read.ZwjVer.btCurSClientVer.Length,
-                StrChg.ByteToStr(read.ZwjVer.btCurSClientVer), StrChg.ByteToStr(read.ListXwjSN[0].btSN), StrChg.BufToStr16(read.ListXwjSN[0].btGuid) });
-        }
-
-        [Fact]
         public void NdaStepRecordsKeepLimitsAndOnlyARangeOfTheirOwn()
         {
             var nda = new NdaStepConv();

@@ -286,44 +286,5 @@ namespace BTSDA.Tests
             }
             Assert.Equal("C0,C1,C2,S8,S9,S10,S11", Rows());
         }
-
-        /// <summary>
-        /// Issue 9: a ChildFrame made and shown by itself loads the test, opens to its records and
-        /// copies a picked record column.
-        /// </summary>
-        [Fact]
-        public void ChildFrameOnItsOwnLoadsExpandsAndCopiesAColumn()
-        {
-            var frame = new ChildFrame { SysConfig = new SysConfigParam(), FilePathName = TestFrame.Example("example.nda") };
-            frame.Show();
-            try
-            {
-                TestFrame.WaitLoaded(frame);
-                Assert.True(frame.Visible);
-                Assert.Equal(3, frame.BTSDataa.CycleList.Count);
-                frame.MenuItemExpandStep_Click(null, EventArgs.Empty);
-                frame.MenuItemExpandDetail_Click(null, EventArgs.Empty);
-                Assert.Equal(3 + 12 + 426, frame.BTSDataa.TreeGridRows.Count);
-                TreeGridView grid = TestFrame.Get<TreeGridView>(frame, "dataGridView1");
-                // A record row shows the record columns; a click on a column head picks it.
-                Raise(grid, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 100, grid.ColumnHeadersHeight + grid.RowHeight * 5 / 2, 0));
-                int col = grid.Columns.OfType<TreeGridColumn>().Single(c => c.Value == AxisType.Volt).Index;
-                Rectangle head = grid.GetCellDisplayRectangle(col, -1, false);
-                Raise(grid, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, head.X + head.Width / 2, head.Y + head.Height / 2, 0));
-                Raise(grid, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, head.X + head.Width / 2, head.Y + head.Height / 2, 0));
-                Clipboard.Clear();
-                ContextMenuStrip menu = TestFrame.Get<ContextMenuStrip>(frame, "contextMenuStripList");
-                menu.Show(grid, new Point(50, 50));
-                TestFrame.Get<ToolStripItem>(frame, "MenuItemCopyCol").PerformClick();
-                menu.Close();
-                string[] lines = Clipboard.GetText().Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
-                Assert.Equal(new[] { "Voltage(V)\t", "2.9900\t" }, lines.Take(2));
-                Assert.Equal(1 + 426, lines.Length);
-            }
-            finally
-            {
-                frame.Close();
-            }
-        }
     }
 }

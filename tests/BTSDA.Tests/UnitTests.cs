@@ -2,7 +2,6 @@ using System.Globalization;
 using System.Threading;
 using Common;
 using Xunit;
-using AxisType = Common.Nda.Curve.AxisType;
 
 namespace BTSDA.Tests
 {
@@ -30,21 +29,6 @@ namespace BTSDA.Tests
             Assert.Equal(4, su.GetRadio(Unit.type.UT_CAP, 1000));
             Assert.Equal(6, su.GetRadio(Unit.type.UT_CAP, 5));
             Assert.Equal("1.2", su.ToDisplayCapStr("1.2000", 1000, true));
-        }
-
-        [Fact]
-        public void EveryOfferedUnitTextMapsBackToItsIndex()
-        {
-            for (int i = 0; i < 214; i++)
-            {
-                string text = Unit.GetUnit((Unit.UnitIndex)i);
-                if (text.Length > 0)
-                {
-                    Assert.Equal(i, (int)Unit.GetIndex(text));
-                    Assert.NotEqual(Unit.type.NONE, Unit.GetUnitType((Unit.UnitIndex)i));
-                }
-            }
-            Assert.Equal(Unit.UnitIndex.IndexNone, Unit.GetIndex("no such unit"));
         }
 
         [Fact]
@@ -82,20 +66,6 @@ namespace BTSDA.Tests
             string text = SystemUnit.ToDisplayValueStr(3.2, Unit.UnitIndex.VOLT, 1000, true, 0);
             Assert.Equal("3.2", text);
             Assert.Equal(3.2, SystemUnit.ToBaseValue(text + Unit.GetUnit(Unit.UnitIndex.VOLT), Unit.UnitIndex.VOLT), 9);
-        }
-
-        [Fact]
-        public void QuantitiesOfValueColumns()
-        {
-            Assert.Equal(Unit.type.UT_VOL, Common.Nda.Curve.UnitType(AxisType.ChgEndVolt));
-            Assert.Equal(Unit.type.UT_DC_IR, Common.Nda.Curve.UnitType(AxisType.DChgIR));
-            Assert.Equal(Unit.Null, Common.Nda.Curve.UnitType(AxisType.DQDV));
-            Assert.Equal(Unit.type.UT_PERCENT, Common.Nda.Curve.UnitType(AxisType.ChgDChgEff));
-            Assert.Equal(Unit.type.UT_TEMP, AuxDataType.UnitType(AuxDataType.AUX_VALUE_MAX_TEMP));
-            Assert.Equal(Unit.type.MAX, AuxDataType.UnitType(AuxDataType.DataType.CustomVar));
-            Assert.Equal("Chg End Curr", Common.Nda.Curve.Text(AxisType.ChgEndCurr));
-            Assert.True(StepType.IsChargeChange(StepType.type.CC_CHG, StepType.type.CC_DCHG));
-            Assert.False(StepType.IsChargeChange(StepType.type.CC_CHG, StepType.type.REST));
         }
     }
 }

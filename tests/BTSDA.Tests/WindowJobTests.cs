@@ -21,11 +21,6 @@ namespace BTSDA.Tests
     /// </summary>
     public class WindowJobTests
     {
-        private static T Find<T>(Control parent, string name) where T : Control
-        {
-            return (T)parent.Controls.Find(name, true)[0];
-        }
-
         /// <summary>Clicks a menu item of the window (its Click handler).</summary>
         private static void Click(ChildFrame frame, string menuItem)
         {
@@ -36,17 +31,7 @@ namespace BTSDA.Tests
         /// <summary>Clicks a menu item (null: calls OnDataFilter); drive runs on the dialog of type T it opens.</summary>
         private static void Click<T>(ChildFrame frame, string menuItem, Action<T> drive) where T : Form
         {
-            var timer = new Timer { Interval = 50 };
-            timer.Tick += (s, e) =>
-            {
-                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
-                if (form != null)
-                {
-                    timer.Dispose();
-                    drive(form);
-                }
-            };
-            timer.Start();
+            TestFrame.OnDialog(drive);
             if (menuItem == null)
             {
                 frame.OnDataFilter();
@@ -70,7 +55,7 @@ namespace BTSDA.Tests
                 {
                     TestFrame.Get<TabControl>(wnd, "tabControl1").SelectedIndex = 2;
                     Application.DoEvents();
-                    ComboBox volt = Find<ComboBox>(wnd, "comboBoxVolt");
+                    ComboBox volt = TestFrame.Find<ComboBox>(wnd, "comboBoxVolt");
                     volt.SelectedIndex = volt.Items.IndexOf("mV");
                     TestFrame.Get<Button>(wnd, "btnOK").PerformClick();
                 });
@@ -95,8 +80,8 @@ namespace BTSDA.Tests
                 int steps = 0;
                 Click<ViewChlInfo>(frame, "MenuItemChlInfo", wnd =>
                 {
-                    text = Find<TextBox>(wnd, "txtInfo").Text;
-                    steps = Find<DataGridView>(wnd, "dataGridViewStep").Rows.Count;
+                    text = TestFrame.Find<TextBox>(wnd, "txtInfo").Text;
+                    steps = TestFrame.Find<DataGridView>(wnd, "dataGridViewStep").Rows.Count;
                     wnd.Close();
                 });
 
@@ -126,7 +111,7 @@ namespace BTSDA.Tests
             {
                 Click(frame, "MenuItemFreeData");
                 var wnd = Application.OpenForms.OfType<ViewFreeData>().Single();
-                DataGridView grid = Find<DataGridView>(wnd, "dataGridView1");
+                DataGridView grid = TestFrame.Find<DataGridView>(wnd, "dataGridView1");
                 Assert.Equal(2, grid.RowCount);
                 typeof(DataGridView).GetMethod("OnCellDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
                     .Invoke(grid, new object[] { new DataGridViewCellEventArgs(0, 1) });
@@ -184,13 +169,13 @@ namespace BTSDA.Tests
             {
                 Click<DataFilter>(frame, null, wnd =>
                 {
-                    Find<TextBox>(wnd, "txtSaveFilePath").Text = saveDir;
-                    Find<RadioButton>(wnd, byRecord ? "rbRecord" : "rbTime").Checked = true;
-                    Find<TextBox>(wnd, "txtRecordCount").Text = "20";
-                    Find<TextBox>(wnd, "txtSection1Time").Text = "0";
-                    Find<TextBox>(wnd, "txtSection2Time1").Text = "99:00:00";
-                    Find<TextBox>(wnd, "txtSection2Time2").Text = "10:00";
-                    Find<CheckBox>(wnd, "cbOpenWhenFinish").Checked = true;
+                    TestFrame.Find<TextBox>(wnd, "txtSaveFilePath").Text = saveDir;
+                    TestFrame.Find<RadioButton>(wnd, byRecord ? "rbRecord" : "rbTime").Checked = true;
+                    TestFrame.Find<TextBox>(wnd, "txtRecordCount").Text = "20";
+                    TestFrame.Find<TextBox>(wnd, "txtSection1Time").Text = "0";
+                    TestFrame.Find<TextBox>(wnd, "txtSection2Time1").Text = "99:00:00";
+                    TestFrame.Find<TextBox>(wnd, "txtSection2Time2").Text = "10:00";
+                    TestFrame.Find<CheckBox>(wnd, "cbOpenWhenFinish").Checked = true;
                     TestFrame.Get<Button>(wnd, "btnOK").PerformClick();
                 });
                 filtered = Program.Frames.Last();

@@ -17,11 +17,6 @@ namespace BTSDA.Tests
     /// </summary>
     public class WindowTests
     {
-        private static T Find<T>(Control parent, string name) where T : Control
-        {
-            return (T)parent.Controls.Find(name, true)[0];
-        }
-
         [Fact]
         public void CustomReportSavesATickedCycleColumn()
         {
@@ -31,7 +26,7 @@ namespace BTSDA.Tests
             {
                 wnd.Show();
                 Application.DoEvents();
-                DataGridView grid = Find<DataGridView>(wnd, "dataGridViewColumn");
+                DataGridView grid = TestFrame.Find<DataGridView>(wnd, "dataGridViewColumn");
                 DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells[1].Value == Common.Nda.Curve.Text(AxisType.PlatCap));
                 row.Cells[0].Value = true;
                 wnd.SaveConfig();

@@ -1,3 +1,7 @@
+// Stand-in for the test server's description of the BMS values a test records (DBC signals,
+// SMBus registers, custom variables), which the server keeps for the test's step plan. This
+// stand-in asks no server: the lists the caller gives (the step plan's own) stay as they are, and
+// it answers whether they name any value.
 using System.Collections.Generic;
 using Common;
 
@@ -11,9 +15,8 @@ namespace DBC.Net
     {
         /// <summary>
         /// Fills listDbc, smbus and cusVarGroup with the BMS values of the test on the channel
-        /// (modifyIndex -1: the plan as started). The server's description of them is read by
-        /// the server-side query layer, which is not part of this library yet, so the lists keep
-        /// what the caller gave (the plan's own lists); true when they name any value.
+        /// (modifyIndex -1: the plan as started); here they keep what the caller gave. True when
+        /// they name any value.
         /// </summary>
         public static bool GetChlDBCdata(string svrIP, byte devType, ushort devID, byte unitID, int chlID,
             List<Grouping> listDbc, SmbusInfo smbus, CusVarGroup cusVarGroup, uint testID, int modifyIndex = -1)
