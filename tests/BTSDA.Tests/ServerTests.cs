@@ -90,7 +90,7 @@ namespace BTSDA.Tests
                 if (wnd != null)
                 {
                     timer.Dispose();
-                    text = ((System.Windows.Forms.TextBox)wnd.Controls.Find("txtInfo", true)[0]).Text;
+                    text = TestFrame.Find<System.Windows.Forms.TextBox>(wnd, "txtInfo").Text;
                     wnd.Close();
                 }
             };
