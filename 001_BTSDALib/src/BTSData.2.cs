@@ -821,7 +821,7 @@ namespace BTSDALib
                 {
                     System.Threading.Thread.Sleep(100);
                     nnn++;
-                    if (nnn >= 1000 * 60 * 5)
+                    if (nnn * 100 >= 1000 * 60 * 5)
                     {
                         LogFile.LogErr(string.Format("下载GUID文件超时"));
                         break;
