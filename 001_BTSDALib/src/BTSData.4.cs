@@ -630,6 +630,13 @@ namespace BTSDALib
                 // the index advances.
                 if (resp.EndFlag != 0)
                 {
+                    if (_downloadNdcCurrFileName != resp.NdcFileName ||
+                        (_downloadNdcCurrFilePos + (ulong)_downloadNdcBuf.Count != resp.LocalPos))
+                    {
+                        SaveBufToFile();
+                        _downloadNdcCurrFileName = resp.NdcFileName;
+                        _downloadNdcCurrFilePos = resp.LocalPos;
+                    }
                     _downloadNdcBuf.AddRange(data);
                     SaveBufToFile();
                     _downloadNdcBuf.Clear();
