@@ -485,11 +485,12 @@ namespace BTSDALib
             {
                 LoadCnd loadCnd = (LoadCnd)objLoadCnd;
 
-                // If the target file is locked, the export ends without error. The finally block
-                // still reports the finish status and closes the source file.
+                // If the target file is locked, the export ends with an error code. The finally
+                // block still reports the finish status and closes the source file.
                 if (ValueValidate.IsFileUsed(fileName))
                 {
                     LogFile.LogErr(string.Format("文件{0}已经被打开，无法访问", fileName));
+                    _saveAsErrCode = string.Format("文件{0}已经被打开，无法访问", fileName);
                     return;
                 }
 
@@ -794,6 +795,8 @@ namespace BTSDALib
                 if (ValueValidate.IsFileUsed(fileName))
                 {
                     LogFile.LogErr(string.Format("文件{0}已经被打开，无法访问", fileName));
+                    this._saveAsStatus = SaveAsStatus.failed;
+                    this._saveAsErrCode = string.Format("文件{0}已经被打开，无法访问", fileName);
                     return;
                 }
 
@@ -873,6 +876,7 @@ namespace BTSDALib
             catch (ThreadAbortException)
             {
                 LogFile.LogErr("另存为文件中断");
+                this._saveAsStatus = SaveAsStatus.stop;
             }
             catch (Exception ex)
             {
@@ -889,15 +893,35 @@ namespace BTSDALib
                 // 关闭文件
                 if (zipStream != null)
                 {
-                    zipStream.Finish();
-                    zipStream.Close();
-                    zipStream.Dispose();
+                    try
+                    {
+                        zipStream.Finish();
+                        zipStream.Close();
+                        zipStream.Dispose();
+                    }
+                    catch (Exception ex)
+                    {
+                        LogFile.LogErr(string.Format("另存为文件{0}失败：{1}", fileName, ex.ToString()));
+                        bFinish = false;
+                        this._saveAsStatus = SaveAsStatus.failed;
+                        this._saveAsErrCode = ex.Message;
+                    }
                 }
 
                 if (fs != null)
                 {
-                    fs.Close();
-                    fs.Dispose();
+                    try
+                    {
+                        fs.Close();
+                        fs.Dispose();
+                    }
+                    catch (Exception ex)
+                    {
+                        LogFile.LogErr(string.Format("另存为文件{0}失败：{1}", fileName, ex.ToString()));
+                        bFinish = false;
+                        this._saveAsStatus = SaveAsStatus.failed;
+                        this._saveAsErrCode = ex.Message;
+                    }
                 }
 
                 // 删除已经创建的ndc文件
