@@ -314,7 +314,7 @@ namespace BTSDALib
             if (TreeGridRows[nRowIndex].Index != stepParam.EndSeqID) return str;
             // StepIndex must leave room for the following step; the "- 3" margin also leaves out
             // the last steps of the list.
-            if (stepParam.StepIndex >= AllStepList.Count - 3) return str;
+            if (stepParam.StepIndex < 1 || stepParam.StepIndex >= AllStepList.Count - 3) return str;
             // All three steps, the previous, this one and the next, must share one cycle id.
             if (AllStepList[stepParam.StepIndex - 1].CycleID != AllStepList[stepParam.StepIndex].CycleID ||
                 AllStepList[stepParam.StepIndex].CycleID != AllStepList[stepParam.StepIndex + 1].CycleID)
@@ -553,9 +553,9 @@ namespace BTSDALib
                                 newRow.Index = (int)stepParam.EndSeqID;
                                 newRow.Type = DataType.Data;
                                 // Here the last data row of a step under a newly opened cycle is
-                                // flagged as IsExpandedByData, unlike the same row added for a
+                                // not flagged as IsExpandedByData, like the same row added for a
                                 // Step row below.
-                                newRow.IsExpandedByData = true;
+                                newRow.IsExpandedByData = false;
                                 newRow.IsExpand = false;
                                 this.TreeGridRows.Add(newRow);
                             }
@@ -890,7 +890,7 @@ namespace BTSDALib
                     // Any other row here is taken to be a first data row; its step is found by
                     // binary search and only the ids strictly between start and end are added,
                     // since the first and last rows already exist.
-                    StepParam stepParam = this.LookForStep(0, this.StepList.Count - 1, (uint)curRow.Index);
+                    StepParam stepParam = this.LookForStep(0, this.StepList.Count - 1, (uint)curRow.Index) ?? this.LookForStep(this.StepList.Count - 1, this.StepList.Count - 1, (uint)curRow.Index);
                     if (stepParam != null && listCycleID.Contains((int)stepParam.CycleID) && expandParam.ListStepID.Contains((int)stepParam.StepID))
                     {
                         for (uint j = stepParam.StartSeqID + 1U; j < stepParam.EndSeqID; j++)
