@@ -195,12 +195,15 @@ namespace BTSDALib
                         }
                     }
 
-                    // Versions are prepended once per log read from the moved file, not once per
-                    // log kept, so if the filter above drops entries this list can grow longer
-                    // than the sequence list; GetAllLogPos reads only the shortest common length.
+                    // Versions are prepended once per log kept by the filter above, so this list
+                    // stays in step with the sequence list; GetAllLogPos reads only the shortest
+                    // common length.
                     for (int i = 0; i < tCurveDatasSeq.ListData.Count; ++i)
                     {
-                        listLogNdcVer.Insert(0, Ndc.ListMoveNdcFile[j].Item1.RealNdcVersion);
+                        if (tCurveDatasSeq.ListData[i] <= Ndc.ListMoveNdcFile[j].Item2)
+                        {
+                            listLogNdcVer.Insert(0, Ndc.ListMoveNdcFile[j].Item1.RealNdcVersion);
+                        }
                     }
                 }
             }
@@ -1012,9 +1015,8 @@ namespace BTSDALib
                     if (!bRest)
                     {
                         StepParam tParam = LookForUpStep(i);
-                        // This reads the step type with no null check, so every detail row copied
-                        // without rest must have a step above it.
-                        if (tParam.StepTypee == StepType.type.Rest || tParam.StepTypee == StepType.type.AcImped)
+                        // A detail row with no step above it cannot be a rest row, so it is kept.
+                        if (tParam != null && (tParam.StepTypee == StepType.type.Rest || tParam.StepTypee == StepType.type.AcImped))
                         {
                             continue;
                         }
@@ -1055,9 +1057,8 @@ namespace BTSDALib
                     tTreeCellValueTmp.Row = i;
                     tTreeCellValueTmp.Col = listCol[j].Index;
                     TreeCellValue.CellValueNeed(tTreeCellValueTmp, i, this, _sysConfig, listCol[j]);
-                    // The cell value is called with ToString, so every value here must be
-                    // non-null, unlike the column copy, which writes an empty cell for null.
-                    szValue = tTreeCellValueTmp.Value.ToString();
+                    // A null cell value is written as an empty cell, as in the column copy.
+                    szValue = tTreeCellValueTmp.Value ?? string.Empty;
                     if (tType == DataType.Cycle)
                     {
                         szCyclePrint += szValue + "\t";
