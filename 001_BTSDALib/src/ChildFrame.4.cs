@@ -645,10 +645,10 @@ namespace BTSDALib
             uint seqID = seqNumberMiddle;
             _btsData.File.Seek(0, seqID);
             // Search downward from the midpoint for a readable record first, and only upward if
-            // none is found down to nFirstSeqID.
+            // none is found down to just above nFirstSeqID.
             while (!_btsData.File.IsOK())
             {
-                if (seqID <= nFirstSeqID)
+                if (seqID <= nFirstSeqID + 1)
                 {
                     break;
                 }
@@ -659,7 +659,7 @@ namespace BTSDALib
                 seqID = seqNumberMiddle;
                 while (!_btsData.File.IsOK())
                 {
-                    if (seqID >= nLastSeqID)
+                    if (seqID + 1 >= nLastSeqID)
                     {
                         break;
                     }
@@ -668,7 +668,9 @@ namespace BTSDALib
             }
             if (!_btsData.File.IsOK())
             {
-                return false;
+                _btsData.File.Seek(0, dTestTime - fileFirst.TestTime() <= fileLast.TestTime() - dTestTime
+                    ? nFirstSeqID : nLastSeqID);
+                return true;
             }
             // The middle record becomes the new upper bound when its time is at or past the
             // target, otherwise the new lower bound; each step narrows the range, so the recursion
