@@ -87,7 +87,7 @@ namespace BTSDALib
                 wnd.SN = info.SN;
                 wnd.FormationName = info.FormationName;
                 wnd.StepName = info.StepName;
-                wnd.StartTime = MySql.GetStartTime(chl, chl.TestID);
+                wnd.StartTime = MySql.GetStartTime(chl, testId);
                 wnd.Barcode = MySql.GetBarcode(chl);
                 wnd.SetStep(chlStep, _btsData);
 
@@ -319,11 +319,13 @@ namespace BTSDALib
 
 
 
-                    // These calls need the zwj SN and device info to be present; reading .Value
-                    // from an empty nullable throws InvalidOperationException.
-                    wnd.StepHeadPanel.OnGetZwjSn(_btsData.Nda.ReadZwjSnInfo().Value);
+                    // The zwj SN and the device type are set only when the file holds them.
+                    var zwjSnInfo = _btsData.Nda.ReadZwjSnInfo();
+                    if (zwjSnInfo.HasValue)
+                        wnd.StepHeadPanel.OnGetZwjSn(zwjSnInfo.Value);
                     wnd.StepHeadPanel.OnGetXwjSn(_btsData.Nda.ReadXwjSnInfo());
-                    wnd.DeviceType = (DevType.type)devInfo.Value.btDevType;
+                    if (devInfo.HasValue)
+                        wnd.DeviceType = (DevType.type)devInfo.Value.btDevType;
 
                     wnd.FormTypee = ViewChlInfo.FormType.NdaFile;
                     if (listNdaTestInfo29.Count > 0)
