@@ -138,7 +138,7 @@ namespace BTSDALib {
                         foreach( StepParam step in cycle.ListStep ) {
                             for( int i = splitSub.FirstPos; i < curve.ListData.Count; i++ ) {
                                 if( curve.ListData[i] > step.EndSeqID ) {
-                                    if( i >= cycle.EndSeqID ) {
+                                    if( curve.ListData[i] > cycle.EndSeqID ) {
                                         break;
                                     }
                                     // Unlike SplitStepData, an empty sub-split is not reused, so a
