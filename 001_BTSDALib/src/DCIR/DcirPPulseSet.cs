@@ -359,6 +359,7 @@ namespace BTSDALib.DCIR
                     return;
                 }
                 // The two pulse numbers are required only when the numbered range mode is chosen.
+                int pulseNo1 = 0, pulseNo2 = 0;
                 if (rbNoPulse.Checked)
                 {
                     if (string.IsNullOrWhiteSpace(txtNoPulse1.Text))
@@ -371,6 +372,8 @@ namespace BTSDALib.DCIR
                         MessageBox.Show(Resource.PulseRangeEmpty);
                         return;
                     }
+                    pulseNo1 = int.Parse(txtNoPulse1.Text);
+                    pulseNo2 = int.Parse(txtNoPulse2.Text);
                 }
                 // Custom mode needs at least one pair in the grid.
                 if (rbCustomPulse.Checked && dataGridViewTeam.RowCount <= 0)
@@ -404,8 +407,8 @@ namespace BTSDALib.DCIR
                 else if (rbNoPulse.Checked)
                 {
                     _dcirConfig.PulseDcirPRangeMode = SystemDA.PulseDcirRangeMode.Noi;
-                    _dcirConfig.PulseDcirPRangeNo1 = int.Parse(txtNoPulse1.Text);
-                    _dcirConfig.PulseDcirPRangeNo2 = int.Parse(txtNoPulse2.Text);
+                    _dcirConfig.PulseDcirPRangeNo1 = pulseNo1;
+                    _dcirConfig.PulseDcirPRangeNo2 = pulseNo2;
                 }
                 else if (rbCustomPulse.Checked)
                 {
