@@ -339,6 +339,14 @@ namespace BTSDALib.DCIR
                 // Custom mode needs at least one step pair in the grid.
                 if (this.rbCustomStep.Checked && this.dataGridViewTeam.RowCount <= 0) { MessageBox.Show(Common.Resource.Resource.StepTempEmpty); return false; }
 
+                // The checked values are parsed here first, so a bad entry throws before anything is written.
+                if (rbV1Seq.Checked) { uint.Parse(txtV1Seq.Text); }
+                if (rbV1Time.Checked) { uint.Parse(txtV1Time.Text); }
+                if (rbV1Curr.Checked) { double.Parse(txtV1Curr.Text); }
+                if (rbV2Seq.Checked) { uint.Parse(txtV2Seq.Text); }
+                if (rbV2Time.Checked) { uint.Parse(txtV2Time.Text); }
+                if (rbV2Curr.Checked) { double.Parse(txtV2Curr.Text); }
+
                 Common.SysSet.DcrCndParam dcr = _dcirConfig.Dcr1;
                 if (rbV1FirstRecord.Checked)
                 {
