@@ -146,6 +146,9 @@ namespace BTSDALib {
         }
         private void btnOpenSourceFile_Click(object sender, EventArgs e) {
             try {
+                if(_thread != null && _thread.IsAlive) {
+                    return;
+                }
                 OpenFileDialog openFile = new OpenFileDialog();
                 string strFileDir = IniFile.ReadDocuments("BTS.ini", "DefaultDir", "DataFilter");
                 if(!string.IsNullOrWhiteSpace(strFileDir) && Directory.Exists(strFileDir)) {
@@ -408,7 +411,7 @@ namespace BTSDALib {
                 using(new Common.FuncTime($"过滤文件{_testInfo.FileName()}", 1000, true)) {
                     // A .nda source goes wholly to the native FilterNdaData. Every other source
                     // takes the per-stream FilterData path and is repacked as a zip.
-                    if(Path.GetExtension(_testInfo.NdaFilePath()).ToLower() == ".nda") {
+                    if(txtSourceFilePath.Text == _testInfo.FileName() && Path.GetExtension(_testInfo.NdaFilePath()).ToLower() == ".nda") {
                         FilterNdaData();
                     }
                     else {
@@ -418,7 +421,7 @@ namespace BTSDALib {
                         if(_file == null) {
                             string strErrCode = string.Empty;
                             ndc = Ndax.OpenFile(txtSourceFilePath.Text, null, ref strErrCode);
-                            if(ndc == null) {
+                            if(ndc == null || !ndc.OpenFile()) {
                                 strExportErrCode = Resource.OpenFileFailed;
                                 return;
                             }
@@ -431,6 +434,7 @@ namespace BTSDALib {
             }
             catch(Exception ex) {
                 LogFile.LogErr(string.Format("RunThreadExport {0}", ex.ToString()));
+                strExportErrCode = ex.Message;
             }
             finally {
                 if(ndc != null) {
@@ -441,8 +445,8 @@ namespace BTSDALib {
         }
 
         /// <summary>
-        /// This writes &lt;name&gt;.nda into the save folder. The native return code is only
-        /// logged, and 0 means success.
+        /// This writes &lt;name&gt;.nda into the save folder. The native return code is 0 on
+        /// success; any other code is logged and thrown.
         /// </summary>
         private void FilterNdaData() {
             IntPtr ptrSrcPath = Marshal.StringToHGlobalUni(_testInfo.NdaFilePath());
@@ -475,12 +479,15 @@ namespace BTSDALib {
                 }
 
                 hObject.Free();
+                if(nValue != 0) {
+                    throw new Exception($"FilterNdaData {nValue}");
+                }
             }
         }
 
         private void FilterData() {
             bool bNda = false;
-            if(Path.GetExtension(_testInfo.FileName()).ToLower() == ".ndax") {
+            if(Path.GetExtension(txtSourceFilePath.Text).ToLower() == ".ndax") {
                 bNda = true;
             }
             Common.Ndc.NdcFile ndc = _file as Common.Ndc.NdcFile;
@@ -790,6 +797,7 @@ namespace BTSDALib {
             txtSection2Time2.Enabled = bEnable;
             txtSection3Volt.Enabled = bEnable;
             txtSaveFileName.Enabled = bEnable;
+            btnOK.Enabled = bEnable;
             cbDelErrPoint.Enabled = bEnable;
             cbOpenWhenFinish.Enabled = bEnable;
         }
