@@ -157,8 +157,8 @@ namespace BTSDALib
                 return;
             }
 
-            // StepID is one-based into ListStep; an ID beyond the list, or a step with no current
-            // limit, falls back to the plan's StartStepID as a record number.
+            // StepID is one-based into ListStep; an ID beyond the list falls back to the plan's
+            // StartStepID as a record number, and a step with no current limit uses its first record.
             if (step.ListStep.Count < stepParam.StepID)
             {
                 file.Seek(0, (uint)step.StartStepID, 0, 0);
@@ -168,7 +168,7 @@ namespace BTSDALib
             StepItem item = step.ListStep[(int)stepParam.StepID - 1];
             if (string.IsNullOrWhiteSpace(item.Limit.limitCurr))
             {
-                file.Seek(0, (uint)step.StartStepID, 0, 0);
+                file.Seek(0, stepParam.StartSeqID, 0, 0);
                 return;
             }
 
