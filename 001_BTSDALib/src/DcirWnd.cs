@@ -768,7 +768,7 @@ namespace BTSDALib
                 return listDcirParams;
             }
 
-            if (stepParam.StepID <= 0 || stepParam.StepID >= step.ListStep.Count)
+            if (stepParam.StepID <= 0 || stepParam.StepID > step.ListStep.Count)
             {
                 return listDcirParams;
             }
@@ -1835,7 +1835,10 @@ namespace BTSDALib
             cell1.SetCellValue(Common.Resource.Resource.devUnitChl + ":");
             cell2 = GetCell(sheet, nRow, nCol + 1);
             // D3 pads the device ID to three digits, so 7 becomes "007".
-            cell2.SetCellValue(string.Format("{0:D3}-{1}-{2}",  chl.DevID, chl.UnitIDDisplay,chl.ChlIDDisplay));
+            if (chl != null)
+            {
+                cell2.SetCellValue(string.Format("{0:D3}-{1}-{2}",  chl.DevID, chl.UnitIDDisplay,chl.ChlIDDisplay));
+            }
             nRow++;
             cell1 = GetCell(sheet, nRow, nCol);
             cell1.SetCellValue(Common.Resource.Resource.StartTime + ":");
