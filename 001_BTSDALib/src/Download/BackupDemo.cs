@@ -1508,12 +1508,13 @@ namespace BTSDALib.Download
                     #region 任务有可能需要超时处理
 
                     // 判断是否超时
-                    if (_downloadItem != null)
+                    DownloadTaskItem timerItem = _downloadItem;
+                    if (timerItem != null)
                     {
-                        _downloadItem.OnTimer();
+                        timerItem.OnTimer();
 
                         // 如果任务失败
-                        if (_downloadItem.Status == DownloadStatus.type.failed
+                        if (timerItem.Status == DownloadStatus.type.failed
                             && _threadOnTimerExport != null)
                         {
                             // A failed item ends the export wait early; RunExport's handler then
@@ -1552,11 +1553,18 @@ namespace BTSDALib.Download
             {
                 while (true)
                 {
-                    Thread.Sleep(500);
-                    if (_downloadItem != null)
+                    try
+                    {
+                        Thread.Sleep(500);
+                    }
+                    catch (ThreadInterruptedException)
+                    {
+                    }
+                    DownloadTaskItem pollItem = _downloadItem;
+                    if (pollItem != null)
                     {
                         // 等待导出
-                        if (_downloadItem.Status == DownloadStatus.type.waitExport)
+                        if (pollItem.Status == DownloadStatus.type.waitExport)
                         {
                             // Runs on this thread and blocks it up to 50 minutes, so exports are
                             // never overlapped.
