@@ -307,6 +307,11 @@ namespace BTSDALib.Export
             xssfTextCellStyle.VerticalAlignment = VerticalAlignment.Center;
             _styleStrMiddle = (UInt32)stylesTable.PutStyle(xssfTextCellStyle);
 
+            _dicColorStyle.Clear();
+            _dicNumberColorStyle.Clear();
+            _dicStyleTmp.Clear();
+            _titleStyle = 0;
+            _defaultStyle = 0;
             // Clears the scratch cell so that the next CreateSheet makes a fresh one inside this
             // workbook.
             _cell = null;
