@@ -56,7 +56,7 @@ namespace BTSDALib.Export
             if (_startMode == StartMode.MIX && listAuxDataType.Count > 11)
             {
                 _listAuxDataType.Add(listAuxDataType[0]);
-                _listAuxDataType.Add(listAuxDataType[2]);
+                _listAuxDataType.Add(listAuxDataType[1]);
                 _listAuxDataType.Add(listAuxDataType[2]);
                 _listAuxDataType.Add(listAuxDataType[6]);
                 _listAuxDataType.Add(listAuxDataType[10]);
