@@ -374,7 +374,7 @@ namespace BTSDALib.Export
                         AuxStepParam sCurrentAux = null;
                         // These auxiliary types keep their values in DicCustomValue under the NDC
                         // data type. Type codes above 1000 are keyed by AuxKey, and all others by
-                        // AuxID. The step variant below lacks the two DBC types.
+                        // AuxID.
                         if (adt.AuxDataTypee == Common.AuxDataType.type.engTemp || adt.AuxDataTypee == Common.AuxDataType.type.SupperCap ||
                             adt.AuxDataTypee == Common.AuxDataType.type.EngEff || adt.AuxDataTypee == Common.AuxDataType.type.DBCTemp ||
                             adt.AuxDataTypee == Common.AuxDataType.type.DBCVolt || adt.AuxDataTypee == Common.AuxDataType.type.PressureAux)
@@ -723,7 +723,8 @@ namespace BTSDALib.Export
                     {
                         AuxStepParam sCurrentAux = null;
                         if (adt.AuxDataTypee == Common.AuxDataType.type.engTemp || adt.AuxDataTypee == Common.AuxDataType.type.SupperCap ||
-                            adt.AuxDataTypee == Common.AuxDataType.type.EngEff || adt.AuxDataTypee == Common.AuxDataType.type.PressureAux)
+                            adt.AuxDataTypee == Common.AuxDataType.type.EngEff || adt.AuxDataTypee == Common.AuxDataType.type.DBCTemp ||
+                            adt.AuxDataTypee == Common.AuxDataType.type.DBCVolt || adt.AuxDataTypee == Common.AuxDataType.type.PressureAux)
                         {
                             if (dicAuxStepData.ContainsKey(adt.AuxID) && dicAuxStepData[adt.AuxID].DicCustomValue.ContainsKey(adt.NdcDataType))
                             {
@@ -757,6 +758,10 @@ namespace BTSDALib.Export
                             else if (t == AxisType.EndTemp) Auxvalue = sCurrentAux.EndTemp;
                             else if (t == AxisType.EndIR) Auxvalue = sCurrentAux.EndIR;
 
+                        }
+                        if (Auxvalue == double.MaxValue || Auxvalue == double.MinValue)
+                        {
+                            Auxvalue = 0;
                         }
                         _csv[nRow, nCol++] = _sysUnit.ToDisplayValueStr(Auxvalue, t_type, fRange, false);
                     }
@@ -888,14 +893,13 @@ namespace BTSDALib.Export
                         }
                         else
                         {
-                            // LookForStep's result is dereferenced without a null check, unlike
-                            // the other step lookups in this loop.
+                            // A record outside every listed step leaves the column empty.
                             StepParam step = LookForStep(_file.SeqID());
-                            if (step.StartSeqID == _file.SeqID())
+                            if (step != null && step.StartSeqID == _file.SeqID())
                             {
                                 _csv[nRow, nCol++] = "0";
                             }
-                            else if (step.EndSeqID == _file.SeqID())
+                            else if (step != null && step.EndSeqID == _file.SeqID())
                             {
                                 _csv[nRow, nCol++] = "1";
                             }
