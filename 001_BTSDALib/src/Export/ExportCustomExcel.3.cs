@@ -772,7 +772,7 @@ namespace BTSDALib.Export
                         // the mass is 0, to avoid dividing by zero. For example, a rate of 500
                         // with a mass of 2.5 gives 200.
                         double dbMass = 0;
-                        double dbCap = double.Parse(sMass);
+                        double dbCap = string.IsNullOrEmpty(sMass) ? 0 : double.Parse(sMass);
                         if (!string.IsNullOrEmpty(sMass) && dbCap != 0)
                         {
                             dbMass = SystemUnit.ToDisplayValue(sValue, Unit.UnitIndex.UnitIndex_Rate) / dbCap;
