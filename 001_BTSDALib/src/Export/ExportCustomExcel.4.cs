@@ -209,12 +209,29 @@ namespace BTSDALib.Export
 
             if (Common.Nda.Curve.IsAuxData(t))
             {
-                // Unlike the title and unit writers, this loop does not apply the SCRCRT
-                // cycle-axis pairing, so its column count follows the unit match only.
+                // Like the title and unit writers, this loop applies the SCRCRT
+                // cycle-axis pairing, so its columns match theirs.
+                Common.Nda.Curve.AxisType cycleAxis = Common.Nda.Curve.AxisType.EMPTY;
+                bool skipAxis = false;
+                if (_startMode == Common.SystemSet.StartMode.SCRCRT)
+                {
+                    if (t == Common.Nda.Curve.AxisType.AuxChargeCapacity)
+                        cycleAxis = Common.Nda.Curve.AxisType.AuxCycleChgCapacity;
+                    else if (t == Common.Nda.Curve.AxisType.AuxDischargeCapacity)
+                        cycleAxis = Common.Nda.Curve.AxisType.AuxCycleDisChgCapacity;
+                    else if (t == Common.Nda.Curve.AxisType.AuxDut)
+                        cycleAxis = Common.Nda.Curve.AxisType.AuxCycleDut;
+                    else if (t == Common.Nda.Curve.AxisType.AuxCycleChgCapacity)
+                        skipAxis = CustomReport.ListCycleDisplay.Contains(Common.Nda.Curve.AxisType.AuxChargeCapacity);
+                    else if (t == Common.Nda.Curve.AxisType.AuxCycleDisChgCapacity)
+                        skipAxis = CustomReport.ListCycleDisplay.Contains(Common.Nda.Curve.AxisType.AuxDischargeCapacity);
+                    else if (t == Common.Nda.Curve.AxisType.AuxCycleDut)
+                        skipAxis = CustomReport.ListCycleDisplay.Contains(Common.Nda.Curve.AxisType.AuxDut);
+                }
                 foreach (var var in listAuxData)
                 {
                     var unit = Common.AuxDataType.UnitType(var.AuxDataTypee);
-                    if (type == unit)
+                    if (type == unit && !skipAxis)
                     {
                         AuxStepParam aux = null;
                         // Custom auxiliary channels keep one value per data type inside their
@@ -292,6 +309,8 @@ namespace BTSDALib.Export
                             else if (t == Common.Nda.Curve.AxisType.IR_END)
                                 value = aux.EndIR;
                         }
+                        if (value == double.MaxValue || value == double.MinValue)
+                            value = 0;
                         value = _sysUnit.ToDisplayValue(value, type);
                         value = _btsExcel.SetPointCount(value, radio);
                         cell = _btsExcel.GetCellValue(value);
@@ -300,6 +319,8 @@ namespace BTSDALib.Export
                         if ((int)rateIndex <= 0)
                             style = cell.s;
                         _btsExcel.AddCell(sw, nRowIndex, nColIndex++, cell.v, cell.t, style);
+                        if (cycleAxis != Common.Nda.Curve.AxisType.EMPTY && CustomReport.ListCycleDisplay.Contains(cycleAxis))
+                            _btsExcel.AddCell(sw, nRowIndex, nColIndex++, cell.v, cell.t, style);
                     }
                 }
             }
