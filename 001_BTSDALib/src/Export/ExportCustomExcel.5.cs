@@ -142,8 +142,8 @@ namespace BTSDALib.Export
                     dPosBase = 0;
                     EncodeDecodeBase.EncodeValue(listByte, curveDEng.ListData[i], false);
                     tableColumnse.DEng = EncodeDecodeBase.DecodeUInt64(listByte, ref dPosBase, false);
-                    tableColumnse.Volt = (int)curveCEng.ListData[i];
-                    tableColumnse.Curr = (int)curveCEng.ListData[i];
+                    tableColumnse.Volt = (int)curveVolt.ListData[i];
+                    tableColumnse.Curr = (int)curveCurrent.ListData[i];
                 }
                 tableColumnses.Add(tableColumnse);
             }
