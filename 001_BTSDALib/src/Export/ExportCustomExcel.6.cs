@@ -473,11 +473,11 @@ namespace BTSDALib.Export
                                 // and empty in between. A step whose start and end are the same
                                 // record is tagged 0.
                                 var stepParam = LookForStep(this._file.SeqID());
-                                if (stepParam.StartSeqID == this._file.SeqID())
+                                if (stepParam != null && stepParam.StartSeqID == this._file.SeqID())
                                 {
                                     cellValue = _btsExcel.GetCellValue(0);
                                 }
-                                else if (stepParam.EndSeqID == this._file.SeqID())
+                                else if (stepParam != null && stepParam.EndSeqID == this._file.SeqID())
                                 {
                                     cellValue = _btsExcel.GetCellValue(1);
                                 }
@@ -895,10 +895,10 @@ namespace BTSDALib.Export
                                     this._file.Seek(nda.AuxKey, i0 + 1);
                                     if (!this._file.IsOK())
                                     {
-                                        // A channel with no record at this position has its column
-                                        // skipped. That only leaves a gap, because the shared
-                                        // AddCell below writes one cell for the whole entry.
-                                        startCol++;
+                                        // A channel with no record at this position leaves an
+                                        // empty cell, because the shared AddCell below writes one
+                                        // cell for the whole entry.
+                                        cellValue = _btsExcel.GetCellValue("");
                                     }
                                     else
                                     {
@@ -962,7 +962,7 @@ namespace BTSDALib.Export
                                     this._file.Seek(nda.AuxKey, i0 + 1);
                                     if (!this._file.IsOK())
                                     {
-                                        startCol++;
+                                        cellValue = _btsExcel.GetCellValue("");
                                     }
                                     else
                                     {
@@ -1137,6 +1137,7 @@ namespace BTSDALib.Export
                                         }
                                     }
 
+                                    this._file.Seek(0, i0 + 1);
                                     continue;
                                 }
                             }
