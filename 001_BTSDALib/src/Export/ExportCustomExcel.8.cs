@@ -190,7 +190,7 @@ namespace BTSDALib.Export
                         _file.Seek(0, index + 1);
                         if (!_file.IsOK())
                         {
-                            col += listAuxData.Count;
+                            col++;
                             continue;
                         }
                         v = _file.GetAuxData9s(AuxDataType.TypeToAxisType9(aux.AuxDataTypee, (int)aux.AuxKey));
@@ -200,7 +200,7 @@ namespace BTSDALib.Export
                         _file.Seek(aux.AuxKey, index + 1);
                         if (!_file.IsOK())
                         {
-                            col += listAuxData.Count;
+                            col++;
                             continue;
                         }
                         v = NdaCurve.GetAuxValue(_file, aux.AuxDataTypee, aux.NdcDataType);
@@ -229,7 +229,7 @@ namespace BTSDALib.Export
                     _file.Seek(i.AuxID, index + 1);
                     if (!_file.IsOK())
                     {
-                        col += _listCustomItem.Count;
+                        col++;
                         continue;
                     }
                     double v = _file.GetCustomValue(i.CustomType, t);
@@ -253,7 +253,7 @@ namespace BTSDALib.Export
                     _file.Seek(i.AuxID, index + 1);
                     if (!_file.IsOK())
                     {
-                        col += _listCustomDItem.Count;
+                        col++;
                         continue;
                     }
                     double v = _file.GetCustomD(i.CustomType);
@@ -501,6 +501,10 @@ namespace BTSDALib.Export
                             cell = _btsExcel.GetCellValue(v); 
                             _btsExcel.AddCell(sw, index, col++, cell.v, cell.t, _btsExcel.GetStyle(radio));
                         }
+                    }
+                    else
+                    {
+                        col++;
                     }
 
                 }
