@@ -117,7 +117,7 @@ namespace BTSDALib.Export
                                 seqFrom = _listCycle[_listCycle.Count - 1].StartSeqID;
                             }
 
-                            if (CustomReport.CycleTo > 0 && CustomReport.CycleToInRecord <= _listCycle.Count)
+                            if (CustomReport.CycleTo > 0 && CustomReport.CycleToInRecord > 0 && CustomReport.CycleToInRecord <= _listCycle.Count)
                             {
                                 // In this branch the second value is a span measured from seqFrom,
                                 // not an absolute end ID.
@@ -366,6 +366,18 @@ namespace BTSDALib.Export
                         {
                             foreach (AuxDataType.DataType dt in listType)
                             {
+                                if (dt == AuxDataType.DataType.DBC || dt == AuxDataType.DataType.SMBus)
+                                {
+                                    continue;
+                                }
+                                if (dt == AuxDataType.DataType.SNV || dt == AuxDataType.DataType.Rspro)
+                                {
+                                    if (CustomReport.ListAuxDataType.Contains(dt))
+                                    {
+                                        CreateSheet(workbook, dt == AuxDataType.DataType.SNV ? CustomSheet.IDX_AUX_SNV_ABS : CustomSheet.IDX_AUX_RSPRO_DEFAULT, true);
+                                    }
+                                    continue;
+                                }
                                 CreateSheet(workbook, CustomSheet.IDX_AUX_TITLE + (int)dt, true);
                             }
                             // Only NDC files carry DBC and SMBus data. These sheets are added only
@@ -419,7 +431,7 @@ namespace BTSDALib.Export
         {
             _styleDetailDateTime = _btsExcel.AddTimeStyle("yyyy-mm-dd hh:mm:ss", _sysDA.DetailLayerColor, workbook, ExcelHorizontalAlignment.Right);
             _styleDetailTime = _btsExcel.AddTimeStyle("[hh]:mm:ss", _sysDA.DetailLayerColor, workbook, ExcelHorizontalAlignment.Right);
-            _styleDetailTime = _btsExcel.AddTimeStyle("[hh]:mm:ss.000", _sysDA.DetailLayerColor, workbook, ExcelHorizontalAlignment.Right);
+            _styleDetailTimeMs = _btsExcel.AddTimeStyle("[hh]:mm:ss.000", _sysDA.DetailLayerColor, workbook, ExcelHorizontalAlignment.Right);
         }
 
         
