@@ -946,6 +946,7 @@ namespace BTSDALib.Export
 
             XSSFCellStyle cellStyle2 = styleSource.CreateCellStyle() as XSSFCellStyle;
             cellStyle2.Alignment = HorizontalAlignment.Left;
+            cellStyle2.FillForegroundColorColor = new XSSFColor(new byte[] { 255, 255, 255 });
             cellStyle2.FillPattern = FillPattern.SolidForeground;
             cellStyle2.BorderBottom = BorderStyle.Thin;
             cellStyle2.BorderTop = BorderStyle.Thin;
@@ -1213,6 +1214,10 @@ namespace BTSDALib.Export
             catch (Exception ex)
             {
                 LogFile.LogErr(ex.ToString());
+                if (string.IsNullOrEmpty(_errCode))
+                {
+                    _errCode = ex.Message;
+                }
             }
         }
 
@@ -1768,11 +1773,11 @@ namespace BTSDALib.Export
         {
             max = 0;
             min = 0;
-            if (startSeqID < endSeqID)
+            if (startSeqID > endSeqID)
             {
                 return;
             }
-            for (uint i = startSeqID; i <= startSeqID; i++)
+            for (uint i = startSeqID; i <= endSeqID; i++)
             {
                 double maxPressure = ndcFile.MaxAuxPress(i);
                 double minPressure = ndcFile.MinAuxPress(i);
@@ -1947,10 +1952,10 @@ namespace BTSDALib.Export
                             ReportBase.AuxStepParam auxValue = null;
                             if (item != null)
                             {
-                                // The step sheet checks one fewer aux kind (VoltJt808) than the
-                                // cycle sheet when choosing the per-data-type sub-dictionary.
+                                // The same aux kinds as on the cycle sheet use the per-data-type
+                                // sub-dictionary.
                                 if (item.AuxDataTypee == AuxDataType.type.T1_T2_T3_T4 || item.AuxDataTypee == AuxDataType.type.Temp232 || item.AuxDataTypee == AuxDataType.type.Temp485Jt808
-                                    || item.AuxDataTypee == AuxDataType.type.TempJt808)
+                                    || item.AuxDataTypee == AuxDataType.type.VoltJt808 || item.AuxDataTypee == AuxDataType.type.Volt485Jt808 || item.AuxDataTypee == AuxDataType.type.TempJt808)
                                 {
                                     if (dicAuxStepData.ContainsKey(item.AuxID) && dicAuxStepData[item.AuxID].DicCustomValue.ContainsKey(item.NdcDataType))
                                     {
@@ -2544,6 +2549,10 @@ namespace BTSDALib.Export
                 }
                 // The current record is copied into lastFile after every written row. The next
                 // row's dQ/dV then compares against it.
+                if (0 != _file.CurrAuxKey())
+                {
+                    _file.Seek(0, DetailBeginSeqId + 1);
+                }
                 _file.Clone(lastFile);
                 _btsExcel.AddRowTail(sw);
                 // Progress is reported within this workbook's slice, as 1-based done and total
