@@ -795,11 +795,12 @@ namespace BTSDALib.Export
                         if (item.AuxDataTypee == AuxDataType.type.MultipleAuxVolt ||
                             item.AuxDataTypee == AuxDataType.type.MultipleAuxTemp ||
                             item.AuxDataTypee == AuxDataType.type.CombinationAuxTemp ||
+                            item.AuxDataTypee == AuxDataType.type.AuxIR ||
+                            item.AuxDataTypee == AuxDataType.type.BMSTemp ||
                             item.AuxDataTypee == AuxDataType.type.SMBusTemp)
                         {
-                            // This list has fewer types than the cycle version: aux IR and BMS
-                            // temperature are looked up here by plain aux ID or by the composite
-                            // key.
+                            // Same types as the cycle version: each channel value is looked up
+                            // by its NDC data type inside DicCustomValue.
                             if (dicAuxStepData.ContainsKey(item.AuxID) && dicAuxStepData[item.AuxID].DicCustomValue.ContainsKey(item.NdcDataType))
                             {
                                 auxVal = dicAuxStepData[item.AuxID].DicCustomValue[item.NdcDataType];
@@ -859,6 +860,10 @@ namespace BTSDALib.Export
                             {
                                 data = auxVal.EndIR;
                             }
+                        }
+                        if (data == double.MaxValue || data == double.MinValue)
+                        {
+                            data = 0;
                         }
                         strValue += _sysUnit.ToDisplayValueStr(data, uType, fRange, false, 0);
                         strValue += "\t";
@@ -992,11 +997,11 @@ namespace BTSDALib.Export
                                 else
                                 {
                                     StepParam step = LookForStep((Int64)_file.SeqID());
-                                    if (step.StartSeqID == _file.SeqID())
+                                    if (step != null && step.StartSeqID == _file.SeqID())
                                     {
                                         strbulider.Append("0");
                                     }
-                                    else if (step.EndSeqID == _file.SeqID())
+                                    else if (step != null && step.EndSeqID == _file.SeqID())
                                     {
                                         strbulider.Append("1");
                                     }
@@ -1055,6 +1060,7 @@ namespace BTSDALib.Export
                             else if (axType == AxisType.DChgEngRate)
                             {
                                 string tmp = Nda.Curve.GetRateStr(_file.DEng(Unit.UnitIndex.WH), _testInfo.GetNdaxConfig(), _testInfo.GetStep(), _sysUnit, false, false);
+                                strbulider.Append(tmp);
                             }
                             else if (axType == AxisType.Dqdv)
                             {
