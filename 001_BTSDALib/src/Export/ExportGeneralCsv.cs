@@ -431,13 +431,13 @@ namespace BTSDALib.Export
                         }
                     case AxisType.ChgIR:
                         {
-                            double value = _sysUnit.ToDisplayValue(cycle.GetChgIR(_listCycle, _file), Unit.type.Om);
+                            double value = cycle.GetChgIR(_listCycle, _file);
                             _csv[nRow, nCol++] = _sysUnit.ToDisplayValueStr(value, Unit.type.Om, voltRange, false);
                             break;
                         }
                     case AxisType.DChgIR:
                         {
-                            double value = _sysUnit.ToDisplayValue(cycle.GetDChgIR(_listCycle, _file), Unit.type.Om);
+                            double value = cycle.GetDChgIR(_listCycle, _file);
                             _csv[nRow, nCol++] = _sysUnit.ToDisplayValueStr(value, Unit.type.Om, voltRange, false);
                             break;
                         }
@@ -893,7 +893,7 @@ namespace BTSDALib.Export
                     _csv[nRow, nCol] = _sysUnit.ToDisplayValueStr(value, Unit.type.Om, ndcCurr.CurStepRangeF(), false);
                     return;
                 case AxisType.StepID:
-                    _csv[nRow, nCol] = step.CycleID.ToString();
+                    _csv[nRow, nCol] = step.ToDisplayValueStr(t, _sysUnit, false, _testInfo.GetNdaxConfig(), _testInfo.GetStep());
                     return;
                 case AxisType.AllTime:
                     {
