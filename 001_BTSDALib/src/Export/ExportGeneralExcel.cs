@@ -103,7 +103,7 @@ namespace BTSDALib.Export
         // sheet. The workbook is effectively empty until this call.
         _btsExcel.SaveExcel(workbook, strExcelPath);
 
-        if (_file.DataCount(0, 0) > _sysDA.ExcelMaxRow)
+        if (nRowCount > _sysDA.ExcelMaxRow)
         {
           // Each further file is a fresh workbook with its own styles, saved as name_1, name_2 and
           // so on in the same folder. The cursor fields (_currCycleID, _currStepIndex, _currSeqID
@@ -232,8 +232,8 @@ namespace BTSDALib.Export
 
     private void SheetData_OnWriteSheet(object sender, CT_SheetData.EventWriteSheet e)
     {
-      // Exceptions are logged and swallowed here. A failure leaves a truncated sheet, and Run
-      // still saves the file without receiving an error code.
+      // Exceptions are logged and kept as the error code here. A failure leaves a truncated sheet,
+      // and Run still saves the file.
       try
       {
         if (IsVisualReport)
@@ -250,6 +250,10 @@ namespace BTSDALib.Export
       catch (Exception ex)
       {
         LogFile.LogErr(string.Format("SheetData_OnWriteSheet  {0}", ex.ToString()));
+        if (string.IsNullOrEmpty(_errCode))
+        {
+          _errCode = ex.Message;
+        }
       }
     }
 
@@ -392,6 +396,7 @@ namespace BTSDALib.Export
       IBTSFile currRecord = null;
       //写文件头
       int nRowIndex = WriteHead(e.stream);
+      int nHeadRows = nRowIndex;
       StepParam lastStep = null;
 
       foreach (CycleParam cycle in _listCycle)
@@ -467,10 +472,10 @@ namespace BTSDALib.Export
 
             _currProgress.UpdateProgress(i, _file.DataCount(0, 0));
 
-            // The row index counts the header rows too, so each file holds ExcelMaxRow rows in
-            // total. All three loops stop at this limit; the next workbook resumes from the
+            // The header rows are not counted, so each file holds ExcelMaxRow rows besides the
+            // header. All three loops stop at this limit; the next workbook resumes from the
             // cursors.
-            if (nRowIndex >= _sysDA.ExcelMaxRow)
+            if (nRowIndex - nHeadRows >= _sysDA.ExcelMaxRow)
             {
               break;
             }
@@ -482,7 +487,7 @@ namespace BTSDALib.Export
             }
           }
 
-          if (nRowIndex >= _sysDA.ExcelMaxRow)
+          if (nRowIndex - nHeadRows >= _sysDA.ExcelMaxRow)
           {
             break;
           }
@@ -492,7 +497,7 @@ namespace BTSDALib.Export
           lastStep = step;
         }
 
-        if (nRowIndex >= _sysDA.ExcelMaxRow)
+        if (nRowIndex - nHeadRows >= _sysDA.ExcelMaxRow)
         {
           return;
         }
