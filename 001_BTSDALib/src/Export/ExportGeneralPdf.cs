@@ -430,6 +430,14 @@ namespace BTSDALib.Export
 
             //上一个工步的数据
             Common.Nda.Curve.StepParam lastStep = null;
+            if (source is Common.Nda.Curve.StepParam)
+            {
+                int nStepIndex = this._listStep.IndexOf((Common.Nda.Curve.StepParam)source);
+                if (nStepIndex > 0)
+                {
+                    lastStep = this._listStep[nStepIndex - 1];
+                }
+            }
             //填表格的头
             for (int i = 0; i < listType.Count; i++)
             {
@@ -441,9 +449,8 @@ namespace BTSDALib.Export
                 else if (source is Common.Nda.Curve.StepParam)
                 {
                     // The value for each column is taken from the same source object; lastStep is
-                    // null only while the first column is computed.
+                    // the step before it in the step list, or null for the first step.
                     strTitle = this.GetStepValue((Common.Nda.Curve.StepParam)source, lastStep, listType[i], fClsRange);
-                    lastStep = (Common.Nda.Curve.StepParam)source;
                 }
 
                 int nRemainder = i % nLineCount;
@@ -625,14 +632,14 @@ namespace BTSDALib.Export
                 // 充电内阻
                 case Common.Nda.Curve.AxisType.ChgIR:
                     {
-                        double tmp = this._sysUnit.ToDisplayValue(cycle.GetChgIR(this._listCycle, this._file), Common.Unit.type.res_ir);
+                        double tmp = cycle.GetChgIR(this._listCycle, this._file);
                         strValue = this._sysUnit.ToDisplayValueStr(tmp, Common.Unit.type.res_ir, fRange, false);
                     }
                     break;
                 // 放电内阻
                 case Common.Nda.Curve.AxisType.DChgIR:
                     {
-                        double tmp = this._sysUnit.ToDisplayValue(cycle.GetDChgIR(this._listCycle, this._file), Common.Unit.type.res_ir);
+                        double tmp = cycle.GetDChgIR(this._listCycle, this._file);
                         strValue = this._sysUnit.ToDisplayValueStr(tmp, Common.Unit.type.res_ir, fRange, false);
                     }
                     break;
