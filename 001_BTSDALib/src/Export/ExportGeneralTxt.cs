@@ -501,15 +501,15 @@ namespace BTSDALib.Export
                     break; 
                 case AxisType.ChgIR:
                     {
-                        // The value is converted to the display unit here and then formatted again
-                        // with the same unit.
-                        double dValue = _sysUnit.ToDisplayValue(cycle.GetChgIR(_listCycle, _file), Unit.type.mOhm);
+                        // The value stays in base units here and is converted once when it is
+                        // formatted.
+                        double dValue = cycle.GetChgIR(_listCycle, _file);
                         strTmp = _sysUnit.ToDisplayValueStr(dValue, Unit.type.mOhm, cc);
                     }
                     break; 
                 case AxisType.DChgIR:
                     {
-                        double dValue = _sysUnit.ToDisplayValue(cycle.GetDChgIR(_listCycle, _file), Unit.type.mOhm);
+                        double dValue = cycle.GetDChgIR(_listCycle, _file);
                         strTmp = _sysUnit.ToDisplayValueStr(dValue, Unit.type.mOhm, cc);
                     }
                     break;
