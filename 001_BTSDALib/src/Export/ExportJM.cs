@@ -187,6 +187,10 @@ namespace BTSDALib.Export
             catch (Exception ex)
             {
                 Common.LogFile.LogHit(string.Format("ExportJM.SheetData_OnWriteSheet {0}", ex.ToString()));
+                if (string.IsNullOrEmpty(_errCode))
+                {
+                    _errCode = ex.Message;
+                }
             }
         }
 
