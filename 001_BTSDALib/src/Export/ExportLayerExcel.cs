@@ -822,6 +822,10 @@ namespace BTSDALib.Export
             catch (Exception ee)
             {
                 Common.LogFile.LogErr($@"SheetData_OnWriteSheet  {ee.ToString()}");
+                if (string.IsNullOrEmpty(_errCode))
+                {
+                    _errCode = ee.Message;
+                }
             }
         }
 
@@ -1414,7 +1418,7 @@ namespace BTSDALib.Export
                     {
                         // Readings before this workbook's slice are skipped, but cycles and steps
                         // are still walked in order.
-                        if (i < startIndex)
+                        if (i <= startIndex)
                         {
                             continue;
                         }
@@ -1620,11 +1624,10 @@ namespace BTSDALib.Export
                                 if (vari != null)
                                 {
                                     _file.Seek(vari.Item3.AuxID, i);
-                                    if (!_file.IsOK())
+                                    if (_file.IsOK())
                                     {
-                                        continue;
+                                        strValue = _file.GetDfParamValueStr(vari.Item1);
                                     }
-                                    strValue = _file.GetDfParamValueStr(vari.Item1);
                                 }
                             }
                             cell = _btsExcel.GetConvertCellValue(strValue);
@@ -1736,7 +1739,7 @@ namespace BTSDALib.Export
                     for (uint i = step.StartSeqID; (i <= step.EndSeqID) && (i <= endIndex);
                         i++)
                     {
-                        if (i < startIndex)
+                        if (i <= startIndex)
                         {
                             continue;
                         }
