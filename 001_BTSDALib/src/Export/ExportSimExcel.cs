@@ -270,8 +270,8 @@ namespace BTSDALib.Export
 
         /// <summary>
         /// This callback is raised once per sheet while the workbook is saved. Exceptions are
-        /// logged here and not passed on, so one failing sheet does not stop the others from being
-        /// written.
+        /// logged and kept in _errCode here but not passed on, so one failing sheet does not stop
+        /// the others from being written.
         /// </summary>
         private void SheetData_OnWriteSheet(object sender, CT_SheetData.EventWriteSheet e)
         {
@@ -296,6 +296,10 @@ namespace BTSDALib.Export
             catch (Exception exp)
             {
                 LogFile.LogErr(string.Format("ExportSimExcel SheetData_OnWriteSheet  {0}", exp.ToString()));
+                if (string.IsNullOrEmpty(_errCode))
+                {
+                    _errCode = exp.Message;
+                }
             }
 
         }
@@ -716,8 +720,8 @@ namespace BTSDALib.Export
         }
 
         /// <summary>
-        /// Builds the current and voltage chart over the rows of _sheetChannel. DataCount is taken
-        /// from _ChannelRowCount as it stands when this sheet is written.
+        /// Builds the current and voltage chart over the rows of _sheetChannel. DataCount is the
+        /// number of records that fall in this workbook's block, capped at ExcelMaxRow.
         /// </summary>
         private void OnWriteChannelChart(StreamWriter sw, ISheet sheet)
         {
@@ -747,7 +751,8 @@ namespace BTSDALib.Export
             chartParam.listLines.Add(new Tuple<string, Point, Point>(strName, new Point(1, 1), new Point(6, 1)));
             strName = string.Format("{0} Voltage{1}", strTitle, _sysUnit.GetUnitStr(Unit.type.Volt));
             chartParam.listLines.Add(new Tuple<string, Point, Point>(strName, new Point(1, 1), new Point(7, 1)));
-            chartParam.DataCount = _ChannelRowCount;
+            long nRemain = (long)_file.DataCount() - (long)_workBookIndex * (long)_sysDA.ExcelMaxRow;
+            chartParam.DataCount = (int)Math.Max(0L, Math.Min(nRemain, (long)_sysDA.ExcelMaxRow));
             chartParam.CrossBetween = false;
             chartParam.Horizontal = false;
             chartParam.LineNamePosition = LegendPosition.Bottom;
@@ -764,7 +769,7 @@ namespace BTSDALib.Export
         /// </summary>
         private void OnWriteChannel(StreamWriter sw)
         {
-            // Reset per workbook so the chart only counts rows written into this sheet.
+            // Reset per workbook so the count only covers rows written into this sheet.
             _ChannelRowCount = 0;
 
             CT_Cell cell = new CT_Cell();
