@@ -1824,8 +1824,8 @@ namespace BTSDALib.Export
                 return false;
             }
             // Needs a preceding step and at least three later steps. With 10 steps, StepIndex must
-            // be 6 or less. StepIndex 0 is not rejected, so index -1 below would throw.
-            if (step.StepIndex >= listStep.Count - 3)
+            // be 6 or less. StepIndex 0 is rejected because it has no preceding step.
+            if (step.StepIndex < 1 || step.StepIndex >= listStep.Count - 3)
             {
                 return false;
             }
