@@ -1358,7 +1358,7 @@ namespace BTSDALib
                             var cycle = _dicCycles[export.Key].ListCycle[i];
                             WriteSheetCycleData(sw, nRowIndex, ref nColIndex, cycle, export.Key, listAuxData, hasAux, export.Chl);
                         }
-                        else
+                        else if (_dicCycles.ContainsKey(export.Key))
                         {
                             nColIndex += GetAuxDataCount(_config.ListCycleDataType, _dicCycles[export.Key].TestInfo.ListAuxData);
                         }
@@ -1450,6 +1450,11 @@ namespace BTSDALib
                             UpdataProgress();
                         }
 
+                    }
+                    if (bFirst)
+                    {
+                        _btsExcel.AddRowTail(sw);
+                        nRowIndex++;
                     }
                 }
             }
@@ -2388,9 +2393,9 @@ namespace BTSDALib
                     {
                         dicCycleMaxStepCount[cycle.CycleID] = nStepCountInCycle;
                     }
-                    // The whole cycle's step list is added here, including steps the step range
-                    // excludes. Only the counts above apply the step filter.
-                    dicAllStep[v.Key].AddRange(cycle.ListStep);
+                    // Only the steps inside the step range are added here, matching the counts
+                    // above.
+                    dicAllStep[v.Key].AddRange(cycle.ListStep.Where(s => _config.StepRange.IsValidCycle(s.StepID)));
                 }
                 //求出各个循环层最大的总共的工步数量
                 if (nStepCount > nMaxCycleStepCount)
@@ -2431,7 +2436,7 @@ namespace BTSDALib
                         }
                         WriteSheetStepData(sw, nRowIndex, ref nColIndex, step, lastStep, _dicCycles[strkey].TestInfo.Step, strkey, listAuxData, hasAux, _currTask.ListTaskInfo[j].Chl);
                     }
-                    else
+                    else if (_dicCycles.ContainsKey(strkey))
                     {
                         nColIndex += GetAuxDataCount(_config.ListStepDataType, _dicCycles[strkey].TestInfo.ListAuxData);
                     }
@@ -2535,6 +2540,11 @@ namespace BTSDALib
                             //记录上一个工步信息，某些算法会用到
                             lastStep = step;
                         }
+                    }
+                    if (bFirst)
+                    {
+                        _btsExcel.AddRowTail(sw);
+                        nRowIndex++;
                     }
                 }
             }
@@ -2643,19 +2653,21 @@ namespace BTSDALib
                                 break;
                             }
                             Curve.CycleParam cycleData = _dicCycles[strkey].ListCycle[cycle];
-                           
+                            List<Curve.StepParam> listValidStep = cycleData.ListStep.Where(s => _config.StepRange.IsValidCycle(s.StepID)).ToList();
+                            int nStepGroupCount = 0;
+                            dicCycleMaxStepCount.TryGetValue(cycleData.CycleID, out nStepGroupCount);
                             // Every item reserves the widest step count seen for this cycle
                             // number, so a given step lines up in the same columns on every row.
-                            for (int step = 0; step < dicCycleMaxStepCount[(uint)cycle + 1]; step++)
+                            for (int step = 0; step < nStepGroupCount; step++)
                             {                          
-                                if (step >= cycleData.ListStep.Count)
+                                if (step >= listValidStep.Count)
                                 {
-                                    // Missing or filtered steps still use up their columns to keep
-                                    // alignment.
+                                    // Groups past this item's in-range steps still use up their
+                                    // columns to keep alignment.
                                     nColIndex += nStepColCount;
                                     continue;
                                 }
-                                if (!_config.StepRange.IsValidCycle(cycleData.ListStep[step].StepID))
+                                if (!_config.StepRange.IsValidCycle(listValidStep[step].StepID))
                                 {
                                     nColIndex += nStepColCount;
                                     continue;
@@ -2672,8 +2684,8 @@ namespace BTSDALib
                                 {
                                     lastStep = dicLastStep[strkey];
                                 }
-                                WriteSheetStepData(sw, nRowIndex, ref nColIndex, cycleData.ListStep[step], lastStep, _dicCycles[strkey].TestInfo.Step, strkey, listAuxData, hasAux, _currTask.ListTaskInfo[chlIndex].Chl);
-                                dicLastStep[strkey] = cycleData.ListStep[step];
+                                WriteSheetStepData(sw, nRowIndex, ref nColIndex, listValidStep[step], lastStep, _dicCycles[strkey].TestInfo.Step, strkey, listAuxData, hasAux, _currTask.ListTaskInfo[chlIndex].Chl);
+                                dicLastStep[strkey] = listValidStep[step];
                             }
                         }
                     }
@@ -3280,6 +3292,10 @@ namespace BTSDALib
                 foreach (ExportItem export in _currTask.ListTaskInfo)
                 {
                     uint dataCountTmp = 0;
+                    if (!_dicCycles.ContainsKey(export.Key))
+                    {
+                        continue;
+                    }
                     foreach (Common.Nda.Curve.CycleParam cycle in _dicCycles[export.Key].ListCycle)
                     {
                         if (!_config.CycleRange.IsValidCycle(cycle.CycleID))
@@ -3423,7 +3439,7 @@ namespace BTSDALib
                         dicLastStepIndex[strChlkey] = ndc.StepIndex();
                         dicLastChgCount[strChlkey] = ndc.StepChgCount();
                     }
-                    else
+                    else if (_dicCycles.ContainsKey(strChlkey))
                     {
                         nColIndex += GetAuxDataCount(_config.ListDetailDataType, _dicCycles[strChlkey].TestInfo.ListAuxData);
                         continue;
@@ -3516,6 +3532,7 @@ namespace BTSDALib
                         _btsExcel.AddRowTail(sw);
                         nRowIndex++;
                         dataCount += ndc.DataCount();
+                        _rowIndex += (int)ndc.DataCount();
                         continue;
                     }
                     bool bFirst = true;
@@ -3601,6 +3618,11 @@ namespace BTSDALib
                         lastStepID = ndc.StepID();
                         nStepIndex = ndc.StepIndex();
                         lastChgCount = ndc.StepChgCount();
+                    }
+                    if (bFirst)
+                    {
+                        _btsExcel.AddRowTail(sw);
+                        nRowIndex++;
                     }
                     dataCount += ndc.DataCount();
                 }
@@ -3692,6 +3714,7 @@ namespace BTSDALib
                         lastInfo.dTotalTime = step.LastStepTotalTime;
                         lastInfo.nStepIndex = step.StepIndex;
                         lastInfo.nCycleID = cycle.CycleID;
+                        lastInfo.CurrStep = step;
                         if (lastStep != null)
                         {
                             // The previous step's running totals are used as the base when
@@ -4262,7 +4285,7 @@ namespace BTSDALib
         {
             double dValue = SystemUnit.ToDisplayValue(dBaseCap,UnitIndex.MAh_ID) + Curve.ToDisplayValue(ndc, t, UnitIndex.MAh_ID);
 
-            return GetRate(testInfo, dValue, false, ndc.CurStepRangeF(), ref nStyle);
+            return GetRate(testInfo, dValue, true, ndc.CurStepRangeF(), ref nStyle);
         }
 
         private CT_Cell GetEngRateCell(ExportDataTestInfo testInfo, Common.Nda.IBTSFile ndc, double dBaseEng, AxisType t, ref uint nStyle)
@@ -4794,6 +4817,7 @@ namespace BTSDALib
             {
                 int nGraphWidth = 8;
                 int nGraphHeight = 20;
+                _lineChartRow = 1;
 
                 if (_config.GraphModee == GFReportConfig.GraphMode.CompareLine)
                 {
@@ -4916,8 +4940,9 @@ namespace BTSDALib
         {
             // When a series spans several non-adjacent cell blocks, formulas copy them into two
             // contiguous helper columns, because a chart series needs one range. Rows start at 1
-            // under the names row.
-            int nRow = 1;
+            // under the names row, and each series continues below the rows of the one before.
+            int nRow = _lineChartRow;
+            int nStartRow = nRow;
 
             int nColX = nLineChartIndex;
             int nColY = nLineChartIndex + 1;
@@ -4945,8 +4970,9 @@ namespace BTSDALib
                 }
             }
 
-            chartParam.listLines.Add(new Tuple<string, Point, Point>(strChl, new Point(nColX, 1), new Point(nColY, 1)));
-            chartParam.DataCount = Math.Max(nRow - 1, chartParam.DataCount); 
+            _lineChartRow = nRow;
+            chartParam.listLines.Add(new Tuple<string, Point, Point>(strChl, new Point(nColX, nStartRow), new Point(nColY, nStartRow)));
+            chartParam.DataCount = Math.Max(nRow - nStartRow, chartParam.DataCount); 
             chartParam.SheetData = e.Sheet;
         }
 
@@ -5423,6 +5449,10 @@ namespace BTSDALib
         }
 
         private AllChlLineData _allChlLineData = new AllChlLineData();
+        /// <summary>
+        /// Next free row for helper chart data on the line-chart sheet.
+        /// </summary>
+        private int _lineChartRow = 1;
         #endregion
 
     }
