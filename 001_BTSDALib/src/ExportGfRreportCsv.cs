@@ -74,11 +74,7 @@ namespace BTSDALib
                     {
                         if (_config.ListHead.Count > i && _config.ListHead[i].Count > j)
                         {
-                            // Each filled custom-heading cell moves the column on by two, and a
-                            // missing cell moves it on by one. For example, two filled cells land
-                            // in columns 1 and 3.
                             _csv[i + 1, nColIndex] = _config.ListHead[i][j];
-                            nColIndex++;
                         }
                         nColIndex++;
                     }
@@ -175,10 +171,10 @@ namespace BTSDALib
                         // channel's full block width.
                         nColIndex += GetAuxDataCount(listDataType, listAuxData);
                     }
+                    nRowIndex++;
                 }
 
-                // The per-channel name row and the field title row share nRowIndex. When both are
-                // written, the field titles overwrite the names in the same columns.
+                // The field title row follows the per-channel name row when names are written.
                 nColIndex = 1;
                 foreach (ExportItem task in _currTask.ListTaskInfo)
                 {
@@ -425,7 +421,7 @@ namespace BTSDALib
                         CycleParam cycle = _dicCycles[task.Key].ListCycle[i];
                         ExportCycleCell(nRowIndex, ref nColIndex, cycle, task.Key, listAuxData, bExportAux, task.Chl);
                     }
-                    else
+                    else if (_dicCycles.ContainsKey(task.Key))
                     {
                         // Channels without this cycle keep their column block empty.
                         nColIndex += GetAuxDataCount(_config.ListCycleDataType, _dicCycles[task.Key].TestInfo.ListAuxData);
@@ -1103,9 +1099,9 @@ namespace BTSDALib
                             dicCycle[cycle.CycleID] = nCycleMax;
                         }
 
-                        // All steps of a valid cycle are collected, including those the step
-                        // filter rejects, while the row count uses filtered steps only.
-                        dicAllStep[v.Key].AddRange(cycle.ListStep);
+                        // Only the steps of a valid cycle that pass the step filter are collected,
+                        // matching the row count.
+                        dicAllStep[v.Key].AddRange(cycle.ListStep.Where(s => _config.StepRange.IsValidCycle(s.StepID)));
                     }
                 }
                 if (nRowMaxCount > nMaxStepRowCount)
@@ -1146,7 +1142,7 @@ namespace BTSDALib
                         }
                         ExportStepCell(nRowIndex, ref nColIndex, step, ppLast, _dicCycles[strChlKey].TestInfo.Step, strChlKey, listAuxData, bExportAux, task.Chl);
                     }
-                    else
+                    else if (_dicCycles.ContainsKey(strChlKey))
                     {
                         nColIndex += GetAuxDataCount(_config.ListStepDataType, _dicCycles[strChlKey].TestInfo.ListAuxData);
                     }
@@ -1371,19 +1367,22 @@ namespace BTSDALib
                             }
 
                             CycleParam cycle = _dicCycles[strChlKey].ListCycle[i];
+                            List<StepParam> listValidStep = cycle.ListStep.Where(s => _config.StepRange.IsValidCycle(s.StepID)).ToList();
+                            int nStepGroupCount = 0;
+                            dicCycle.TryGetValue(cycle.CycleID, out nStepGroupCount);
                             // For every cycle position, as many step groups are written as the
-                            // widest channel has for that cycle. Missing or filtered steps are
-                            // padded with blank column blocks.
-                            for (int j = 0; j < dicCycle[(uint)i + 1]; j++)
+                            // widest channel has for that cycle. Groups past this channel's
+                            // filtered steps are padded with blank column blocks.
+                            for (int j = 0; j < nStepGroupCount; j++)
                             {
-                                if (j >= cycle.ListStep.Count)
+                                if (j >= listValidStep.Count)
                                 {
                                     nColIndex += nColCount;
                                     continue;
                                 }
 
 
-                                if (!_config.StepRange.IsValidCycle(cycle.ListStep[j].StepID))
+                                if (!_config.StepRange.IsValidCycle(listValidStep[j].StepID))
                                 {
                                     nColIndex += nColCount;
                                     continue;
@@ -1394,10 +1393,10 @@ namespace BTSDALib
                                 {
                                     ppLast = dicPPLast[strChlKey];
                                 }
-                                ExportStepCell(nRowIndex, ref nColIndex, cycle.ListStep[j], ppLast, _dicCycles[strChlKey].TestInfo.Step, strChlKey, listAuxData, bExportAux, _currTask.ListTaskInfo[n].Chl);
+                                ExportStepCell(nRowIndex, ref nColIndex, listValidStep[j], ppLast, _dicCycles[strChlKey].TestInfo.Step, strChlKey, listAuxData, bExportAux, _currTask.ListTaskInfo[n].Chl);
                                 // The previous step is tracked per channel across cycles, matching
                                 // the vertical layout.
-                                dicPPLast[strChlKey] = cycle.ListStep[j];
+                                dicPPLast[strChlKey] = listValidStep[j];
                             }
                         }
                     }
@@ -2024,7 +2023,7 @@ namespace BTSDALib
 
             //获取最大的循环数
             UInt32 nMaxCount = 0;
-            foreach (ExportItem task in _currTask.ListTaskInfo)
+            foreach (ExportItem task in _currTask.ListTaskInfo.Where(x => _dicCycles.ContainsKey(x.Key)))
             {
                 UInt32 nCount = 0;
                 foreach (CycleParam cycle in _dicCycles[task.Key].ListCycle)
@@ -2180,7 +2179,7 @@ namespace BTSDALib
                         dicCurrStepIndex[strCurrKey] = ndcCurr.StepIndex();
                         dicStepChgCount[strCurrKey] = ndcCurr.StepChgCount();
                     }
-                    else
+                    else if (_dicCycles.ContainsKey(strCurrKey))
                     {
                         nColIndex += GetAuxDataCount(_config.ListDetailDataType, _dicCycles[strCurrKey].TestInfo.ListAuxData);
                     }
@@ -2273,6 +2272,7 @@ namespace BTSDALib
                     {
                         nRowIndex++;
                         nTotalCount += ndc.DataCount(0, 0);
+                        _rowIndex += (int)ndc.DataCount(0, 0);
                         continue;
                     }
                     LastStepInfo lastStep = new LastStepInfo();
@@ -2441,6 +2441,7 @@ namespace BTSDALib
                                 lastStep.dTotalTime = step.LastStepTotalTime;
                                 lastStep.nStepIndex = step.StepIndex;
                                 lastStep.nCycleID = cycle.CycleID;
+                                lastStep.CurrStep = step;
                                 if (ppLast != null)
                                 {
                                     // Steps that do not charge, rest steps included, carry the
