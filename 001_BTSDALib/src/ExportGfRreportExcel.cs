@@ -466,7 +466,7 @@ namespace BTSDALib
                         if (_config.ListHead.Count > i && _config.ListHead[i].Count > j)
                         {
                             CT_Cell valCell = _btsExcel.GetCellValue(_config.ListHead[i][j]);
-                            _btsExcel.AddCell(sw, nRowIndex, nCellIndex++, valCell.v, valCell.t, valCell.s);
+                            _btsExcel.AddCell(sw, nRowIndex, nCellIndex, valCell.v, valCell.t, valCell.s);
                         }
                         ++nCellIndex;
                     }
@@ -793,7 +793,7 @@ namespace BTSDALib
                             var cycle = _dicCycles[item.Key].ListCycle[nCycleIndex];
                             ExportCycleCell(sw, nRowIndex, ref nColIndex, cycle, item.Key, listAuxData, bAuxAxis, item.Chl);
                         }
-                        else
+                        else if (_dicCycles.ContainsKey(item.Key))
                         {
                             // A channel without this cycle leaves its column block empty, so the
                             // channels to its right stay under their own headers.
@@ -891,6 +891,11 @@ namespace BTSDALib
                         {
                             continue;
                         }
+                    }
+                    if (bFirstCell)
+                    {
+                        _btsExcel.AddRowTail(sw);
+                        ++nRowIndex;
                     }
                 }
             }
@@ -1438,6 +1443,10 @@ namespace BTSDALib
         }
 
         private AllChlLineData _allChlLineData = new AllChlLineData();
+        /// <summary>
+        /// Next free row for helper chart data on the line-chart sheet.
+        /// </summary>
+        private int _lineChartRow = 1;
 
         #endregion
 
@@ -1513,8 +1522,8 @@ namespace BTSDALib
                     {
                         dicCycleCount[cycle.CycleID] = nCycleStepCount;
                     }
-                    // All steps of a valid cycle are queued for the row walk.
-                    dicChlStep[item.Key].AddRange(cycle.ListStep);
+                    // The in-range steps of a valid cycle are queued for the row walk.
+                    dicChlStep[item.Key].AddRange(cycle.ListStep.Where(s => _config.StepRange.IsValidCycle(s.StepID)));
                 }
                 if (nChlStepCount > nMaxStepCount)
                 {
@@ -1551,7 +1560,7 @@ namespace BTSDALib
                         }
                         ExportStepCell(sw, nRowIndex, ref nColIndex, step, stepLast, _dicCycles[strKey].TestInfo.Step, strKey, listAuxData, bAuxAxis, _currTask.ListTaskInfo[nChl].Chl);
                     }
-                    else
+                    else if (_dicCycles.ContainsKey(strKey))
                     {
                         nColIndex += GetAuxDataCount(_config.ListStepDataType, _dicCycles[strKey].TestInfo.ListAuxData);
                     }
@@ -1655,6 +1664,11 @@ namespace BTSDALib
                             UpdataProgress();
                             lastStep = step;
                         }
+                    }
+                    if (bFirstCell)
+                    {
+                        _btsExcel.AddRowTail(sw);
+                        ++nRowIndex;
                     }
                 }
             }
@@ -1764,19 +1778,22 @@ namespace BTSDALib
                             break;
                         }
                         var cycle = _dicCycles[strKey].ListCycle[j];
-                        // The step-slot count is looked up by cycle ID j+1, taken from the widest
+                        List<StepParam> listValidStep = cycle.ListStep.Where(s => _config.StepRange.IsValidCycle(s.StepID)).ToList();
+                        int nStepSlotCount = 0;
+                        dicCycleCount.TryGetValue(cycle.CycleID, out nStepSlotCount);
+                        // The step-slot count is looked up by the cycle's ID, taken from the widest
                         // instance of that cycle across channels. Every channel then reserves the
                         // same columns for it.
-                        for (int k = 0; k < dicCycleCount[(uint)j + 1]; k++)
+                        for (int k = 0; k < nStepSlotCount; k++)
                         {
-                            if (k >= cycle.ListStep.Count)
+                            if (k >= listValidStep.Count)
                             {
-                                // Missing or out-of-range steps still use a full column group
-                                // (nTitleRepeat wide). This keeps later steps under their headers.
+                                // Slots past this channel's in-range steps still use a full column
+                                // group (nTitleRepeat wide). This keeps later steps under their headers.
                                 nColIndex += nTitleRepeat;
                                 continue;
                             }
-                            if (!_config.StepRange.IsValidCycle(cycle.ListStep[k].StepID))
+                            if (!_config.StepRange.IsValidCycle(listValidStep[k].StepID))
                             {
                                 nColIndex += nTitleRepeat;
                                 continue;
@@ -1791,10 +1808,10 @@ namespace BTSDALib
                             {
                                 stepLast = dicLastStep[strKey];
                             }
-                            ExportStepCell(sw, nRowIndex, ref nColIndex, cycle.ListStep[k], stepLast, _dicCycles[strKey].TestInfo.Step, strKey, listAuxData, bAuxAxis, _currTask.ListTaskInfo[i].Chl);
+                            ExportStepCell(sw, nRowIndex, ref nColIndex, listValidStep[k], stepLast, _dicCycles[strKey].TestInfo.Step, strKey, listAuxData, bAuxAxis, _currTask.ListTaskInfo[i].Chl);
                             // The previous exported step is kept per channel and given to
                             // ExportStepCell, whose DCIR value needs the step before.
-                            dicLastStep[strKey] = cycle.ListStep[k];
+                            dicLastStep[strKey] = listValidStep[k];
                         }
                     }
                 }
@@ -2585,6 +2602,7 @@ namespace BTSDALib
                     _btsExcel.AddRowTail(sw);
                     ++nRowIndex;
                     nTotalDataCount += ndc.DataCount(0, 0);
+                    _rowIndex += (int)ndc.DataCount(0, 0);
                     continue;
                 }
                 bool bFirstCell = true;
@@ -2665,6 +2683,11 @@ namespace BTSDALib
                     lastStepIndex = ndc.StepIndex();
                     lastStepChgCount = ndc.StepChgCount();
                 }
+                if (bFirstCell)
+                {
+                    _btsExcel.AddRowTail(sw);
+                    ++nRowIndex;
+                }
                 nTotalDataCount += ndc.DataCount(0, 0);
             }
         }
@@ -2739,6 +2762,7 @@ namespace BTSDALib
                         lastInfo.dTotalTime = step.LastStepTotalTime;
                         lastInfo.nStepIndex = step.StepIndex;
                         lastInfo.nCycleID = cycle.CycleID;
+                        lastInfo.CurrStep = step;
                         if (lastStep != null)
                         {
                             if (Common.StepType.IsCharge(lastStep.StepTypee))
@@ -3769,6 +3793,7 @@ namespace BTSDALib
             {
                 int nGraphWidth = 8;
                 int nGraphHeight = 20;
+                _lineChartRow = 1;
                 if (_config.GraphModee == GFReportConfig.GraphMode.CompareLine)
                 {
                     ExportCompareLineChart(e, nGraphWidth, nGraphHeight);
@@ -3877,8 +3902,10 @@ namespace BTSDALib
 
         private void LineChartDataChange(CT_SheetData.EventWriteSheet e, int nLineChartIndex, string strChl, BtsExcel.ChartParam chartParam, List<LineRect> rtX, List<LineRect> rtY, DataType t)
         {
-            // Helper rows start at 1 because row 0 holds the channel titles.
-            int nRowIndex = 1;
+            // Helper rows start at 1 because row 0 holds the channel titles, and each series
+            // continues below the rows of the one before.
+            int nRowIndex = _lineChartRow;
+            int nStartRow = nRowIndex;
             int nColX = nLineChartIndex;
             int nColY = nLineChartIndex + 1;
             string strSheetName = GetSheetName(t);
@@ -3903,10 +3930,11 @@ namespace BTSDALib
                     nRowIndex++;
                 }
             }
-            // Series refer to the helper columns from row 1. DataCount is the longest series added
-            // so far.
-            chartParam.listLines.Add(new Tuple<string, Point, Point>(strChl, new Point(nColX, 1), new Point(nColY, 1)));
-            chartParam.DataCount = Math.Max(nRowIndex - 1, chartParam.DataCount);
+            // Series refer to the helper columns from their first row. DataCount is the longest
+            // series added so far.
+            _lineChartRow = nRowIndex;
+            chartParam.listLines.Add(new Tuple<string, Point, Point>(strChl, new Point(nColX, nStartRow), new Point(nColY, nStartRow)));
+            chartParam.DataCount = Math.Max(nRowIndex - nStartRow, chartParam.DataCount);
             chartParam.SheetData = e.Sheet;
         }
 
