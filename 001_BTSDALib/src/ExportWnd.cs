@@ -141,7 +141,8 @@ namespace BTSDALib
         {
             // Closing during an export asks for confirmation. Declining returns without setting
             // e.Cancel, so the form still closes and only the thread abort is skipped.
-            if ((this._threadExport != null) && this._threadExport.IsAlive)
+            Thread threadExport = this._threadExport;
+            if ((threadExport != null) && threadExport.IsAlive)
             {
                 if (MessageBox.Show(Resource.whetherCancelExport, Resource.ask, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) != DialogResult.Yes)
                 {
@@ -149,7 +150,7 @@ namespace BTSDALib
                 }
                 // The abort surfaces in RunExportThread as ThreadAbortException, which it converts
                 // into the cancellation marker.
-                this._threadExport.Abort();
+                threadExport.Abort();
             }
             if (this._customWnd != null)
             {
