@@ -407,6 +407,8 @@ namespace BTSDALib
                         MessageBoxDefaultButton.Button1);
                     if (dr == DialogResult.Yes)
                     {
+                        int nNewIndex = cbxProgramNameList.SelectedIndex;
+                        cbxProgramNameList.SelectedIndex = _lastSelectIndex;
                         if (!OnApply())
                         {
                             // Validation failed, so stay on the scheme being edited and keep its
@@ -415,6 +417,7 @@ namespace BTSDALib
                             return;
                         }
                         SaveConfig();
+                        cbxProgramNameList.SelectedIndex = nNewIndex;
                     }
                     else if (dr == DialogResult.Cancel)
                     {
@@ -1470,6 +1473,10 @@ namespace BTSDALib
             if (!_isSetting)
             {
                 GetCurrParamFromDisplay();
+            }
+            else
+            {
+                _currGraphType = cbxGraphType.SelectedIndex;
             }
 
             RefreshPreview();
