@@ -211,7 +211,7 @@ namespace BTSDALib
                                     // The resume then starts from the moved-from channel and its
                                     // test, not the current one.
                                     task.HisChl = listMoveChl[i].Item1;
-                                    task.HisTestID = MySql.GetCurrTestID(task.HisChl);
+                                    task.HisTestID = listMoveChl[i].Item1.TestID;
                                     if (task.HisTestID != 0)
                                     {
                                         break;
@@ -235,6 +235,7 @@ namespace BTSDALib
             catch (Exception ex)
             {
                 LogFile.LogErr(ex.ToString());
+                task.LoadErrCode = ex.Message;
             }
             finally
             {
