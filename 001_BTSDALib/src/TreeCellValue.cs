@@ -1033,7 +1033,7 @@ namespace BTSDALib
                 else
                 {
                     double time = 0;
-                    if (!btsData.File.Is9s())
+                    if (btsData.File.Is9s())
                     {
                         time = file.TotalTime();
                     }
