@@ -559,7 +559,7 @@ namespace BTSDALib
         {
             if (CurrDoubleClickRowChanged != null)
             {
-                CurrDoubleClickRowChanged(this, new RowEventAgrs(_currentRowIndex));
+                CurrDoubleClickRowChanged(this, new RowEventAgrs(_currentDoubleClickRow));
             }
         }
 
