@@ -512,7 +512,7 @@ ref MARGINS pMarInset);
                     _pointTitle = new Point(this.Width / 2, e.Y);
                     if (_pointTitle.X + Control.MousePosition.X > Screen.PrimaryScreen.Bounds.Width)
                     {
-                        _pointTitle.X = Screen.PrimaryScreen.Bounds.Width - this.Width;
+                        _pointTitle.X = Control.MousePosition.X - (Screen.PrimaryScreen.Bounds.Width - this.Width);
                     }
                 }
             }
