@@ -92,10 +92,10 @@ public class BTSData
             sq.Fields["Device_id"].Value = sDevice;
             sq.Fields["unit_id"].Value = sUnit;
             sq.Fields["chl_id"].Value = sChannel;
-            // Loop reuses iStep, so it is reset to 3 before Update for the catch block.
-            for (iStep = 0; iStep <= Information.UBound(CapArray, 1) - 1; iStep++)
-                sq.Fields["Cap" + Conversions.ToString(iStep + 1)].Value = CapArray[iStep];
+            // Loop uses its own counter; iStep is 3 from here so the catch block cancels the new row.
             iStep = 3;
+            for (var iCap = 0; iCap <= Information.UBound(CapArray, 1) - 1; iCap++)
+                sq.Fields["Cap" + Conversions.ToString(iCap + 1)].Value = CapArray[iCap];
             sq.Update();
             // Date and the generated sequence are read back after Update so the summary row can
             // reference them.
