@@ -90,7 +90,7 @@ namespace BTSDALib.Export
                                 uiStartSeqID = _listCycle[_listCycle.Count - 1].StartSeqID;
                             }
 
-                            if (CustomReport.CycleTo > 0 && CustomReport.CycleToInRecord <= _listCycle.Count)
+                            if (CustomReport.CycleTo > 0 && CustomReport.CycleToInRecord > 0 && CustomReport.CycleToInRecord <= _listCycle.Count)
                             {
                                 // The end is passed as a count relative to the start, not an
                                 // absolute ID. For example, start 500 and cycle end 1200 give 700.
@@ -1403,6 +1403,11 @@ namespace BTSDALib.Export
                             }
                         }
 
+                        if (accessValue == Double.MaxValue || accessValue == Double.MinValue)
+                        {
+                            accessValue = 0;
+                        }
+
                         str = _sysUnit.ToDisplayValueStr(accessValue, Ut, fRange, false, 0);
                         this.AddSingleCell(str, index++, nRowCount, nMaxColCount, ref nCol1, ref nCol2, ref nCol3, table1, table2, table3);
                     }
@@ -1562,11 +1567,11 @@ namespace BTSDALib.Export
                                 {
 
                                     StepParam sp = LookForStep(_file.SeqID());
-                                    if  ( sp.StartSeqID == _file.SeqID())
+                                    if  (sp != null && sp.StartSeqID == _file.SeqID())
                                     {
                                         str = "0";
                                     }
-                                    else if (sp.EndSeqID == _file.SeqID())
+                                    else if (sp != null && sp.EndSeqID == _file.SeqID())
                                     {
                                         str = "1";
                                     }
