@@ -201,6 +201,23 @@ namespace BTSDA.Tests
         }
 
         [Fact]
+        public void CustomExcelRecordTimeInMillisecondsHasTheMillisecondTimeStyle()
+        {
+            var messages = new List<string>();
+            string path = Export("rbExportCustom", "rbExcel", messages).Single();
+
+            Assert.Equal(new[] { Common.Resource.Resource.exportFinish }, messages);
+            using (var stream = File.OpenRead(path))
+            {
+                var book = new XSSFWorkbook(stream);
+                // Record 2, a minute into the first step: its step time with milliseconds.
+                ICell cell = book.GetSheet("Record").Cast<IRow>().SelectMany(r => r.Cells)
+                    .First(c => c.CellType == CellType.String && c.StringCellValue == "0:01:00.000");
+                Assert.Equal("[hh]:mm:ss.000", cell.CellStyle.GetDataFormatString());
+            }
+        }
+
+        [Fact]
         public void ExcelReportOverTheRowLimitGoesOnInFurtherWorkbooks()
         {
             var messages = new List<string>();
