@@ -236,5 +236,23 @@ namespace BTSDA.Tests
             IEnumerable<double> records = lines.Select(Values).Where(v => v.Length == 7 && IsNumber(v[0]) && v[1].Contains(":")).Select(v => double.Parse(v[0], CultureInfo.InvariantCulture));
             Assert.Equal(Enumerable.Range(1, 426).Select(i => (double)i), records);
         }
+
+        [Fact]
+        public void ExcelReportWhoseRecordsFitTheRowLimitButNotItsRowsGoesOn()
+        {
+            var messages = new List<string>();
+            SysConfigParam config = null;
+            string[] files = Export("rbExportGeneral", "rbExcel", messages, wnd =>
+            {
+                config = wnd.SysConfig;
+                config.SysDA.ExcelMaxRow = 430;
+            });
+            config.SysDA.ExcelMaxRow = 1000000;
+
+            // 426 records but 441 rows of 430 each: report and report_1, every record once.
+            Assert.Equal(new[] { "report.xlsx", "report_1.xlsx" }, files.Select(Path.GetFileName));
+            IEnumerable<double> records = files.SelectMany(Read).Select(Values).Where(v => v.Length == 7 && IsNumber(v[0]) && v[1].Contains(":")).Select(v => double.Parse(v[0], CultureInfo.InvariantCulture));
+            Assert.Equal(Enumerable.Range(1, 426).Select(i => (double)i), records);
+        }
     }
 }

@@ -144,6 +144,31 @@ namespace BTSDA.Tests
             Assert.Matches(@"(?m)^\s*426(\.000)?\s", text);
         }
 
+        [Fact]
+        public void LayeredExcelOverTheRowLimitHoldsEachRecordOnce()
+        {
+            string path = TestFrame.Example();
+            string dir = Path.GetDirectoryName(path);
+            ChildFrame frame = TestFrame.Open(path);
+            SysConfigParam config = frame.BTSDataa.SysConfig;
+            try
+            {
+                config.SysDA.ExcelMaxRow = 200;
+                Assert.Equal(new[] { Common.Resource.Resource.exportFinish }, Export(frame, "rbExportLayer", "rbExcel", dir));
+            }
+            finally
+            {
+                config.SysDA.ExcelMaxRow = 1000000;
+                frame.Close();
+            }
+            // 426 records of 200 each: report, report_1, report_2, the records in order, each once.
+            string[] files = { "report.xlsx", "report_1.xlsx", "report_2.xlsx" };
+            Assert.Equal(files, Directory.GetFiles(dir, "report*").Select(Path.GetFileName).OrderBy(f => f));
+            string text = string.Concat(files.Select(f => ReportText(Path.Combine(dir, f))));
+            IEnumerable<int> records = Regex.Matches(text, @"(?m)^(\d+)\.000 .* 2026-01-05 \d\d:\d\d:\d\d\r?$").Cast<Match>().Select(m => int.Parse(m.Groups[1].Value));
+            Assert.Equal(Enumerable.Range(1, 426), records);
+        }
+
         [Theory]
         [InlineData("rbExcel")]
         [InlineData("rbPdf")]
