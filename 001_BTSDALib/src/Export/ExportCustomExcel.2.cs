@@ -893,6 +893,10 @@ namespace BTSDALib.Export
             catch (Exception err)
             {
                 LogFile.LogErr(string.Format("SheetData_OnWriteSheet  {0}", err.ToString()));
+                if (string.IsNullOrEmpty(_errCode))
+                {
+                    _errCode = err.Message;
+                }
             }
         }
     }
