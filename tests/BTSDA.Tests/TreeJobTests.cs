@@ -286,5 +286,35 @@ namespace BTSDA.Tests
             }
             Assert.Equal("C0,C1,C2,S8,S9,S10,S11", Rows());
         }
+
+        [Fact]
+        public void ExpandingStepsOfCollapsedCyclesKeepsEachStepsLastRecord()
+        {
+            Click("MenuItemCollapseCycle");
+            Click("MenuItemExpandStep");
+            string rows = Rows();
+            Assert.Equal(39, Data.TreeGridRows.Count);
+            // Collapsing the records keeps the first and last record of every step.
+            Click("MenuItemCollapseDetail");
+            Assert.Equal(rows, Rows());
+        }
+
+        [Fact]
+        public void ExpandRangeExpandsTheRecordsOfTheLastStep()
+        {
+            Click("MenuItemExpandStep");
+            // Step 4 of cycle 3 is the last step of the test (a rest of 11 records).
+            WithDialog<ExpendRange>(() => Click("MenuItemExpendRange"), dialog =>
+            {
+                TestFrame.Get<TextBox>(dialog, "txtCycleRange").Text = "3";
+                TestFrame.Get<RadioButton>(dialog, "rbStep").Checked = true;
+                TestFrame.Get<Button>(dialog, "btnUnSelect").PerformClick();
+                DataGridView steps = TestFrame.Get<DataGridView>(dialog, "dataGridViewStepType");
+                steps.Rows[3].Cells[TestFrame.Get<DataGridViewColumn>(dialog, "colCheck").Index].Value = true;
+                TestFrame.Get<Button>(dialog, "btnExpend").PerformClick();
+            });
+            Assert.Equal(39 + 11 - 2, Data.TreeGridRows.Count);
+            Assert.Equal(1 + 11, Rows().Split(',').SkipWhile(r => r != "S11").Count());
+        }
     }
 }
