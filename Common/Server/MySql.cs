@@ -285,7 +285,8 @@ namespace Common
         }
 
         /// <summary>
-        /// A 9-series channel's notes are its test row's batch and plan name (MySqlHelper9).
+        /// The notes of the channel's test (chl.TestID, or the current test when that is 0); a
+        /// 9-series channel's are its test row's batch and plan name (MySqlHelper9).
         /// </summary>
         public static TestNoteChlInfo GetTestNoteChlInfo(Channel chl)
         {
@@ -294,7 +295,7 @@ namespace Common
                 BTS9.SqlStartInfo9 info = MySqlHelper9.GetStartInfo(chl.SvrIP, chl.Zwj.Nuid, chl.RealChlID, chl.TestID);
                 return new TestNoteChlInfo { SN = info.batch, StepName = info.stepname };
             }
-            return GetTestNoteChlInfo(chl.SvrIP, (byte)chl.DevType, chl.DevID, chl.UnitID, chl.ChlID, chl.TestID);
+            return GetTestNoteChlInfo(chl.SvrIP, (byte)chl.DevType, chl.DevID, chl.UnitID, chl.ChlID, chl.TestID != 0 ? chl.TestID : GetCurrTestID(chl));
         }
 
         /// <summary>
