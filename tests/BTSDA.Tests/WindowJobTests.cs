@@ -224,6 +224,46 @@ namespace BTSDA.Tests
             }
         }
 
+        /// <summary>
+        /// A source chosen in the dialog is filtered, not the test the dialog was opened on: an
+        /// .nda test with the example .ndax chosen gives that .ndax filtered by records.
+        /// </summary>
+        [Fact]
+        public void DataFilterFiltersTheChosenSourceFile()
+        {
+            string path = TestFrame.Example("example.nda");
+            string chosen = TestFrame.Example();
+            string saveDir = Path.Combine(Path.GetDirectoryName(path), "filtered");
+            ChildFrame frame = TestFrame.Open(path);
+            ChildFrame filtered = null;
+            try
+            {
+                Click<DataFilter>(frame, null, wnd =>
+                {
+                    // As the browse button does: the chosen path in the box, the test's file let go.
+                    TestFrame.Find<TextBox>(wnd, "txtSourceFilePath").Text = chosen;
+                    typeof(DataFilter).GetField("_file", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(wnd, null);
+                    TestFrame.Find<TextBox>(wnd, "txtSaveFilePath").Text = saveDir;
+                    TestFrame.Find<RadioButton>(wnd, "rbRecord").Checked = true;
+                    TestFrame.Find<TextBox>(wnd, "txtRecordCount").Text = "20";
+                    TestFrame.Find<CheckBox>(wnd, "cbOpenWhenFinish").Checked = true;
+                    TestFrame.Get<Button>(wnd, "btnOK").PerformClick();
+                });
+                filtered = Program.Frames.Last();
+                TestFrame.WaitLoaded(filtered);
+
+                Assert.Equal(Path.Combine(saveDir, "example.ndax"), filtered.FilePathName);
+                Assert.Contains(filtered.BTSDataa.ListCurveData, data => data.ListData.Count == 36);
+                // The chosen file's step plan goes with it.
+                Assert.NotEmpty(filtered.BTSDataa.GetStep().ListStep);
+            }
+            finally
+            {
+                filtered?.Close();
+                frame.Close();
+            }
+        }
+
         #region NdcReader rules
 
         [DllImport("NdcReader.dll", CallingConvention = CallingConvention.Cdecl)]
