@@ -70,5 +70,16 @@ namespace BTSDA.Tests
             // The connection opens again only if the error path closed it.
             Assert.Equal("OK", data.WritData("XXW123", "1", "PC-01", "B1", "OK", "1", "2", "3", "3.1;"));
         }
+
+        [Fact]
+        public void MoreCapacitiesThanCapColumnsFailsThatWriteOnly()
+        {
+            var data = new BTSData.BTSData();
+            Assert.StartsWith("NG;", data.WritData("XXW123", "1", "PC-01", "B1", "OK", "1", "2", "3", "1;2;3;4;5;6;7;8;9;10;11;"));
+
+            // The failed row is not kept, and the next write opens the connection again.
+            Assert.Equal("OK", data.WritData("XXW123", "1", "PC-01", "B1", "OK", "1", "2", "3", "3.1;"));
+            Assert.Equal("1", Query("select group_concat(No) from WCP123001_05A"));
+        }
     }
 }
