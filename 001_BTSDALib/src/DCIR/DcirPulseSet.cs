@@ -259,6 +259,13 @@ namespace BTSDALib.DCIR
 
                 #endregion
 
+                // The checked values are parsed here first, so a bad entry throws before anything is written.
+                if (rbV1Seq.Checked) { uint.Parse(txtV1Seq.Text); }
+                if (rbV1Time.Checked) { uint.Parse(txtV1Time.Text); }
+                if (rbV2Seq.Checked) { uint.Parse(txtV2Seq.Text); }
+                if (rbV2Time.Checked) { uint.Parse(txtV2Time.Text); }
+                if (rbNoPulse.Checked) { int.Parse(txtNoPulse1.Text); int.Parse(txtNoPulse2.Text); }
+
                 // dcir1获取数据
                 var dcir1 = _dcirConfig.PulseDcr1;
                 if (rbV1FirstRecord.Checked)
