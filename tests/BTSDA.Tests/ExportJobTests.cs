@@ -201,6 +201,23 @@ namespace BTSDA.Tests
         }
 
         [Fact]
+        public void CustomExcelRecordTimeInMillisecondsHasTheMillisecondTimeStyle()
+        {
+            var messages = new List<string>();
+            string path = Export("rbExportCustom", "rbExcel", messages).Single();
+
+            Assert.Equal(new[] { Common.Resource.Resource.exportFinish }, messages);
+            using (var stream = File.OpenRead(path))
+            {
+                var book = new XSSFWorkbook(stream);
+                // Record 2, a minute into the first step: its step time with milliseconds.
+                ICell cell = book.GetSheet("Record").Cast<IRow>().SelectMany(r => r.Cells)
+                    .First(c => c.CellType == CellType.String && c.StringCellValue == "0:01:00.000");
+                Assert.Equal("[hh]:mm:ss.000", cell.CellStyle.GetDataFormatString());
+            }
+        }
+
+        [Fact]
         public void ExcelReportOverTheRowLimitGoesOnInFurtherWorkbooks()
         {
             var messages = new List<string>();
@@ -217,6 +234,24 @@ namespace BTSDA.Tests
             string[] lines = files.SelectMany(Read).ToArray();
             AssertCyclesAndSteps(lines);
             IEnumerable<double> records = lines.Select(Values).Where(v => v.Length == 7 && IsNumber(v[0]) && v[1].Contains(":")).Select(v => double.Parse(v[0], CultureInfo.InvariantCulture));
+            Assert.Equal(Enumerable.Range(1, 426).Select(i => (double)i), records);
+        }
+
+        [Fact]
+        public void ExcelReportWhoseRecordsFitTheRowLimitButNotItsRowsGoesOn()
+        {
+            var messages = new List<string>();
+            SysConfigParam config = null;
+            string[] files = Export("rbExportGeneral", "rbExcel", messages, wnd =>
+            {
+                config = wnd.SysConfig;
+                config.SysDA.ExcelMaxRow = 430;
+            });
+            config.SysDA.ExcelMaxRow = 1000000;
+
+            // 426 records but 441 rows of 430 each: report and report_1, every record once.
+            Assert.Equal(new[] { "report.xlsx", "report_1.xlsx" }, files.Select(Path.GetFileName));
+            IEnumerable<double> records = files.SelectMany(Read).Select(Values).Where(v => v.Length == 7 && IsNumber(v[0]) && v[1].Contains(":")).Select(v => double.Parse(v[0], CultureInfo.InvariantCulture));
             Assert.Equal(Enumerable.Range(1, 426).Select(i => (double)i), records);
         }
     }
