@@ -6,7 +6,7 @@ using Xunit;
 namespace BTSDA.Tests
 {
     /// <summary>
-    /// Each test writes to its own database file made from 004_BTSData/schema.sql, which the ADODB
+    /// Each test writes to its own database file made from BTSData/schema.sql, which the ADODB
     /// stand-in opens through ADODB_SQLITE.
     /// </summary>
     public class BTSDataTests : IDisposable
