@@ -39,7 +39,6 @@ namespace BTSDALib.Export
         private uint _styleYellowMiddle = 0;
         private uint _styleYellowRight = 0;
         private uint _styleDateTime = 0;
-        private int _ChannelRowCount = 0;
         private Color _crYellow = Color.FromArgb(255, 255, 204);
         private Color _crLightBlue = Color.FromArgb(204, 255, 255);
         /// <summary>
@@ -769,9 +768,6 @@ namespace BTSDALib.Export
         /// </summary>
         private void OnWriteChannel(StreamWriter sw)
         {
-            // Reset per workbook so the count only covers rows written into this sheet.
-            _ChannelRowCount = 0;
-
             CT_Cell cell = new CT_Cell();
             int nRowIndex = 0;
             int nCol = 0;
@@ -889,8 +885,6 @@ namespace BTSDALib.Export
                         _btsExcel.AddRowTail(sw);
 
                         _currProgress.UpdateProgress(nSeqID, _file.DataCount());
-
-                        _ChannelRowCount = nRowIndex;
 
                         // The header takes row 0, so data fills rows 1 through ExcelMaxRow. The
                         // same test is repeated after the step and cycle loops so that all three
