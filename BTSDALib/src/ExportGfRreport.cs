@@ -2667,11 +2667,6 @@ namespace BTSDALib
                                     nColIndex += nStepColCount;
                                     continue;
                                 }
-                                if (!_config.StepRange.IsValidCycle(listValidStep[step].StepID))
-                                {
-                                    nColIndex += nStepColCount;
-                                    continue;
-                                }
                                 if ((nColIndex + _config.ListCycleDataType.Count) >= 16384)
                                 {
                                     break;

@@ -1382,12 +1382,6 @@ namespace BTSDALib
                                 }
 
 
-                                if (!_config.StepRange.IsValidCycle(listValidStep[j].StepID))
-                                {
-                                    nColIndex += nColCount;
-                                    continue;
-                                }
-
                                 StepParam ppLast = null;
                                 if (dicPPLast.ContainsKey(strChlKey))
                                 {

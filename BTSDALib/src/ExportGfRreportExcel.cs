@@ -1793,11 +1793,6 @@ namespace BTSDALib
                                 nColIndex += nTitleRepeat;
                                 continue;
                             }
-                            if (!_config.StepRange.IsValidCycle(listValidStep[k].StepID))
-                            {
-                                nColIndex += nTitleRepeat;
-                                continue;
-                            }
                             // Stops before a step group would pass the 16384-column limit.
                             if (nColIndex + _config.ListCycleDataType.Count >= 16384)
                             {
