@@ -489,8 +489,8 @@ namespace BTSDALib
                 // block still reports the finish status and closes the source file.
                 if (ValueValidate.IsFileUsed(fileName))
                 {
-                    LogFile.LogErr(string.Format("文件{0}已经被打开，无法访问", fileName));
                     _saveAsErrCode = string.Format("文件{0}已经被打开，无法访问", fileName);
+                    LogFile.LogErr(_saveAsErrCode);
                     return;
                 }
 
@@ -794,9 +794,9 @@ namespace BTSDALib
 
                 if (ValueValidate.IsFileUsed(fileName))
                 {
-                    LogFile.LogErr(string.Format("文件{0}已经被打开，无法访问", fileName));
                     this._saveAsStatus = SaveAsStatus.failed;
                     this._saveAsErrCode = string.Format("文件{0}已经被打开，无法访问", fileName);
+                    LogFile.LogErr(this._saveAsErrCode);
                     return;
                 }
 
