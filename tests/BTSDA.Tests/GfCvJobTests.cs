@@ -13,10 +13,14 @@ namespace BTSDA.Tests
     public class GfCvJobTests
     {
         [Theory]
-        [InlineData(GFConfigForm.FileType.Excel)]
-        [InlineData(GFConfigForm.FileType.Csv)]
-        public void GfReportWritesTheCyclesOfEachTest(GFConfigForm.FileType type)
+        [InlineData(GFConfigForm.FileType.Excel, false)]
+        [InlineData(GFConfigForm.FileType.Csv, false)]
+        [InlineData(GFConfigForm.FileType.Excel, true)]
+        [InlineData(GFConfigForm.FileType.Csv, true)]
+        public void GfReportWritesTheCyclesOfEachTest(GFConfigForm.FileType type, bool secondFileGone)
         {
+            // With secondFileGone the second test's file is gone by the time of the export: the
+            // report still holds the first test's three cycles, and no error is shown.
             // The report's schemes are kept beside the program: start from the default one.
             string schemes = Path.Combine(BTS.ConfigDir(), "GFReport");
             if (Directory.Exists(schemes))
@@ -26,8 +30,19 @@ namespace BTSDA.Tests
             string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "BTSDA.Gf-" + Guid.NewGuid().ToString("N"))).FullName;
             var gf = new GFReport("user", true)
             {
-                ListFilePath = new List<string> { TestFrame.Example("example.ndax"), TestFrame.Example("example.nda") },
+                ListFilePath = new List<string> { TestFrame.Example("example.ndax"), secondFileGone ? Path.Combine(dir, "gone.nda") : TestFrame.Example("example.nda") },
                 DstDir = dir
+            };
+            bool error = false;
+            var boxes = new Timer { Interval = 50 };
+            boxes.Tick += (sender, e) =>
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible);
+                if (box != null)
+                {
+                    error = true;
+                    box.Close();
+                }
             };
             try
             {
@@ -40,8 +55,10 @@ namespace BTSDA.Tests
                 JobFiles.Click(gf, "btnProgramSet_Click");
                 bool done = false;
                 gf.ExportFinish += (sender, e) => done = true;
+                boxes.Start();
                 Assert.True(gf.StartExport());
                 TestFrame.WaitUntil(() => done);
+                Assert.False(error);
 
                 // One file (BtsDa mode, not by channel): both tests side by side on the cycle
                 // sheet, each with the configured columns and its three cycles, whose numbers and
@@ -76,95 +93,13 @@ namespace BTSDA.Tests
                     first = 2;
                 }
                 var columns = GFReportConfig.AllCycleDataType;
-                for (int test = 0; test < 2; test++)
+                for (int test = 0; test < (secondFileGone ? 1 : 2); test++)
                 {
                     for (int i = 0; i < 3; i++)
                     {
                         Assert.Equal((i + 1).ToString(), cell(first + i, test * columns.Count + columns.IndexOf(Common.Nda.Curve.AxisType.LoopTimes)));
                         Assert.Equal(cycles[i].CCap * 1000, double.Parse(cell(first + i, test * columns.Count + columns.IndexOf(Common.Nda.Curve.AxisType.CCAH)), System.Globalization.CultureInfo.InvariantCulture), 3);
                     }
-                }
-            }
-            finally
-            {
-                gf.Close();
-            }
-        }
-
-        [Theory]
-        [InlineData(GFConfigForm.FileType.Excel)]
-        [InlineData(GFConfigForm.FileType.Csv)]
-        public void GfReportLeavesOutATestWhoseFileCannotBeOpened(GFConfigForm.FileType type)
-        {
-            // The second test's file is gone by the time of the export: the report still holds
-            // the first test's three cycles, and no error is shown.
-            string schemes = Path.Combine(BTS.ConfigDir(), "GFReport");
-            if (Directory.Exists(schemes))
-            {
-                Directory.Delete(schemes, true);
-            }
-            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "BTSDA.Gf-" + Guid.NewGuid().ToString("N"))).FullName;
-            var gf = new GFReport("user", true)
-            {
-                ListFilePath = new List<string> { TestFrame.Example("example.ndax"), Path.Combine(dir, "gone.nda") },
-                DstDir = Directory.CreateDirectory(Path.Combine(dir, "out")).FullName
-            };
-            bool error = false;
-            var boxes = new Timer { Interval = 50 };
-            boxes.Tick += (sender, e) =>
-            {
-                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible);
-                if (box != null)
-                {
-                    error = true;
-                    box.Close();
-                }
-            };
-            try
-            {
-                gf.Show();
-                TestFrame.OnDialog<GFConfigForm>(cfg =>
-                {
-                    ((GFConfigForm.Settings)TestFrame.Get<PropertyGrid>(cfg, "propertyGrid1").SelectedObject).ExportFile = type;
-                    TestFrame.Get<Button>(cfg, "btnOK").PerformClick();
-                });
-                JobFiles.Click(gf, "btnProgramSet_Click");
-                bool done = false;
-                gf.ExportFinish += (sender, e) => done = true;
-                boxes.Start();
-                Assert.True(gf.StartExport());
-                TestFrame.WaitUntil(() => done);
-                Assert.False(error);
-
-                string path = Directory.GetFiles(Path.Combine(dir, "out")).Single();
-                ChildFrame frame = TestFrame.Open(TestFrame.Example("example.ndax"));
-                var cycles = frame.BTSDataa.CycleList;
-                frame.Close();
-                Func<int, int, string> cell;
-                int first;
-                if (type == GFConfigForm.FileType.Excel)
-                {
-                    using (var stream = File.OpenRead(path))
-                    {
-                        var sheet = new XSSFWorkbook(stream).GetSheet("Cycle");
-                        Assert.Equal(4, sheet.LastRowNum);
-                        var format = new NPOI.SS.UserModel.DataFormatter(System.Globalization.CultureInfo.InvariantCulture);
-                        cell = (r, c) => format.FormatCellValue(sheet.GetRow(r).GetCell(c));
-                    }
-                    first = 2;
-                }
-                else
-                {
-                    string[] lines = File.ReadAllLines(path);
-                    Assert.Equal(5, lines.Length);
-                    cell = (r, c) => lines[r].Split(',')[c];
-                    first = 2;
-                }
-                var columns = GFReportConfig.AllCycleDataType;
-                for (int i = 0; i < 3; i++)
-                {
-                    Assert.Equal((i + 1).ToString(), cell(first + i, columns.IndexOf(Common.Nda.Curve.AxisType.LoopTimes)));
-                    Assert.Equal(cycles[i].CCap * 1000, double.Parse(cell(first + i, columns.IndexOf(Common.Nda.Curve.AxisType.CCAH)), System.Globalization.CultureInfo.InvariantCulture), 3);
                 }
             }
             finally
