@@ -217,41 +217,26 @@ namespace BTSDA.Tests
             }
         }
 
-        [Fact]
-        public void ExcelReportOverTheRowLimitGoesOnInFurtherWorkbooks()
+        [Theory]
+        [InlineData(200, "report.xlsx,report_1.xlsx,report_2.xlsx")]
+        [InlineData(430, "report.xlsx,report_1.xlsx")]
+        public void ExcelReportOverTheRowLimitGoesOnInFurtherWorkbooks(int maxRow, string workbooks)
         {
             var messages = new List<string>();
             SysConfigParam config = null;
             string[] files = Export("rbExportGeneral", "rbExcel", messages, wnd =>
             {
                 config = wnd.SysConfig;
-                config.SysDA.ExcelMaxRow = 200;
+                config.SysDA.ExcelMaxRow = maxRow;
             });
             config.SysDA.ExcelMaxRow = 1000000;
 
-            // 441 rows of 200 each: report, report_1, report_2, the records in order, each once.
-            Assert.Equal(new[] { "report.xlsx", "report_1.xlsx", "report_2.xlsx" }, files.Select(Path.GetFileName));
+            // 441 rows (426 records) of maxRow each: report, report_1, ..., the records in order,
+            // each once; 430 holds all the records but not all the rows.
+            Assert.Equal(workbooks.Split(','), files.Select(Path.GetFileName));
             string[] lines = files.SelectMany(Read).ToArray();
             AssertCyclesAndSteps(lines);
             IEnumerable<double> records = lines.Select(Values).Where(v => v.Length == 7 && IsNumber(v[0]) && v[1].Contains(":")).Select(v => double.Parse(v[0], CultureInfo.InvariantCulture));
-            Assert.Equal(Enumerable.Range(1, 426).Select(i => (double)i), records);
-        }
-
-        [Fact]
-        public void ExcelReportWhoseRecordsFitTheRowLimitButNotItsRowsGoesOn()
-        {
-            var messages = new List<string>();
-            SysConfigParam config = null;
-            string[] files = Export("rbExportGeneral", "rbExcel", messages, wnd =>
-            {
-                config = wnd.SysConfig;
-                config.SysDA.ExcelMaxRow = 430;
-            });
-            config.SysDA.ExcelMaxRow = 1000000;
-
-            // 426 records but 441 rows of 430 each: report and report_1, every record once.
-            Assert.Equal(new[] { "report.xlsx", "report_1.xlsx" }, files.Select(Path.GetFileName));
-            IEnumerable<double> records = files.SelectMany(Read).Select(Values).Where(v => v.Length == 7 && IsNumber(v[0]) && v[1].Contains(":")).Select(v => double.Parse(v[0], CultureInfo.InvariantCulture));
             Assert.Equal(Enumerable.Range(1, 426).Select(i => (double)i), records);
         }
     }
