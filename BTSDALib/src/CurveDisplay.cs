@@ -462,12 +462,13 @@ namespace BTSDALib
                         }
                     }
 
-                    if (bIncl)
+                    // The ranges are clipped to the data present, as in the per-step drawing, so a
+                    // split that runs past the end does not make GetRange throw.
+                    int count = Math.Min(item.DataCount, Math.Min(listX.Count, listY.Count) - item.FirstPos);
+                    if (bIncl && count > 0)
                     {
-                        // The ranges are taken straight from the split positions. The lists must
-                        // still line up with the split indexes here.
-                        listResultX.AddRange(listX.GetRange(item.FirstPos, item.DataCount));
-                        listResultY.AddRange(listY.GetRange(item.FirstPos, item.DataCount));
+                        listResultX.AddRange(listX.GetRange(item.FirstPos, count));
+                        listResultY.AddRange(listY.GetRange(item.FirstPos, count));
                     }
                 }
             }
@@ -1020,6 +1021,12 @@ namespace BTSDALib
                         // Looked up again for every step. Cycle layer is false here, so per-record
                         // data is used.
                         CurveDatas xData = CurveDatas.LookForLineData(btsData.ListCurveData, this.CurveParam.XType, 0, AuxDataType.type.Standard, false, string.Empty);
+                        // A series that is not loaded, or holds no points, is left out, as the
+                        // drawing leaves it out.
+                        if (xData == null || xData.ListData.Count <= 0)
+                        {
+                            continue;
+                        }
                         CurveSplit stepSplit = dicSplitStep[step.StepIndex];
 
                         int count = Math.Min(stepSplit.DataCount, xData.ListData.Count - stepSplit.FirstPos);
@@ -1036,6 +1043,10 @@ namespace BTSDALib
 
                             Unit.UnitIndex u = this.CurverItem.YName[i].UnitIndex;
                             CurveDatas yData = CurveDatas.LookForLineData(btsData.ListCurveData, axisType, parameterAux, typeAux, false, ndfAuxKey);
+                            if (yData == null || yData.ListData.Count <= 0)
+                            {
+                                continue;
+                            }
                             CurveDatas yData2 = null;
 
                             if (this.CurveParam.ListYLine[i].AxisType == AxisType.IntreDqdvRate

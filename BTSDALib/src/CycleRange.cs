@@ -72,8 +72,8 @@ namespace BTSDALib
             {
                 panelCycle.From = _listRange[0].X.ToString();
                 panelCycle.To = _listRange[0].Y.ToString();
-                panelCycle.MaxCycleCount = MaxCycleCount;
             }
+            panelCycle.MaxCycleCount = MaxCycleCount;
 
             for (int i = 1; i < _listRange.Count; i++)
             {
@@ -94,7 +94,7 @@ namespace BTSDALib
             }
 
             // The form grows by one row height for each range beyond the first.
-            this.Height += (_listRange.Count - 1) * panelCycle.Height;
+            this.Height += (Math.Max(_listRange.Count, 1) - 1) * panelCycle.Height;
 
             this.Controls.Clear();
             foreach (var panel in listPanel)

@@ -498,12 +498,13 @@ namespace BTSDALib
                                 NdcFile ndcFile = Ndax.OpenFile(strPath, null, ref pwd);
                                 if (ndcFile != null)
                                 {
-                                    // A failed open is logged, but the file is still registered
-                                    // below.
+                                    // A failed open is logged, and the item is skipped like a
+                                    // missing path.
                                     if (!ndcFile.OpenFile(true, false))
                                     {
                                         ndcFile.CloseFile();
                                         LogFile.LogErr(string.Format("打开ndax文件失败:{0}", strPath));
+                                        continue;
                                     }
                                     //导出时用到的需要显示的通道信息
                                     ExportDataTestInfo testInfo = new ExportDataTestInfo();
@@ -566,9 +567,8 @@ namespace BTSDALib
                                         testInfo.Barcode = System.Text.Encoding.Default.GetString(listTestInfo[listTestInfo.Count - 1].chBarcode).Trim('\0');
                                         testInfo.SN  = System.Text.Encoding.Default.GetString(listTestInfo[listTestInfo.Count - 1].chBatchs).Trim('\0');
                                         testInfo.StepFileName = System.Text.Encoding.Default.GetString(listTestInfo[listTestInfo.Count - 1].chStepName).Trim('\0');
-                                        // devInfo is read here without a null check, only when
-                                        // test info exists.
-                                        testInfo.Chl.DevType = (DevType.type)devInfo.Value.btDevType;
+                                        // A file without device info (checked above) keeps the default type.
+                                        testInfo.Chl.DevType = (DevType.type)devInfo.GetValueOrDefault().btDevType;
                                         testInfo.Chl.DevID = listTestInfo[listTestInfo.Count - 1].btDevID;
                                         testInfo.Chl.UnitID = listTestInfo[listTestInfo.Count - 1].btSubDevID;
                                         testInfo.Chl.ChlID = listTestInfo[listTestInfo.Count - 1].btChlID;

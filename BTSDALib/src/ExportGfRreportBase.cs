@@ -554,12 +554,13 @@ namespace BTSDALib
                                 NdcFile file = Ndax.OpenFile(strPath, null, ref strPassword);
                                 if (file != null)
                                 {
-                                    // When opening fails, the file is closed and logged, but it is
-                                    // still registered below and its test info is still read.
+                                    // When opening fails, the file is closed and logged, and the
+                                    // item is skipped like a missing path.
                                     if (!file.OpenFile(true, false))
                                     {
                                         file.CloseFile();
                                         LogFile.LogErr(string.Format("打开ndax文件失败:{0}", strPath));
+                                        continue;
                                     }
                                     ExportDataTestInfo testInfo = new ExportDataTestInfo();
                                     string strTestInfoFilePath = Path.GetDirectoryName(file.FullFilePathMain) + "\\TestInfo.xml";

@@ -59,11 +59,12 @@ namespace BTSDALib
         /// <summary>
         /// 添加各列的标题
         /// </summary>
-        private void ExportTitleRow(List<AxisType> listDataType, List<AuxDataTypeWithFlag> listAuxData, int nColTeamCount, Curve.DataType dt)
+        /// <param name="nRowIndex">the buffer row of the first heading row</param>
+        /// <param name="bAppend">whether the saved rows are added to the file or start it</param>
+        private void ExportTitleRow(List<AxisType> listDataType, List<AuxDataTypeWithFlag> listAuxData, int nColTeamCount, Curve.DataType dt, int nRowIndex = 1, bool bAppend = false)
         {
-            // The title row follows any custom heading rows. With CustomHeadRow 2, the titles go
-            // in row 3.
-            int nRowIndex = 1;
+            // The title row follows any custom heading rows. With CustomHeadRow 2 and nRowIndex 1,
+            // the titles go in row 3.
 
             if (_config.CustomHeadRow > 0 && _config.CustomHeadCol > 0)
             {
@@ -74,7 +75,7 @@ namespace BTSDALib
                     {
                         if (_config.ListHead.Count > i && _config.ListHead[i].Count > j)
                         {
-                            _csv[i + 1, nColIndex] = _config.ListHead[i][j];
+                            _csv[nRowIndex, nColIndex] = _config.ListHead[i][j];
                         }
                         nColIndex++;
                     }
@@ -208,7 +209,7 @@ namespace BTSDALib
             }
             // The title rows are flushed and the buffer is emptied. Data rows can then restart at
             // row 1 of the buffer while the titles stay in the file above them.
-            _csv.Save(false);
+            _csv.Save(bAppend);
             _csv.Clear();
         }
 
@@ -2483,10 +2484,13 @@ namespace BTSDALib
             {
                 _csv[nRowIndex, 1] = string.Format("CH{0}-{1}", exportItem.Chl.UnitID, exportItem.Chl.ChlID);
             }
-            // The name takes a row of its own, followed by one title group per listed step.
+            // The name takes a row of its own, followed by one title group per listed step. The
+            // titles start the file for the first channel written and are added to it for the
+            // others; the data rows then restart at row 1 of the buffer.
             nRowIndex++;
             //添加标题行
-            ExportTitleRow(_config.ListDetailDataType, listAuxData, listStep.Count, Curve.DataType.Data);
+            ExportTitleRow(_config.ListDetailDataType, listAuxData, listStep.Count, Curve.DataType.Data, nRowIndex, _rowIndex > 0);
+            nRowIndex = 1;
 
             //导出循环数据
             for (int j = 0; j < nMaxSeqID; j++)

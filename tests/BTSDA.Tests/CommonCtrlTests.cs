@@ -141,6 +141,22 @@ namespace BTSDA.Tests
         }
 
         [Fact]
+        public void CycleRangeWindowWithNoRangesHasOneRowUpToTheLastCycle()
+        {
+            using (var wnd = new BTSDALib.CycleRange { MaxCycleCount = 10 })
+            {
+                int height = wnd.Height;
+                wnd.Show();
+                Assert.Equal(height, wnd.Height);
+                var row = TestFrame.Get<BTSDALib.CycleRangePanel>(wnd, "panelCycle");
+                row.From = "2";
+                row.To = "8";
+                TestFrame.Get<Button>(wnd, "btnOK").PerformClick();
+                Assert.Equal(new[] { new Point(2, 8) }, wnd.ListRange);
+            }
+        }
+
+        [Fact]
         public void PanelExPaintsAnErrorLightAtItsRow()
         {
             using (var panel = new PanelEx { Size = new Size(19, 60), BackColor = Color.White, ListPosError = new List<int> { 30 } })

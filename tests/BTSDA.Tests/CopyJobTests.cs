@@ -29,6 +29,9 @@ namespace BTSDA.Tests
         {
             TreeGridView grid = TestFrame.Get<TreeGridView>(frame, "dataGridView1");
             System.Drawing.Rectangle head = grid.GetCellDisplayRectangle(col, -1, false);
+            // The pointer first comes to the head, away from the column borders, where the grid
+            // shows its resize cursor and takes no click.
+            Call(grid, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, head.X + head.Width / 2, head.Y + head.Height / 2, 0));
             foreach (string on in new[] { "OnMouseDown", "OnMouseUp" })
             {
                 Call(grid, on, new MouseEventArgs(MouseButtons.Left, 1, head.X + head.Width / 2, head.Y + head.Height / 2, 0));
@@ -79,21 +82,40 @@ namespace BTSDA.Tests
             }
         }
 
-        [Fact]
-        public void CurveCopyHoldsTheCurvesPoints()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void CurveCopyHoldsTheCurvesPoints(bool auxLine)
         {
             ChildFrame frame = TestFrame.Open(TestFrame.Example());
+            // With auxLine the curve also asks for an aux channel that the test does not hold (as
+            // a curve set up on another test does): the curve leaves it out, and so does the copy.
+            var aux = new Common.CurveLineParam { AxisType = Common.Nda.Curve.AxisType.AuxData, AuxDataType = Common.AuxDataType.type.Temp, AuxKey = 99 };
+            if (auxLine)
+            {
+                // The curve set dialog, closed with OK, draws the curves again from the settings.
+                frame.SysConfig.SysDA.ListCurve.First(c => c.IsShow).ListYLine.Add(aux);
+                TestFrame.OnDialog<BTSDALib.Steps.CurverConfigWnd>(wnd => TestFrame.Get<Button>(wnd, "btnOK").PerformClick());
+                TestFrame.Get<ToolStripMenuItem>(frame, "MenuItemCurveSet").PerformClick();
+                TestFrame.WaitLoaded(frame);
+            }
             try
             {
                 // Over the total time the curve is copied a block of columns per cycle.
+                Clipboard.Clear();
                 Call(frame, "Curve_OnCopyData", null, EventArgs.Empty);
                 string[] lines = Clipboard.GetText().Split('\n');
-                Assert.Equal("Cycle 1\t\t\tCycle 2\t\t\tCycle 3\t\t\t", lines[0].TrimEnd('\r'));
+                Assert.StartsWith("Cycle 1\t", lines[0]);
+                if (!auxLine)
+                {
+                    Assert.Equal("Cycle 1\t\t\tCycle 2\t\t\tCycle 3\t\t\t", lines[0].TrimEnd('\r'));
+                }
                 Assert.StartsWith("Total time\tVoltage(V)\tCurrent(mA)\t", lines[1]);
                 Assert.Contains("\t2.9900\t1000.0000\t", lines[2]);
             }
             finally
             {
+                frame.SysConfig.SysDA.ListCurve.ForEach(c => c.ListYLine.RemoveAll(l => l.AuxKey == aux.AuxKey));
                 frame.Close();
             }
         }

@@ -24,12 +24,14 @@ namespace BTSDA.Tests
         /// Opens the example, presses the export item and, in the dialog, chooses the report kind,
         /// the file type, the example's own folder and the name "report", lets setup do the rest,
         /// presses export and answers the closing message (a dialog still open after a minute is
-        /// closed). Returns the files written and the messages shown.
+        /// closed). Returns the files written and the messages shown. The test is the example, or
+        /// the one at path.
         /// </summary>
-        private static string[] Export(string kind, string type, List<string> messages, Action<ExportWnd> setup = null)
+        private static string[] Export(string kind, string type, List<string> messages, Action<ExportWnd> setup = null, string path = null)
         {
-            string dir = Path.GetDirectoryName(TestFrame.Example());
-            ChildFrame frame = TestFrame.Open(Path.Combine(dir, "example.ndax"));
+            path = path ?? TestFrame.Example();
+            string dir = Path.GetDirectoryName(path);
+            ChildFrame frame = TestFrame.Open(path);
             bool started = false;
             var watch = Stopwatch.StartNew();
             var timer = new Timer { Interval = 50 };
@@ -168,21 +170,39 @@ namespace BTSDA.Tests
         }
 
         [Theory]
-        [InlineData("rbExcel", 3 + 12 + 426 + 6)]
-        [InlineData("rbPdf", 3 + 12 + 426)]
-        [InlineData("rbCsv", 3)]
-        [InlineData("rbTxt", 3)]
-        public void CustomReportHoldsTheColumnTickedInItsDesigner(string type, int rows)
+        [InlineData("rbExcel", 3 + 12 + 426 + 6, false)]
+        [InlineData("rbPdf", 3 + 12 + 426, false)]
+        [InlineData("rbPdf", 3 + 12 + 426, true)]
+        [InlineData("rbCsv", 3, false)]
+        [InlineData("rbTxt", 3, false)]
+        public void CustomReportHoldsTheColumnTickedInItsDesigner(string type, int rows, bool currLimits)
         {
             var messages = new List<string>();
             string title = Common.Nda.Curve.Text(Common.Nda.Curve.AxisType.ChgEndVolt);
+            // With currLimits the first step of the plan limits the current to 0.5 A to 2 A.
+            string path = TestFrame.Example();
+            if (currLimits)
+            {
+                string folder = Path.Combine(Path.GetDirectoryName(path), "unpacked");
+                ZipHelper.UnZip(path, folder, null, null);
+                string plan = File.ReadAllText(Path.Combine(folder, "Step.xml"));
+                plan = new System.Text.RegularExpressions.Regex("<prtCurrH />(.*?)<prtCurrL />", System.Text.RegularExpressions.RegexOptions.Singleline)
+                    .Replace(plan, "<prtCurrH>2</prtCurrH>$1<prtCurrL>0.5</prtCurrL>", 1);
+                File.WriteAllText(Path.Combine(folder, "Step.xml"), plan);
+                new ICSharpCode.SharpZipLib.Zip.FastZip().CreateZip(path, folder, false, null);
+            }
             string[] lines = Read(Export("rbExportCustom", type, messages, wnd =>
             {
                 // The designer opens beside the dialog; tick the cycles' charge end voltage.
                 ExportCustom custom = Application.OpenForms.OfType<ExportCustom>().Single();
                 DataGridView grid = (DataGridView)custom.Controls.Find("dataGridViewColumn", true)[0];
                 grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[1].Value == title).Cells[0].Value = true;
-            }).Single());
+            }, path).Single());
+            if (currLimits)
+            {
+                Assert.Contains(lines, l => l.Contains(Common.Resource.Resource.currH + ": 2000.000mA"));
+                Assert.Contains(lines, l => l.Contains(Common.Resource.Resource.currL + ": 500.000mA"));
+            }
 
             Assert.Equal(new[] { Common.Resource.Resource.exportFinish }, messages);
             Assert.Contains(lines, l => l.Contains(title));
@@ -198,6 +218,32 @@ namespace BTSDA.Tests
                 AssertCyclesAndSteps(lines);
                 Assert.Contains(lines, l => l.Contains("16.667") && l.Contains("52.415") && (type != "rbExcel" || l.Contains("0:01:00.000")));
             }
+        }
+
+        [Fact]
+        public void CustomPdfAuxTableHoldsTheChosenAuxKindsUnderTheirTitles()
+        {
+            // A rest of three records with a voltage aux channel (3.1 V) and a temperature aux
+            // channel (25 °C); only temperature is chosen.
+            string path = JobFiles.Ndax((ndc, list) =>
+            {
+                ndc.SaveAuxData(Common.Ndc.AuxKey.GetKey(1, 0, 0, 0), list.Select(r => { r.btFlag = (byte)DataFlag.type.U; r.dAuxValue = 3.1; return r; }).ToList());
+                ndc.SaveAuxData(Common.Ndc.AuxKey.GetKey(2, 0, 0, 0), list.Select(r => { r.btFlag = (byte)DataFlag.type.T; r.dAuxValue = 25; return r; }).ToList());
+            }, (StepType.type.REST, new[] { new[] { 0, 3.9, 0 }, new[] { 60, 3.9, 0 }, new[] { 120, 3.9, 0 } }));
+            var messages = new List<string>();
+            string[] lines = Read(Export("rbExportCustom", "rbPdf", messages, wnd =>
+            {
+                ExportCustom custom = Application.OpenForms.OfType<ExportCustom>().Single();
+                TestFrame.Find<ComboBox>(custom, "comboBoxColumns").SelectedIndex = 4;
+                DataGridView grid = TestFrame.Find<DataGridView>(custom, "dataGridViewColumn");
+                grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[1].Value == AuxDataType.ToString(AuxDataType.DataType.TEMPERATURE)).Cells[0].Value = true;
+            }, path).Single());
+
+            Assert.Equal(new[] { Common.Resource.Resource.exportFinish }, messages);
+            // Each record of the aux table: its id, its time and the temperature alone.
+            var rows = lines.SkipWhile(l => !l.Contains(Common.Resource.Resource.auxData)).Select(Values).Where(v => v.Length > 0 && IsNumber(v[0])).ToList();
+            Assert.Equal(3, rows.Count);
+            Assert.All(rows, v => Assert.Equal(new[] { "25.0" }, v.Skip(3)));
         }
 
         [Fact]

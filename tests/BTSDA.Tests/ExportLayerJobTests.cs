@@ -214,6 +214,9 @@ namespace BTSDA.Tests
             }
             string text = ReportText(report);
             Assert.Equal(3, CycleRows(text));
+            // The energy columns are in mWh.
+            Assert.Contains(Common.Resource.Resource.ceng + "(mWh)", text);
+            Assert.Contains(Common.Resource.Resource.deng + "(mWh)", text);
         }
 
         [Fact]

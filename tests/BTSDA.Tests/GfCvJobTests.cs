@@ -12,25 +12,22 @@ namespace BTSDA.Tests
 {
     public class GfCvJobTests
     {
-        [Theory]
-        [InlineData(GFConfigForm.FileType.Excel, false)]
-        [InlineData(GFConfigForm.FileType.Csv, false)]
-        [InlineData(GFConfigForm.FileType.Excel, true)]
-        [InlineData(GFConfigForm.FileType.Csv, true)]
-        public void GfReportWritesTheCyclesOfEachTest(GFConfigForm.FileType type, bool secondFileGone)
+        /// <summary>
+        /// Opens the GF report on the two files with the default scheme, chooses the file type in
+        /// its settings, lets setup do the rest, exports into dir and returns the file written; no
+        /// error may be shown.
+        /// </summary>
+        private static string Report(GFConfigForm.FileType type, string second, string dir, Action<GFReport> setup = null)
         {
-            // With secondFileGone the second test's file is gone by the time of the export: the
-            // report still holds the first test's three cycles, and no error is shown.
             // The report's schemes are kept beside the program: start from the default one.
             string schemes = Path.Combine(BTS.ConfigDir(), "GFReport");
             if (Directory.Exists(schemes))
             {
                 Directory.Delete(schemes, true);
             }
-            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "BTSDA.Gf-" + Guid.NewGuid().ToString("N"))).FullName;
             var gf = new GFReport("user", true)
             {
-                ListFilePath = new List<string> { TestFrame.Example("example.ndax"), secondFileGone ? Path.Combine(dir, "gone.nda") : TestFrame.Example("example.nda") },
+                ListFilePath = new List<string> { TestFrame.Example("example.ndax"), second },
                 DstDir = dir
             };
             bool error = false;
@@ -53,60 +50,111 @@ namespace BTSDA.Tests
                     TestFrame.Get<Button>(cfg, "btnOK").PerformClick();
                 });
                 JobFiles.Click(gf, "btnProgramSet_Click");
+                setup?.Invoke(gf);
                 bool done = false;
                 gf.ExportFinish += (sender, e) => done = true;
                 boxes.Start();
                 Assert.True(gf.StartExport());
                 TestFrame.WaitUntil(() => done);
                 Assert.False(error);
-
-                // One file (BtsDa mode, not by channel): both tests side by side on the cycle
-                // sheet, each with the configured columns and its three cycles, whose numbers and
-                // charge capacities are written under the GF column names (a row of test names
-                // stands above the titles).
-                string path = Directory.GetFiles(dir).Single();
-                ChildFrame frame = TestFrame.Open(TestFrame.Example("example.ndax"));
-                var cycles = frame.BTSDataa.CycleList;
-                frame.Close();
-                Func<int, int, string> cell;
-                int first;
-                if (type == GFConfigForm.FileType.Excel)
-                {
-                    Assert.Equal(".xlsx", Path.GetExtension(path));
-                    using (var stream = File.OpenRead(path))
-                    {
-                        var sheet = new XSSFWorkbook(stream).GetSheet("Cycle");
-                        Assert.Equal(4, sheet.LastRowNum);
-                        Assert.Equal("example", sheet.GetRow(0).GetCell(0).StringCellValue);
-                        var format = new NPOI.SS.UserModel.DataFormatter(System.Globalization.CultureInfo.InvariantCulture);
-                        cell = (r, c) => format.FormatCellValue(sheet.GetRow(r).GetCell(c));
-                    }
-                    first = 2;
-                }
-                else
-                {
-                    Assert.Equal(".csv", Path.GetExtension(path));
-                    string[] lines = File.ReadAllLines(path);
-                    Assert.Equal(5, lines.Length);
-                    Assert.Equal("example", lines[0].Split(',')[0]);
-                    cell = (r, c) => lines[r].Split(',')[c];
-                    first = 2;
-                }
-                var columns = GFReportConfig.AllCycleDataType;
-                for (int test = 0; test < (secondFileGone ? 1 : 2); test++)
-                {
-                    for (int i = 0; i < 3; i++)
-                    {
-                        Assert.Equal((i + 1).ToString(), cell(first + i, test * columns.Count + columns.IndexOf(Common.Nda.Curve.AxisType.LoopTimes)));
-                        Assert.Equal(cycles[i].CCap * 1000, double.Parse(cell(first + i, test * columns.Count + columns.IndexOf(Common.Nda.Curve.AxisType.CCAH)), System.Globalization.CultureInfo.InvariantCulture), 3);
-                    }
-                }
+                return Directory.GetFiles(dir).Single(f => f != second);
             }
             finally
             {
                 boxes.Dispose();
                 gf.Close();
             }
+        }
+
+        [Theory]
+        [InlineData(GFConfigForm.FileType.Excel, "example.nda")]
+        [InlineData(GFConfigForm.FileType.Csv, "example.nda")]
+        [InlineData(GFConfigForm.FileType.Excel, "gone.nda")]
+        [InlineData(GFConfigForm.FileType.Csv, "gone.nda")]
+        [InlineData(GFConfigForm.FileType.Csv, "broken.ndax")]
+        public void GfReportWritesTheCyclesOfEachTest(GFConfigForm.FileType type, string second)
+        {
+            // When the second test's file is gone by the time of the export, or is an .ndax whose
+            // records cannot be opened, the report still holds the first test's three cycles, and
+            // no error is shown.
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "BTSDA.Gf-" + Guid.NewGuid().ToString("N"))).FullName;
+            bool secondFileGone = second != "example.nda";
+            second = secondFileGone ? Path.Combine(dir, second) : TestFrame.Example(second);
+            if (second.EndsWith("broken.ndax"))
+            {
+                using (var zip = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream(File.Create(second)))
+                {
+                    ZipHelper.ZipFile(zip, "data.ndc", "no records");
+                }
+            }
+            string path = Report(type, second, dir);
+
+            // One file (BtsDa mode, not by channel): both tests side by side on the cycle
+            // sheet, each with the configured columns and its three cycles, whose numbers and
+            // charge capacities are written under the GF column names (a row of test names
+            // stands above the titles).
+            ChildFrame frame = TestFrame.Open(TestFrame.Example("example.ndax"));
+            var cycles = frame.BTSDataa.CycleList;
+            frame.Close();
+            Func<int, int, string> cell;
+            int first;
+            if (type == GFConfigForm.FileType.Excel)
+            {
+                Assert.Equal(".xlsx", Path.GetExtension(path));
+                using (var stream = File.OpenRead(path))
+                {
+                    var sheet = new XSSFWorkbook(stream).GetSheet("Cycle");
+                    Assert.Equal(4, sheet.LastRowNum);
+                    Assert.Equal("example", sheet.GetRow(0).GetCell(0).StringCellValue);
+                    var format = new NPOI.SS.UserModel.DataFormatter(System.Globalization.CultureInfo.InvariantCulture);
+                    cell = (r, c) => format.FormatCellValue(sheet.GetRow(r).GetCell(c));
+                }
+                first = 2;
+            }
+            else
+            {
+                Assert.Equal(".csv", Path.GetExtension(path));
+                string[] lines = File.ReadAllLines(path);
+                Assert.Equal(5, lines.Length);
+                Assert.Equal("example", lines[0].Split(',')[0]);
+                cell = (r, c) => lines[r].Split(',')[c];
+                first = 2;
+            }
+            var columns = GFReportConfig.AllCycleDataType;
+            for (int test = 0; test < (secondFileGone ? 1 : 2); test++)
+            {
+                for (int i = 0; i < 3; i++)
+                {
+                    Assert.Equal((i + 1).ToString(), cell(first + i, test * columns.Count + columns.IndexOf(Common.Nda.Curve.AxisType.LoopTimes)));
+                    Assert.Equal(cycles[i].CCap * 1000, double.Parse(cell(first + i, test * columns.Count + columns.IndexOf(Common.Nda.Curve.AxisType.CCAH)), System.Globalization.CultureInfo.InvariantCulture), 3);
+                }
+            }
+        }
+
+        [Fact]
+        public void GfCsvVertical2RecordsHoldEachTestsNameTitlesAndRecords()
+        {
+            // The record layer alone, one column group per step, the steps' records downwards:
+            // each test's name, then its titles, then as many rows as its longest step has records.
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "BTSDA.Gf-" + Guid.NewGuid().ToString("N"))).FullName;
+            string[] lines = File.ReadAllLines(Report(GFConfigForm.FileType.Csv, TestFrame.Example("example.nda"), dir, gf =>
+            {
+                TestFrame.Get<RadioButton>(gf, "radioButtonV2").Checked = true;
+                TestFrame.Get<DataGridView>(gf, "dataGridViewExportSet").Rows[2].Cells[TestFrame.Get<DataGridViewColumn>(gf, "colLayerCheck").Index].Value = true;
+            }));
+
+            var expected = new List<string>();
+            foreach (string name in new[] { "example.ndax", "example.nda" })
+            {
+                ChildFrame frame = TestFrame.Open(TestFrame.Example(name));
+                uint records = frame.BTSDataa.CycleList.SelectMany(c => c.ListStep).Max(step => step.DataCount);
+                frame.Close();
+                expected.Add("example");
+                expected.Add(lines[1]);
+                expected.AddRange(Enumerable.Repeat("data", (int)records));
+            }
+            Assert.Equal(expected, lines.Select(l => l == "example" || l == lines[1] ? l : "data"));
+            Assert.StartsWith(Common.Nda.Curve.Text(GFReportConfig.AllDetailDataType[0]) + ",", lines[1]);
         }
 
         [Fact]

@@ -19,9 +19,15 @@ namespace BTSDA.Tests
     {
         /// <summary>
         /// An .ndax test of one cycle. Each step is its type and its records as {step time s, volt V,
-        /// curr A[, step change count]}; capacity is |curr| × time.
+        /// curr A[, step change count]}; capacity is |curr| × time. aux adds aux records beside
+        /// the main ones.
         /// </summary>
         public static string Ndax(params (StepType.type Type, double[][] Rec)[] steps)
+        {
+            return Ndax(null, steps);
+        }
+
+        public static string Ndax(Action<NdcFile, List<NdaFile.NdaData29>> aux, params (StepType.type Type, double[][] Rec)[] steps)
         {
             string dir = Path.Combine(Path.GetTempPath(), "BTSDA.Job-" + Guid.NewGuid().ToString("N"));
             var list = new List<NdaFile.NdaData29>();
@@ -47,10 +53,14 @@ namespace BTSDA.Tests
             var ndc = new NdcFile { FilePathMain = Path.Combine(dir, "src", "data"), NdcVersion = NdcDefine.NdcVer.VerHP };
             ndc.CreateFile();
             ndc.SaveMainData(list);
+            aux?.Invoke(ndc, list);
             string path = Path.Combine(dir, "job.ndax");
             using (var zip = new ZipOutputStream(File.Create(path)))
             {
-                ZipHelper.ZipFile(ndc.FullFilePathMain, zip, 4096, "data.ndc", null);
+                foreach (string file in Directory.GetFiles(Path.GetDirectoryName(ndc.FullFilePathMain)))
+                {
+                    ZipHelper.ZipFile(file, zip, 4096, Path.GetFileName(file), null);
+                }
                 ZipHelper.ZipFile(zip, "TestInfo.xml", "<TestInfo><StartTime>2026-01-05 09:00:00</StartTime></TestInfo>");
             }
             return path;

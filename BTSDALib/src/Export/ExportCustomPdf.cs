@@ -526,10 +526,10 @@ namespace BTSDALib.Export
             if (CustomReport.ListChlInfo.Contains(CustomReportParam.ChlInfo.VoltH))
             {
                 // 充电电流上限
-                strData = Resource.Resource.currL;
+                strData = Resource.Resource.currH;
                 if (stepInfo != null && stepInfo.ListStep.Count > 0  && !String.IsNullOrWhiteSpace(stepInfo.ListStep[0].Prt.prtCurrH))
                 {
-                    strData += ": " + _sysUnit.ToDisplayVoltStr(stepInfo.ListStep[0].Prt.prtCurrH) + _sysUnit.GetUnitStr(Unit.type.Current);
+                    strData += ": " + _sysUnit.ToDisplayCurrStr(stepInfo.ListStep[0].Prt.prtCurrH) + _sysUnit.GetUnitStr(Unit.type.Current);
                 }
                 else
                 {
@@ -574,10 +574,10 @@ namespace BTSDALib.Export
             if (CustomReport.ListChlInfo.Contains(CustomReportParam.ChlInfo.VoltH))
             {
                 // 充电电流下限
-                strData = Resource.Resource.currH;
+                strData = Resource.Resource.currL;
                 if (stepInfo != null && stepInfo.ListStep.Count > 0 && !String.IsNullOrWhiteSpace(stepInfo.ListStep[0].Prt.prtCurrL))
                 {
-                    strData += ": " + _sysUnit.ToDisplayVoltStr(stepInfo.ListStep[0].Prt.prtCurrL );
+                    strData += ": " + _sysUnit.ToDisplayCurrStr(stepInfo.ListStep[0].Prt.prtCurrL) + _sysUnit.GetUnitStr(Unit.type.Current);
                 }
                 else
                 {
@@ -1780,8 +1780,8 @@ namespace BTSDALib.Export
         }
 
         /// <summary>
-        /// Writes sequence ID, absolute time and one column per aux channel, custom item and custom
-        /// D item for every valid record. A missing value writes an empty cell so later columns do
+        /// Writes sequence ID, absolute time and one column per aux channel of a chosen kind, custom
+        /// item and custom D item for every valid record. A missing value writes an empty cell so later columns do
         /// not shift.
         /// </summary>
         void WriteAux()
@@ -1827,6 +1827,14 @@ namespace BTSDALib.Export
                     AddSingleCell(str, index++, nRowCount, nMaxColCount, ref nCol1, ref nCol2, ref nCol3, table1, table2, table3);
                 }
             }
+            foreach (DataFlag.CustomItem i in _listCustomItem)
+            {
+                AddSingleCell(AuxDataType.Text(DataFlag.ToAuxDataType(i.T), AuxKey.GetKey(i.AuxID, 0, 0, i.CustomType)), index++, nRowCount, nMaxColCount, ref nCol1, ref nCol2, ref nCol3, table1, table2, table3);
+            }
+            foreach (DataFlag.CustomDItem i in _listCustomDItem)
+            {
+                AddSingleCell(AuxDataType.Text(DataFlag.ToAuxDataType(i.T), AuxKey.GetKey(i.AuxID, 0, 0, i.CustomType)), index++, nRowCount, nMaxColCount, ref nCol1, ref nCol2, ref nCol3, table1, table2, table3);
+            }
 
             AddRow(nRowCount, nMaxColCount, ref nCol1, ref nCol2, ref nCol3, table1, table2, table3);
 
@@ -1847,7 +1855,12 @@ namespace BTSDALib.Export
                     {
                         string str = String.Empty;
                         double dVal = 0.0;
-
+                        // Only the kinds the header has titled are written.
+                        AuxDataType.DataType type = AuxDataType.TypeToDataType(i.AuxDataTypee);
+                        if (type == AuxDataType.DataType.NONE || CustomReport.ListAuxDataType.Contains(type) == false)
+                        {
+                            continue;
+                        }
                         
                         // Kinds from 60000 to 69999 are read from the main record through
                         // GetAuxData9s and shown with range 1000. Other kinds need a seek to their

@@ -247,18 +247,18 @@ namespace BTSDALib.Export
             return str;
         }
         /// <summary>
-        /// Energy columns return MAH as well as the capacity columns, so both are converted and
-        /// labelled with the same unit index.
+        /// The unit index each column is converted to and labelled with.
         /// </summary>
         private Unit.UnitIndex GetUnit(AxisType t)
         {
             switch (t)
             {
                 case AxisType.CChargeCap:
-                case AxisType.CChargeEng:
                 case AxisType.CDischargeCap:
-                case AxisType.CDischargeEng:
                     return Unit.UnitIndex.MAH;
+                case AxisType.CChargeEng:
+                case AxisType.CDischargeEng:
+                    return Unit.UnitIndex.mWh;
                 case AxisType.StartChgVolt:
                 case AxisType.StartDChgVolt:
                 case AxisType.EndChgVolt:
