@@ -567,7 +567,8 @@ namespace BTSDALib
                                         testInfo.Barcode = System.Text.Encoding.Default.GetString(listTestInfo[listTestInfo.Count - 1].chBarcode).Trim('\0');
                                         testInfo.SN  = System.Text.Encoding.Default.GetString(listTestInfo[listTestInfo.Count - 1].chBatchs).Trim('\0');
                                         testInfo.StepFileName = System.Text.Encoding.Default.GetString(listTestInfo[listTestInfo.Count - 1].chStepName).Trim('\0');
-                                        // A file without device info (checked above) keeps the default type.
+                                        // A file without device info (checked above) keeps the
+                                        // default type.
                                         testInfo.Chl.DevType = (DevType.type)devInfo.GetValueOrDefault().btDevType;
                                         testInfo.Chl.DevID = listTestInfo[listTestInfo.Count - 1].btDevID;
                                         testInfo.Chl.UnitID = listTestInfo[listTestInfo.Count - 1].btSubDevID;

@@ -78,8 +78,8 @@ namespace BTSDA.Tests
             // records cannot be opened, the report still holds the first test's three cycles, and
             // no error is shown.
             string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "BTSDA.Gf-" + Guid.NewGuid().ToString("N"))).FullName;
-            bool secondFileGone = second != "example.nda";
-            second = secondFileGone ? Path.Combine(dir, second) : TestFrame.Example(second);
+            bool secondLeftOut = second != "example.nda";
+            second = secondLeftOut ? Path.Combine(dir, second) : TestFrame.Example(second);
             if (second.EndsWith("broken.ndax"))
             {
                 using (var zip = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream(File.Create(second)))
@@ -121,7 +121,7 @@ namespace BTSDA.Tests
                 first = 2;
             }
             var columns = GFReportConfig.AllCycleDataType;
-            for (int test = 0; test < (secondFileGone ? 1 : 2); test++)
+            for (int test = 0; test < (secondLeftOut ? 1 : 2); test++)
             {
                 for (int i = 0; i < 3; i++)
                 {

@@ -1781,8 +1781,8 @@ namespace BTSDALib.Export
 
         /// <summary>
         /// Writes sequence ID, absolute time and one column per aux channel of a chosen kind, custom
-        /// item and custom D item for every valid record. A missing value writes an empty cell so later columns do
-        /// not shift.
+        /// item and custom D item for every valid record. A missing value writes an empty cell so
+        /// later columns do not shift.
         /// </summary>
         void WriteAux()
         {
